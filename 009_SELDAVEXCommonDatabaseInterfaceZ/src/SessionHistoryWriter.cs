@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using CommonDb;
+
+namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
+{
+    /// <summary>
+    /// Session history writer for writting binary session files based on tests data
+    /// </summary>
+    internal class SessionHistoryWriter : Writer
+    {
+        private readonly IList<ISession> sessions;
+        private readonly string dataDirectory;
+        private readonly char paddingChar = Convert.ToChar("0", CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// Session history writer for writting binary session files based on tests data
+        /// </summary>
+        /// <param name="sessions">Sessions from a patient</param>
+        /// <param name="filePath">The path of the session files</param>
+        public SessionHistoryWriter(IList<ISession> sessions, string filePath) : base(filePath)
+        {
+            this.sessions = sessions;
+            dataDirectory = filePath;
+        }
+
+        /// <inheritdoc />
+        public override void Write()
+        {
+            // Names join a 3-digit session number from 1 with a 3-digit test number from 0. For
+            // example, the second session's first test gives BackupFile002000.iad. PadLeft never
+            // truncates, so 1000 gives four digits.
+            var j = 1;
+            foreach (var session in sessions)
+            {
+                var k = 0;
+
+                var filenumber = (j++).ToString(CultureInfo.InvariantCulture).PadLeft(3, paddingChar);
+                foreach (var test in session.Tests)
+                {
+                    var subnumber = (k++).ToString(CultureInfo.InvariantCulture).PadLeft(3, paddingChar);
+                    // The directory is concatenated with no separator, so the path given must end
+                    // with one.
+                    filePath = dataDirectory + "BackupFile" + filenumber + subnumber + ".iad";
+                    WriteData(test.Data);
+                }
+            }
+        }
+    }
+}
