@@ -1,0 +1,9 @@
+namespace SELDAVEX.Common.DatabaseInterface
+{
+    public enum Gender
+    {
+        Unknown,
+        Male,
+        Female
+    }
+}

@@ -1,0 +1,7 @@
+namespace SELDAVEX.Common.DatabaseInterface
+{
+    public interface IApplicationCommunication
+    {
+        string ApplicationGuid { get; }
+    }
+}
