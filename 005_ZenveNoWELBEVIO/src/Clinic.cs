@@ -10,6 +10,21 @@ namespace ZenveNo.WELBEVIO
 {
 	public interface IClinic
 	{
+		void Load();
+		void Save();
+		int Id { get; set; }
+		string Name { get; set; }
+		string UniqueId { get; set; }
+		string Address { get; set; }
+		string Address2 { get; set; }
+		string City { get; set; }
+		string State { get; set; }
+		string ZipCode { get; set; }
+		int CountryId { get; set; }
+		string Telephone { get; set; }
+		string FaxNumber { get; set; }
+		string Email { get; set; }
+		string CreateDate { get; set; }
 	}
 	/// <summary>
 	/// A firm that also has a row in t_firm_clinic, whose fld_clinic_id holds the firm's fld_id.

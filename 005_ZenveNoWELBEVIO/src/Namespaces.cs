@@ -1,0 +1,8 @@
+// Namespaces that only using directives name; they hold no types.
+namespace ZenveNo.Interfaces
+{
+}
+
+namespace Mint
+{
+}
