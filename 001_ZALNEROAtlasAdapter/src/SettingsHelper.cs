@@ -74,7 +74,7 @@ namespace ZALNERO.Atlas.Adapter
 
         private void Adapter_DataChanged(object sender, IHaveChanged data)
         {
-            if (data != null && data.PermissionObjectId == (int)PermissionObject.Setting)
+            if (data != null && data.PermissionObjectId == (int)PermissionObject.Settings)
             {
                 if (DatabaseSettingsChanged != null)
                 {
@@ -131,7 +131,7 @@ namespace ZALNERO.Atlas.Adapter
                         Adapter.Entities.SaveChanges();
                         if (dbLog != null)
                         {
-                            dbLog.Info(Crud.Updated, PermissionObject.Setting, id);
+                            dbLog.Info(Crud.Update, PermissionObject.Settings, id);
                         }
 
                         if (DatabaseSettingsChanged != null)

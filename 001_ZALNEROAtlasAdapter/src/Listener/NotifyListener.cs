@@ -88,7 +88,7 @@ namespace ZALNERO.Atlas.Adapter.Listener
                 }
                 else
                 {
-                    var eventArgs = new NotifierErrorEventArgs { Reason = e, Sql = notifierCommandProvider.GetCommand };
+                    var eventArgs = new NotifierErrorEventArgs { Reason = e, Sql = notifierCommandProvider.GetNewRegistrationCommand };
                     OnError(eventArgs);
                 }
             }
@@ -166,7 +166,6 @@ namespace ZALNERO.Atlas.Adapter.Listener
                 }
 
                 list.Add(obj);
-                return list;
             }
 
             return list;

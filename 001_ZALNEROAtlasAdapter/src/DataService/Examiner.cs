@@ -1,0 +1,41 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Data.Services.Common;
+
+namespace ZALNERO.Atlas.Adapter.DataService
+{
+    [DataServiceKey("Id")]
+    public class Examiner
+    {
+        public int Id { get; set; }
+        public Guid? UniqueId { get; set; }
+        public string Name { get; set; }
+        public string Initials { get; set; }
+        public string CreateDate { get; set; }
+        public string UpdateDate { get; set; }
+        public string Pid { get; set; }
+        public string Title { get; set; }
+        public string Department { get; set; }
+        public string Address { get; set; }
+        public string Address2 { get; set; }
+        public string State { get; set; }
+        public string County { get; set; }
+        public string City { get; set; }
+        public string ZipCode { get; set; }
+        public int? CountryId { get; set; }
+        public string WorkMobile { get; set; }
+        public string WorkPhone { get; set; }
+        public string WorkDirect { get; set; }
+        public string WorkEmail { get; set; }
+        public string Telephone { get; set; }
+        public string Fax { get; set; }
+        public string Email { get; set; }
+        public bool? IsEvaluator { get; set; }
+        public string XmlInfo { get; set; }
+        public string Remarks { get; set; }
+        public int? ImageId { get; set; }
+        public User User { get; set; }
+        public Clinic Clinic { get; set; }
+        public Collection<Session> Sessions { get; set; } = new Collection<Session>();
+    }
+}
