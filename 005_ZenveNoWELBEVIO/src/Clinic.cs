@@ -172,7 +172,7 @@ namespace ZenveNo.WELBEVIO
 			try 
 			{
 				base.Delete();
-				SqlCmd = "DELETE FROM t_firm_clinic WHERE fld_id = " + SafeInt(Id);
+				SqlCmd = "DELETE FROM t_firm_clinic WHERE fld_clinic_id = " + SafeInt(Id);
 				oCm.Connection = base.Connection;
 				oCm.CommandText = SqlCmd;
 				oCm.ExecuteNonQuery();

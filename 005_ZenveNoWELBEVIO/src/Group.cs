@@ -314,7 +314,7 @@ namespace ZenveNo.WELBEVIO
                   + "t_group_permissions.fld_update, "
                   + "t_group_permissions.fld_delete, "
                   + "t_permission.fld_permissionname "
-                  + "FROM t_group_permissions INNER JOIN t_permissions ON t_group_permissions.fld_permission_id = t_permission.fld_id "
+                  + "FROM t_group_permissions INNER JOIN t_permission ON t_group_permissions.fld_permission_id = t_permission.fld_id "
                   + "WHERE t_group_permissions.fld_group_id = " + SafeInt(intId);
 
                 oTmpRsAdapter = new SqlDataAdapter(strSql, oConn);
@@ -395,7 +395,7 @@ namespace ZenveNo.WELBEVIO
             {
                 strSql = "SELECT t_person_user.fld_person_id, "
                   + "t_person_user.fld_username "
-                  + "FROM t_user_groups INNER JOIN t_person_user ON t_user_groups.fld_person_id = t_person_user.fld_person_id "
+                  + "FROM t_user_groups INNER JOIN t_person_user ON t_user_groups.fld_user_id = t_person_user.fld_person_id "
                   + "WHERE t_user_groups.fld_group_id = " + SafeInt(intId);
 
                 oTmpRsAdapter = new SqlDataAdapter(strSql, oConn);
