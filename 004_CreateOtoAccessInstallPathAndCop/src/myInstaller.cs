@@ -70,14 +70,14 @@ namespace CreateOtoAccessInstallPathAndCopyFiles
             foreach (string strSubkeyName in rkeyNew.GetSubKeyNames())
             {
               Trace.WriteLine(string.Format(" Valuename is:{0}", strSubkeyName));
-              if (strSubkeyName.Contains("OtoAccess.exe"))
+              if (strSubkeyName.IndexOf("OtoAccess.exe", StringComparison.OrdinalIgnoreCase) >= 0)
               {
                 strOtoAccessDirectoryComplete = strSubkeyName.Replace("|", "\\");
                 Trace.WriteLine(string.Format(" strOtoAccessDirectoryComplete is:{0}", strOtoAccessDirectoryComplete));
                 // Subkey names use '|' where a path has '\'. Everything from "\OtoAccess.exe" on
                 // is dropped, so "C:\Apps\OtoAccess.exe" becomes "C:\Apps", with no trailing
                 // backslash, the same form as InstallPath below.
-                strOtoAccessDirectory = strOtoAccessDirectoryComplete.Remove(strOtoAccessDirectoryComplete.IndexOf("\\OtoAccess.exe", 0));
+                strOtoAccessDirectory = strOtoAccessDirectoryComplete.Remove(strOtoAccessDirectoryComplete.IndexOf("\\OtoAccess.exe", 0, StringComparison.OrdinalIgnoreCase));
                 RegistryKey rkeyLocalMachineOtoAccess2 = Registry.LocalMachine.OpenSubKey(@"Software\IA\OtoAccess", true);
                 RegistryKey rkeyLanguagePackage = rkeyLocalMachineOtoAccess2.CreateSubKey("LanguagePackage");
                 // The folder is recorded only when found under Assemblies; the InstallPath
