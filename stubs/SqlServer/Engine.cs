@@ -37,7 +37,7 @@ namespace SqlServerStub
                 if (create && SchemaPath != null)
                 {
                     Run(c, "BEGIN");
-                    foreach (List<Tok> st in TSql.Split(TSql.Lex(File.ReadAllText(SchemaPath)), true))
+                    foreach (List<Tok> st in TSql.Split(TSql.Lex(File.ReadAllText(SchemaPath))))
                     {
                         List<Tok> d = TSql.Ddl(st);
                         if (d != null) Run(c, TSql.Translate(d, "NULL"));
@@ -68,6 +68,7 @@ namespace SqlServerStub
     sealed class DbSession
     {
         public string Catalog;
+        string login;
         SqliteConnection conn;
         bool nocount;
         string identity = "NULL";
@@ -88,7 +89,15 @@ namespace SqlServerStub
             if (conn != null) conn.Dispose();
             conn = c;
             Catalog = name;
+            if (login == null) login = name;
             if (!Engine.Sessions.Contains(this)) Engine.Sessions.Add(this);
+        }
+
+        // A pooled connection taken again (RESETCONNECTION): back to the login's catalog and options.
+        public void Reset()
+        {
+            nocount = false;
+            if (Catalog != login) Use(login);
         }
 
         public void Close()
@@ -112,7 +121,7 @@ namespace SqlServerStub
             if (Program.Trace) Console.Error.WriteLine("sql: " + sql);
             try
             {
-                foreach (List<Tok> st in TSql.Split(TSql.Lex(sql ?? ""), false)) Statement(st, prm, w);
+                foreach (List<Tok> st in TSql.Split(TSql.Lex(sql ?? ""))) Statement(st, prm, w);
             }
             catch (Exception e)
             {
@@ -260,14 +269,12 @@ namespace SqlServerStub
             if (d.Contains("text") || d.Contains("xml") || longText) return Wire.NText;
             if (d.Contains("char")) return Wire.NVarChar;
             if (d.Contains("uniqueidentifier")) return Wire.Guid;
-            if (d.Contains("date") || d.Contains("time")) return Wire.DateTime;
             if (d.Contains("real") || d.Contains("float") || d.Contains("double") || d.Contains("dec") || d.Contains("num") || d.Contains("money")) return Wire.Float;
             if (v == null || v is long || v is int) return big ? Wire.BigInt : Wire.Int;
             if (v is bool) return Wire.Bit;
             if (v is double) return Wire.Float;
             if (v is byte[]) return Wire.Image;
             if (v is Guid) return Wire.Guid;
-            if (v is DateTime) return Wire.DateTime;
             return Wire.NVarChar;
         }
 
@@ -277,18 +284,8 @@ namespace SqlServerStub
             while (i + 1 < t.Count && t[i + 1].Text == ".") i += 2;
             string proc = TSql.Name(t[i]).ToLowerInvariant();
             List<object> args = new List<object>();
-            Dictionary<string, object> named = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
             for (i++; i < t.Count; i++)
-            {
-                if (t[i].Text == ",") continue;
-                if (i + 2 < t.Count && t[i].Text.StartsWith("@") && t[i + 1].Text == "=") { named[t[i].Text] = Literal(t[i + 2], prm); i += 2; }
-                else args.Add(Literal(t[i], prm));
-            }
-            if (proc == "sp_executesql")
-            {
-                Execute(args[0] as string, named, w);
-                return;
-            }
+                if (t[i].Text != ",") args.Add(Literal(t[i], prm));
             if (proc != "sp_addumpdevice" && proc != "sp_dropdevice")
                 throw new SqlError(2812, "Could not find stored procedure '" + proc + "'.");
             bool add = proc == "sp_addumpdevice";
@@ -309,22 +306,8 @@ namespace SqlServerStub
         static object Literal(Tok t, IDictionary<string, object> prm)
         {
             object v;
-            if (t.Kind == K.Str) return TSql.Unquote(t.Text);
-            if (t.Is("NULL")) return DBNull.Value;
             if (t.Text.StartsWith("@")) return prm != null && prm.TryGetValue(t.Text, out v) ? v : DBNull.Value;
-            if (t.Kind == K.Num)
-            {
-                if (t.Text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-                {
-                    byte[] b = new byte[(t.Text.Length - 2) / 2];
-                    for (int i = 0; i < b.Length; i++) b[i] = Convert.ToByte(t.Text.Substring(2 + i * 2, 2), 16);
-                    return b;
-                }
-                long l;
-                if (long.TryParse(t.Text, out l)) return l;
-                return double.Parse(t.Text, System.Globalization.CultureInfo.InvariantCulture);
-            }
-            return t.Text;
+            return TSql.Name(t);
         }
 
         string DevicePath(string device)

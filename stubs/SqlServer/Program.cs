@@ -1,7 +1,7 @@
 // SqlServerStub: a stand-in for SQL Server for runs and tests here, NOT part of the product.
 // The product talks to a SQL Server named instance (<machine>\ZALNERO, catalog MIA) through
 // System.Data.SqlClient; SQL Server cannot be had on these machines. This program listens on
-// 127.0.0.1, speaks the part of TDS 7.2 that Mono's managed SqlClient uses (prelogin without
+// 127.0.0.1 (with the browser also on the machine's addresses), speaks the part of TDS 7.2 that Mono's managed SqlClient uses (prelogin without
 // encryption, login, SQL batch, RPC sp_executesql, results, errors) and answers the SQL Server
 // Browser request (UDP 1434) for the instance. The work is done by SQLite (Mono.Data.Sqlite):
 // one SQLite file per catalog in the data folder, created from the schema script when missing.
@@ -12,6 +12,7 @@
 //   or the environment SQLSTUB_PORT, SQLSTUB_DATA, SQLSTUB_SCHEMA, SQLSTUB_INSTANCE.
 //   Port 0 (the default) picks a free port. The first line written to stdout is "port <N>".
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -45,20 +46,40 @@ namespace SqlServerStub
             }
             System.IO.Directory.CreateDirectory(Engine.DataDir);
 
-            TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(port));
-            listener.Start();
-            int actual = ((IPEndPoint)listener.LocalEndpoint).Port;
+            // With the browser, <machine>\ZALNERO must reach the stub: Mono resolves the machine name to
+            // the machine's own interface addresses, so those are listened on as well as 127.0.0.1.
+            List<IPAddress> addresses = new List<IPAddress> { IPAddress.Loopback };
+            if (browser)
+                foreach (IPAddress a in Dns.GetHostAddresses(Environment.MachineName))
+                    if (a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a)) addresses.Add(a);
+            int actual = int.Parse(port);
+            foreach (IPAddress a in addresses)
+            {
+                TcpListener listener = new TcpListener(a, actual);
+                try { listener.Start(); }
+                catch (SocketException e) { Console.Error.WriteLine("not listening on " + a + ": " + e.Message); continue; }
+                actual = ((IPEndPoint)listener.LocalEndpoint).Port;
+                Background(() =>
+                {
+                    while (true)
+                    {
+                        TcpClient client = listener.AcceptTcpClient();
+                        Background(() => new TdsSession(client).Run());
+                    }
+                });
+            }
             Console.WriteLine("port " + actual);
             Console.Out.Flush();
             if (browser) StartBrowser(instance, actual);
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
 
-            while (true)
-            {
-                TcpClient client = listener.AcceptTcpClient();
-                Thread t = new Thread(() => new TdsSession(client).Run());
-                t.IsBackground = true;
-                t.Start();
-            }
+        static void Background(ThreadStart f)
+        {
+            Thread t = new Thread(f);
+            t.IsBackground = true;
+            t.Start();
         }
 
         // SQL Server Resolution Protocol: CLNT_UCAST_INST (0x04) + instance name, CLNT_BCAST_EX (0x02)
@@ -66,11 +87,11 @@ namespace SqlServerStub
         static void StartBrowser(string instance, int port)
         {
             UdpClient udp;
-            try { udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 1434)); }
+            try { udp = new UdpClient(new IPEndPoint(IPAddress.Any, 1434)); }
             catch (SocketException e) { Console.Error.WriteLine("browser not started (UDP 1434: " + e.Message + ")"); return; }
             string text = "ServerName;" + Environment.MachineName + ";InstanceName;" + instance +
                 ";IsClustered;No;Version;9.00.1399.06;tcp;" + port + ";;";
-            Thread t = new Thread(() =>
+            Background(() =>
             {
                 while (true)
                 {
@@ -96,8 +117,6 @@ namespace SqlServerStub
                     catch (Exception e) { Console.Error.WriteLine("browser: " + e.Message); }
                 }
             });
-            t.IsBackground = true;
-            t.Start();
         }
     }
 }

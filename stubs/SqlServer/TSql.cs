@@ -1,7 +1,7 @@
 // SqlServerStub (stand-in for SQL Server, not part of the product): splits T-SQL into statements
 // and rewrites the constructs the code sends into SQLite: N'' literals, TOP n, @@IDENTITY, dbo.,
 // GETDATE/YEAR/MONTH/DAY/CONVERT/LEFT/RIGHT/ISNULL/NEWID, '+' joining strings, nested joins
-// ("JOIN a JOIN b ON .. ON .."), 0x literals, and in the schema script IDENTITY, types and options.
+// ("JOIN a JOIN b ON .. ON ..") and, in the schema script, IDENTITY and text columns.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -21,7 +21,6 @@ namespace SqlServerStub
 
     static class TSql
     {
-        static readonly string[] ScriptStarts = { "CREATE", "INSERT", "ALTER", "USE", "SET", "IF", "PRINT", "DROP", "EXEC", "DECLARE", "UPDATE", "DELETE", "GRANT" };
         static readonly string[] StringFuncs = { "CONVERT", "LEFT", "RIGHT", "SUBSTRING", "ISNULL", "NEWID", "UPPER", "LOWER", "LTRIM", "RTRIM" };
 
         public static List<Tok> Lex(string s)
@@ -66,26 +65,18 @@ namespace SqlServerStub
 
         static char At(string s, int i) { return i < s.Length ? s[i] : '\0'; }
 
-        // Statements end at ';' (and in a script at GO and at the words that begin one).
-        public static List<List<Tok>> Split(List<Tok> toks, bool script)
+        // Statements end at ';'.
+        public static List<List<Tok>> Split(List<Tok> toks)
         {
             List<List<Tok>> all = new List<List<Tok>>();
             List<Tok> cur = new List<Tok>();
-            int depth = 0, ifBody = 0;
+            int depth = 0;
             foreach (Tok t in toks)
             {
                 if (t.Text == "(") depth++;
                 if (t.Text == ")") depth--;
-                bool split = depth == 0 && (t.Text == ";" || script && t.Is("GO"));
-                if (script && depth == 0 && cur.Count > 0 && t.Kind == K.Word && Array.IndexOf(ScriptStarts, t.Up) >= 0
-                    && !cur[cur.Count - 1].Is("ON") && !(t.Is("SET") && (cur[0].Is("UPDATE") || cur[0].Is("ALTER"))))
-                {
-                    if (ifBody > 0) ifBody--;
-                    else { all.Add(cur); cur = new List<Tok>(); }
-                }
-                if (split) { if (cur.Count > 0) all.Add(cur); cur = new List<Tok>(); continue; }
-                if (cur.Count == 0 && t.Is("IF")) ifBody = 1;
-                cur.Add(t);
+                if (depth > 0 || t.Text != ";") cur.Add(t);
+                else if (cur.Count > 0) { all.Add(cur); cur = new List<Tok>(); }
             }
             if (cur.Count > 0) all.Add(cur);
             return all;
@@ -203,7 +194,6 @@ namespace SqlServerStub
                     if (text || n.Kind == K.Str || Array.IndexOf(StringFuncs, n.Up) >= 0) s = "||";
                 }
                 else if (k.Is("@@IDENTITY")) s = identity;
-                else if (k.Kind == K.Num && k.Text.StartsWith("0x", StringComparison.OrdinalIgnoreCase)) s = "X'" + k.Text.Substring(2) + "'";
                 Add(sb, s);
                 text = k.Kind == K.Str;
                 i++;
@@ -239,77 +229,32 @@ namespace SqlServerStub
             sb.Append(s);
         }
 
-        // Schema script: CREATE TABLE/INDEX in T-SQL form to SQLite; null for statements SQLite has no use for.
+        // Schema script: IDENTITY columns become SQLite's autoincrement keys; text columns compare
+        // case-insensitively as in SQL Server's default collation; SET statements have no use here.
         public static List<Tok> Ddl(List<Tok> t)
         {
-            if (t[0].Is("CREATE") && t[1].Is("DATABASE") || t[0].Is("USE") || t[0].Is("SET") || t[0].Is("PRINT") || t[0].Is("GRANT")) return null;
-            if (t[0].Is("ALTER") && t.Exists(x => x.Is("CONSTRAINT") || x.Is("CHECK") || x.Is("NOCHECK"))) return null;
-            if (!t[0].Is("CREATE")) return t;
-            t.RemoveAll(x => x.Is("CLUSTERED") || x.Is("NONCLUSTERED") || x.Is("ROWGUIDCOL"));
+            if (t[0].Is("SET")) return null;
+            if (!t[0].Is("CREATE") || !t[1].Is("TABLE")) return t;
             int open = t.FindIndex(x => x.Text == "(");
-            if (open < 0) return t;
-            int close = Match(t, open);
-            List<Tok> outT = t.GetRange(0, open + 1);
-            if (t.Exists(x => x.Is("INDEX"))) { outT.AddRange(t.GetRange(open + 1, close - open)); return outT; }
-            string identity = null;
-            List<List<Tok>> parts = new List<List<Tok>>();
-            foreach (int[] r in Args(t, open + 1, close))
+            List<Tok> o = t.GetRange(0, open + 1);
+            foreach (int[] r in Args(t, open + 1, Match(t, open)))
             {
-                List<Tok> p = Options(t.GetRange(r[0], r[1] - r[0]));
+                List<Tok> p = t.GetRange(r[0], r[1] - r[0]);
                 int id = p.FindIndex(x => x.Is("IDENTITY"));
+                string type = Name(p[1]).ToLowerInvariant();
                 if (id > 0)
                 {
-                    identity = Name(p[0]);
-                    p.RemoveRange(id, p[id + 1].Text == "(" ? Match(p, id + 1) - id + 1 : 1);
-                    int pk = p.FindIndex(x => x.Is("PRIMARY"));
-                    if (pk > 0) p.RemoveRange(pk, 2);
-                    p[1] = new Tok(K.Word, "INTEGER PRIMARY KEY AUTOINCREMENT");
-                    if (p.Count > 2 && p[2].Text == "(") p.RemoveRange(2, Match(p, 2) - 1);
+                    p.RemoveRange(1, id + 1 < p.Count && p[id + 1].Text == "(" ? Match(p, id + 1) : id);
+                    p.RemoveAll(x => x.Is("PRIMARY") || x.Is("KEY"));
+                    p.Insert(1, new Tok(K.Word, "INTEGER PRIMARY KEY AUTOINCREMENT"));
                 }
-                else if (!(p[0].Kind == K.Word && Array.IndexOf(new[] { "CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK" }, p[0].Up) >= 0))
-                    Type(p);
-                parts.Add(p);
+                else if (type.Contains("char") || type.Contains("text") || type == "uniqueidentifier")
+                    p.Insert(p.Count > 2 && p[2].Text == "(" ? Match(p, 2) + 1 : 2, new Tok(K.Word, "COLLATE NOCASE"));
+                if (o.Count > open + 1) o.Add(new Tok(K.Op, ","));
+                o.AddRange(p);
             }
-            foreach (List<Tok> p in parts)
-            {
-                int pk = p.FindIndex(x => x.Is("PRIMARY")), o = pk < 0 ? -1 : p.FindIndex(pk, x => x.Text == "(");
-                if (identity != null && o > 0 && (pk == 0 || p[0].Is("CONSTRAINT")))
-                {
-                    List<Tok> cols = p.GetRange(o + 1, Match(p, o) - o - 1).FindAll(x => x.Kind != K.Op && !x.Is("ASC") && !x.Is("DESC"));
-                    if (cols.Count == 1 && string.Equals(Name(cols[0]), identity, StringComparison.OrdinalIgnoreCase)) continue;
-                }
-                if (outT.Count > open + 1) outT.Add(new Tok(K.Op, ","));
-                outT.AddRange(p);
-            }
-            outT.Add(new Tok(K.Op, ")"));
-            return outT;
-        }
-
-        // Drops "WITH (...)" and "ON [PRIMARY]" storage options from a definition.
-        static List<Tok> Options(List<Tok> p)
-        {
-            for (int i = 0; i < p.Count; i++)
-            {
-                if (p[i].Is("WITH") && i + 1 < p.Count && p[i + 1].Text == "(") { p.RemoveRange(i, Match(p, i + 1) - i + 1); i--; }
-                else if (p[i].Is("ON") && i + 1 < p.Count && (p[i + 1].Kind == K.Quoted || p[i + 1].Is("PRIMARY"))) { p.RemoveRange(i, 2); i--; }
-            }
-            return p;
-        }
-
-        // Column types: (max) types become ntext/image; text columns compare case-insensitively as in SQL Server.
-        static void Type(List<Tok> p)
-        {
-            string type = Name(p[1]).ToLowerInvariant();
-            bool max = p.Count > 3 && p[2].Text == "(" && p[3].Is("max");
-            if (max) { p.RemoveRange(2, 3); type = type.Contains("char") ? "ntext" : "image"; }
-            p[1] = new Tok(K.Word, type);
-            int col = p.FindIndex(x => x.Is("COLLATE"));
-            if (col > 0) p.RemoveRange(col, 2);
-            if (type.Contains("char") || type.Contains("text") || type == "uniqueidentifier")
-            {
-                int at = p.Count > 2 && p[2].Text == "(" ? Match(p, 2) + 1 : 2;
-                p.Insert(at, new Tok(K.Word, "COLLATE NOCASE"));
-            }
+            o.Add(new Tok(K.Op, ")"));
+            return o;
         }
     }
 

@@ -10,7 +10,7 @@ using System.Text;
 
 namespace SqlServerStub
 {
-    enum Wire { Int, BigInt, Bit, Float, NVarChar, NText, Image, Guid, DateTime }
+    enum Wire { Int, BigInt, Bit, Float, NVarChar, NText, Image, Guid }
 
     sealed class Column
     {
@@ -56,6 +56,7 @@ namespace SqlServerStub
             {
                 if (!Fill(head, 8)) return null;
                 type = head[0];
+                if (ms.Length == 0 && (head[1] & 0x18) != 0) lock (Engine.Gate) db.Reset();
                 int len = (head[2] << 8 | head[3]) - 8;
                 byte[] body = new byte[len];
                 if (!Fill(body, len)) return null;
@@ -182,25 +183,17 @@ namespace SqlServerStub
 
         static string Str(byte[] m, ref int p, int chars) { p += chars * 2; return Encoding.Unicode.GetString(m, p - chars * 2, chars * 2); }
 
-        // One RPC parameter: TYPE_INFO then its value.
+        // One RPC parameter: TYPE_INFO then its value (the types SqlClient sends for SqlParameters).
         object Value(byte[] m, ref int p)
         {
             byte t = m[p++];
             int len;
             switch (t)
             {
-                case 0x1F: return DBNull.Value;
-                case 0x30: case 0x32: len = 1; break;
-                case 0x34: len = 2; break;
-                case 0x38: case 0x3B: case 0x3A: case 0x7A: len = 4; break;
-                case 0x7F: case 0x3E: case 0x3D: case 0x3C: len = 8; break;
-                case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
+                case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24:
                     p++;
                     len = m[p++];
-                    break;
-                case 0x6A: case 0x6C:
-                    p += 3;
-                    len = m[p++];
+                    if (len == 0) return DBNull.Value;
                     break;
                 case 0xA5: case 0xAD: case 0xA7: case 0xAF: case 0xE7: case 0xEF:
                     bool plp = U16(m, ref p) == 0xFFFF;
@@ -215,41 +208,28 @@ namespace SqlServerStub
                     p += 4;
                     if (len == -1) return DBNull.Value;
                     break;
-                case 0x25: case 0x2D: case 0x27: case 0x2F:
-                    p++;
-                    len = m[p++];
-                    break;
                 default: throw new InvalidDataException("parameter type " + t);
             }
             int at = p;
             p += len;
-            if (len == 0 && (t == 0x26 || t == 0x68 || t == 0x6D || t == 0x6E || t == 0x6F || t == 0x24 || t == 0x6A || t == 0x6C))
-                return DBNull.Value;
             switch (t)
             {
-                case 0xA5: case 0xAD: case 0x22: case 0x25: case 0x2D:
+                case 0xA5: case 0xAD: case 0x22:
                     byte[] b = new byte[len];
                     Buffer.BlockCopy(m, at, b, 0, len);
                     return b;
                 case 0xE7: case 0xEF: case 0x63: return Encoding.Unicode.GetString(m, at, len);
-                case 0xA7: case 0xAF: case 0x23: case 0x27: case 0x2F: return Encoding.GetEncoding(1252).GetString(m, at, len);
-                case 0x32: return m[at] != 0;
+                case 0xA7: case 0xAF: case 0x23: return Encoding.GetEncoding(1252).GetString(m, at, len);
                 case 0x68: return m[at] != 0;
-                case 0x3B: return (double)BitConverter.ToSingle(m, at);
-                case 0x3E: return BitConverter.ToDouble(m, at);
                 case 0x6D: return len == 4 ? BitConverter.ToSingle(m, at) : BitConverter.ToDouble(m, at);
                 case 0x24: byte[] g = new byte[16]; Buffer.BlockCopy(m, at, g, 0, 16); return new Guid(g).ToString();
-                case 0x3D: case 0x3A: case 0x6F:
+                case 0x6F:
                     if (len == 4) return new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(m, at)).AddMinutes(BitConverter.ToUInt16(m, at + 2));
                     return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(m, at)).AddMilliseconds(BitConverter.ToUInt32(m, at + 4) * 10 / 3.0);
-                case 0x6A: case 0x6C: case 0x3C: case 0x7A: case 0x6E:
-                    throw new InvalidDataException("decimal and money parameters are not supported");
             }
             long v = 0;
             for (int i = len - 1; i >= 0; i--) v = v << 8 | m[at + i];
-            if (len == 2) return (long)(short)v;
-            if (len == 4) return (long)(int)v;
-            return v;
+            return len == 2 ? (short)v : len == 4 ? (int)v : v;
         }
 
         // Partially length-prefixed value of a (max) parameter: ULONGLONG total, then chunks up to a 0 chunk.
@@ -357,7 +337,6 @@ namespace SqlServerStub
                         case Wire.Bit: bw.Write(new byte[] { 0x68, 1 }); break;
                         case Wire.Float: bw.Write(new byte[] { 0x6D, 8 }); break;
                         case Wire.Guid: bw.Write(new byte[] { 0x24, 16 }); break;
-                        case Wire.DateTime: bw.Write(new byte[] { 0x6F, 8 }); break;
                         case Wire.NVarChar: bw.Write((byte)0xE7); bw.Write((ushort)8000); Collation(); break;
                         case Wire.NText: bw.Write((byte)0x63); bw.Write(0x7FFFFFFF); Collation(); bw.Write((byte)1); USVar("t"); break;
                         case Wire.Image: bw.Write((byte)0x22); bw.Write(0x7FFFFFFF); bw.Write((byte)1); USVar("t"); break;
@@ -401,12 +380,6 @@ namespace SqlServerStub
                     case Wire.Bit: bw.Write((byte)1); bw.Write(Convert.ToBoolean(v)); break;
                     case Wire.Float: bw.Write((byte)8); bw.Write(Convert.ToDouble(v)); break;
                     case Wire.Guid: bw.Write((byte)16); bw.Write(((Guid)v).ToByteArray()); break;
-                    case Wire.DateTime:
-                        TimeSpan d = (DateTime)v - new DateTime(1900, 1, 1);
-                        bw.Write((byte)8);
-                        bw.Write((int)Math.Floor(d.TotalDays));
-                        bw.Write((uint)Math.Round((d.TotalMilliseconds - Math.Floor(d.TotalDays) * 86400000) * 0.3));
-                        break;
                 }
             }
 
