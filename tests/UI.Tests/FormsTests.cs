@@ -41,12 +41,12 @@ public class FormsTests
         }
     }
 
-    static void AssertLabelled(Control root)
+    static void AssertLabelled(Control root, string name)
     {
         foreach (Control c in All(root))
         {
             bool labelled = c is Label || c is GroupBox || c is TabPage || (c is ButtonBase && ((ButtonBase)c).Image == null);
-            Assert.False(labelled && string.IsNullOrEmpty(c.Text), root.GetType().Name + "." + c.Name + " shows no text");
+            Assert.False(labelled && string.IsNullOrEmpty(c.Text), name + "." + c.Name + " shows no text");
         }
     }
 
@@ -77,7 +77,7 @@ public class FormsTests
                 Form form = control as Form ?? new Form { Controls = { control }, ClientSize = control.Size };
                 form.Show();
                 Application.DoEvents();
-                AssertLabelled(form);
+                AssertLabelled(form, make.Key);
 
                 if (control is Instruments)
                 {
@@ -87,6 +87,10 @@ public class FormsTests
                 {
                     Assert.Equal(18, ((RequiredFields)control).listViewShowFields.Items.Count);
                     Assert.Equal(18, ((RequiredFields)control).listViewRequiredFields.Items.Count);
+                }
+                else if (control is Journal)
+                {
+                    Assert.Contains(All(control).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripComboBox>()), c => c.Items.Count == 12);
                 }
                 else if (control is LogView)
                 {
@@ -112,7 +116,7 @@ public class FormsTests
         // MacroEditor is only built: showing it writes macros.xml beside the test runner.
         try
         {
-            AssertLabelled(new MacroEditor());
+            AssertLabelled(new MacroEditor(), "MacroEditor");
         }
         catch (Exception e)
         {
