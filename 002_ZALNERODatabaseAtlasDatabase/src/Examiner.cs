@@ -182,6 +182,7 @@ namespace ZALNERO.Database.AtlasDatabase
         {
             this.examiner = examiner;
             sessions = null;
+            IsSaved = true;
 
             AtlasDatabase.Adapter.Entities.LoadProperty(examiner, "User");
             
@@ -215,23 +216,23 @@ namespace ZALNERO.Database.AtlasDatabase
         {
             if (IsSaved)
             {
-                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.ExaminerInfo))
+                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.Examiner))
                     throw new DatabasePermissionException("No permissions to update examiner.");
 
                 // Marks the entity modified so SaveChanges sends it. SaveChanges also sends any
                 // other pending changes in the shared context.
                 AtlasDatabase.Adapter.Entities.UpdateObject(examiner);
                 AtlasDatabase.Adapter.Entities.SaveChanges();
-                AtlasDatabase.Log.Info(Crud.Update, PermissionObject.ExaminerInfo, Id, ZALNERO.Database.AtlasDatabase.Properties.Resources.Info_PatientUpdated);
+                AtlasDatabase.Log.Info(Crud.Update, PermissionObject.Examiner, Id, ZALNERO.Database.AtlasDatabase.Properties.Resources.Info_ExaminerUpdated);
             }
             else
             {
-                if (!AtlasDatabase.Permissions.HasCreate(PermissionObject.ExaminerInfo))
-                    throw new DatabasePermissionException("No permissions to create patient.");
+                if (!AtlasDatabase.Permissions.HasCreate(PermissionObject.Examiner))
+                    throw new DatabasePermissionException("No permissions to create examiner.");
 
                 AtlasDatabase.Adapter.Entities.AddToExaminer(examiner);
                 AtlasDatabase.Adapter.Entities.SaveChanges();
-                AtlasDatabase.Log.Info(Crud.Create, PermissionObject.ExaminerInfo, Id, ZALNERO.Database.AtlasDatabase.Properties.Resources.Info_PatientCreated);
+                AtlasDatabase.Log.Info(Crud.Create, PermissionObject.Examiner, Id, ZALNERO.Database.AtlasDatabase.Properties.Resources.Info_ExaminerCreated);
             }
 
             AtlasDatabase.Adapter.Entities.SaveChanges();

@@ -31,7 +31,7 @@ namespace ZALNERO.Database.AtlasDatabase
         public bool PropertyExists(string propertyName) { return false; }
         public Type GetPropertyType(string propertyName) { return null; }
 
-        public int Id { get; private set; }
+        public int Id { get { return file.Id; } }
 
         public DateTime CreateDate { get { return file.CreateDate.FromISO8601String(); } set { file.CreateDate = value.ToISO8601String(); } }
 
@@ -90,7 +90,7 @@ namespace ZALNERO.Database.AtlasDatabase
         public bool IsPicture
         {
             get { return file.IsPicture != null && file.IsPicture.Value; }
-            set { }
+            set { file.IsPicture = value; }
         }
 
         public string Extension { get { return file.Extension; } set { file.Extension = value; } }

@@ -358,7 +358,7 @@ namespace ZALNERO.Database.AtlasDatabase
         public void Delete()
         {
             // Check if allowed to do this:
-            if (!AtlasDatabase.Permissions.HasDelete(PermissionObject.Sessions))
+            if (!AtlasDatabase.Permissions.HasDelete(PermissionObject.Session))
                 throw new DatabasePermissionException("No permissions to delete session.");
 
             // This only marks the entity for deletion in the context. Nothing in this method calls
@@ -366,7 +366,7 @@ namespace ZALNERO.Database.AtlasDatabase
             AtlasDatabase.Adapter.Entities.DeleteObject(this.session);
 
             // Log the event
-            AtlasDatabase.Log.Info(Crud.Delete, PermissionObject.Sessions, this.Id, Resources.Info_SessionDeleted);
+            AtlasDatabase.Log.Info(Crud.Delete, PermissionObject.Session, this.Id, Resources.Info_SessionDeleted);
         }
 
         /// <summary>
@@ -378,11 +378,11 @@ namespace ZALNERO.Database.AtlasDatabase
             if (this.IsSaved)
             {
                 // Check if allowed to do this:
-                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.Sessions))
+                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.Session))
                     throw new DatabasePermissionException("No permissions to update session.");
                 // Patient update rights are also needed, because Save always rewrites the parent
                 // patient's UpdateDate at the end.
-                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.Patients))
+                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.Patient))
                     throw new DatabasePermissionException("No permissions to update patient.");
 
                 AtlasDatabase.Adapter.Entities.UpdateObject(this.session);
@@ -395,7 +395,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 // On the logging path this branch calls no SaveChanges itself. The patient update
                 // below calls it only when the patient is found.
                 if (isLogging)
-                    AtlasDatabase.Log.Info(Crud.Update, PermissionObject.Sessions, this.Id, Resources.Info_SessionUpdated);
+                    AtlasDatabase.Log.Info(Crud.Update, PermissionObject.Session, this.Id, Resources.Info_SessionUpdated);
                 else
                     // just save the management change without a log event
                     AtlasDatabase.Adapter.Entities.SaveChanges();
@@ -405,9 +405,9 @@ namespace ZALNERO.Database.AtlasDatabase
             else
             {
                 // Check if allowed to do this:
-                if (!AtlasDatabase.Permissions.HasCreate(PermissionObject.Sessions))
+                if (!AtlasDatabase.Permissions.HasCreate(PermissionObject.Session))
                     throw new DatabasePermissionException("No permissions to save session.");
-                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.Patients))
+                if (!AtlasDatabase.Permissions.HasUpdate(PermissionObject.Patient))
                     throw new DatabasePermissionException("No permissions to update patient.");
 
                 // An ExaminerId of 0 means unset, and the current examiner is used in its place.
@@ -422,7 +422,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 AtlasDatabase.Adapter.Entities.AddToSession(this.session);
 
                 if (isLogging)
-                    AtlasDatabase.Log.Info(Crud.Create, PermissionObject.Sessions, this.Id, Resources.Info_SessionSaved);
+                    AtlasDatabase.Log.Info(Crud.Create, PermissionObject.Session, this.Id, Resources.Info_SessionSaved);
                 else
                     // just save the management change without a log event
                     AtlasDatabase.Adapter.Entities.SaveChanges();

@@ -11,6 +11,8 @@ namespace ZALNERO.Atlas.Adapter.DataService
     {
         public Entities(Uri serviceRoot) : base(serviceRoot)
         {
+            // A lookup by key that finds nothing gives no entity instead of an error.
+            IgnoreResourceNotFoundException = true;
         }
 
         public DataServiceQuery<Clinic> Clinic { get { return CreateQuery<Clinic>("Clinic"); } }

@@ -1,0 +1,7 @@
+namespace ZenveNo.Compress
+{
+    public enum CompressionMethod
+    {
+        ppmd
+    }
+}
