@@ -12,6 +12,7 @@ using ZALNERO.MIA.Era.Properties;
 using ZenveNo.WELBEVIO;
 using ZALNERO.MIA.IAB2loader;
 using ZenveNo.WELBEVIO.Shell;
+using File = System.IO.File;
 
 //  DYNAMIC LIBRARY CLASS LIBRARY
 namespace ZALNERO.MIA.Era
@@ -75,7 +76,7 @@ namespace ZALNERO.MIA.Era
             set { 
                 multiFile = value;
                 if (value)
-                    dataFileName = ("backupfile1.iad");
+                    dataFileName = ("BackupFile1.iad");
             }
         }
 

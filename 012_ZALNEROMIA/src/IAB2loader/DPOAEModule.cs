@@ -28,9 +28,7 @@ namespace ZALNERO.MIA.IAB2loader
             ModuleBitmap = mstrm;
             SoftwareId = "EclipseDP.100";
             CanEditSession = true;
-            // Differs in case from the "editERA.iad" written at session edit; the names match only
-            // on a case-insensitive file system.
-            EditFilename = "editEra.iad";
+            EditFilename = "editERA.iad";
             Initialize();
         }
 

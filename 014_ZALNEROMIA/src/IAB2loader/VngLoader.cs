@@ -113,9 +113,9 @@ namespace ZALNERO.MIA.IAB2loader
 					foreach (DataRow testRow in testRows)
 						{
 						// Name is session number then test index, each padded to three digits;
-						// session 2, test 0 gives BackupFile002000.iad. Index 000 is the session
+						// session 2, test 0 gives backupfile002000.iad. Index 000 is the session
 						// file that GetSession parses.
-						string filename = @"BackupFile" + filenumber.ToString(System.Globalization.CultureInfo.InvariantCulture).PadLeft(3, paddingChar) + testcounter.ToString(System.Globalization.CultureInfo.InvariantCulture).PadLeft(3, paddingChar) + @".iad";
+						string filename = @"backupfile" + filenumber.ToString(System.Globalization.CultureInfo.InvariantCulture).PadLeft(3, paddingChar) + testcounter.ToString(System.Globalization.CultureInfo.InvariantCulture).PadLeft(3, paddingChar) + @".iad";
 
 						FileStream fs = new FileStream(ModulePath.FullName + filename, FileMode.Create, FileAccess.Write, FileShare.None);
 						BinaryWriter bw = new BinaryWriter(fs);
@@ -150,7 +150,7 @@ namespace ZALNERO.MIA.IAB2loader
 
 
 		/// <summary>
-		/// Delete the files starting with "BackupFile"
+		/// Delete the files starting with "backupfile"
 		/// </summary>
 		private void DeleteDataFiles()
 			{
