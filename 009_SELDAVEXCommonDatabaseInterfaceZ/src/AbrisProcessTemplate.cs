@@ -83,7 +83,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 // when the user answers Yes.
                 Func<Exception, bool> abortHandler = (Exception e) =>
                 {
-                    var result = MessageBox.Show(string.Format(Properties.Resources.FailedToRead, editFileName, e.Message, Environment.StackTrace), Properties.Resources.Error, MessageBoxButton.YesNo);
+                    var result = MessageBox.Show(string.Format(Properties.Resources.FailedToRead, editFileName, e.Message, e.StackTrace), Properties.Resources.Error, MessageBoxButton.YesNo);
                     return MessageBoxResult.Yes == result;
                 };
                 Extensions.QueryExtension.TryRepeat(action, abortHandler);

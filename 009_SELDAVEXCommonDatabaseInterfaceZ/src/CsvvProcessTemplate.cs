@@ -41,7 +41,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         {
             var reader = new CsvvSessionReader(database, dataDirectory, examinerId, patient, moduleGuid, applicationGuid);
             reader.Read();
-            // .mat files in the data directory are removed after the import.
+            // .csv and .svv files left in the data directory are removed after the import.
             DeleteDataFiles();
         }
 
@@ -56,7 +56,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 
         private void DeleteDataFiles()
         {
-            string[] fileList = Directory.GetFiles(dataDirectory, "*.mat");
+            string[] fileList = Directory.GetFiles(dataDirectory, "*.csv").Concat(Directory.GetFiles(dataDirectory, "*.svv")).ToArray();
             foreach (string file in fileList)
             {
                 Action action = () => File.Delete(file);

@@ -97,9 +97,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     {
                         Console.WriteLine(ex.Message);
                     }
-                    // After one existing session is updated the loop ends, so any later files
-                    // remain in the directory.
-                    break;
+                    continue;
                 }
                 DeleteFile(fi);
             }

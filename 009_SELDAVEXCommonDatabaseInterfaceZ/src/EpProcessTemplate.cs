@@ -123,7 +123,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 };
                 // Shows the file, the error and the stack trace. Answering Yes is handed to
                 // TryRepeat as true.
-                Func<Exception, bool> ask = e => MessageBoxResult.Yes == MessageBox.Show(String.Format(Resources.FailedToRead, sessionFile1, e.Message, Environment.StackTrace), Resources.Error, MessageBoxButton.YesNo);
+                Func<Exception, bool> ask = e => MessageBoxResult.Yes == MessageBox.Show(String.Format(Resources.FailedToRead, sessionFile1, e.Message, e.StackTrace), Resources.Error, MessageBoxButton.YesNo);
 
                 readEdit.TryRepeat(ask);
 

@@ -25,6 +25,11 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         /// Nothing is written per session for this instrument.
         /// </summary>
         protected override void WriteSession() { }
+        protected override void WriteClient()
+        {
+            // The record ends with the patient's Id, field 20, which ReadFileClient looks up.
+            new VngClientWriter(patient, Path.Combine(dataDirectory, "cpr.iad"), examiner?.Initials, instrumentName, 0, instrumentName).Write();
+        }
         protected override void SaveSessionToDatabase()
         {
             EscSessionReader reader = new EscSessionReader(database, dataDirectory, patient, moduleGuid,

@@ -49,8 +49,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 ISession session = patient.Sessions.Where(s => Encoding.UTF8.GetString(s.Protocol.Settings) == sessionName).FirstOrDefault();
                 byte[] fileContent = ReadData();
 
-                // An existing match updates its first test and ends the loop, so later .mat files
-                // are not read in this call.
+                // An existing match updates its first test.
                 if (session != null)
                 {
                     // Returning here leaves the file in place.
@@ -67,7 +66,6 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                         Console.WriteLine(e.Message);
                     }
                     DeleteFile(file); 
-                    break;
                 }
                 else
                 {

@@ -153,7 +153,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         protected virtual void WriteSession()
         {
             // The edit file is written only when the selected session belongs to this application.
-            // EarSide.iad carries the ear side of the first test only.
+            // earside.iad carries the ear side of the first test only.
             if (session != null && sessionId != 0 && session.ApplicationId == applicationGuid)
             {
                 var filePath = Path.Combine(dataDirectory, editFilename);
@@ -161,7 +161,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 writer.Write();
                 var test = session.Tests?.FirstOrDefault();
                 if (test == null) return;
-                filePath = Path.Combine(dataDirectory, "EarSide.iad");
+                filePath = Path.Combine(dataDirectory, "earside.iad");
                 var earSideWriter = new EarSideWriter(test.EarSideId, filePath);
                 earSideWriter.Write();
             }
@@ -252,9 +252,9 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         /// </summary>
         protected virtual void SaveSessionToDatabase()
         {
-            // Ear side defaults to 1 when the program left no EarSide.iad.
+            // Ear side defaults to 1 when the program left no earside.iad.
             var earSide = 1;
-            var earSideFilePath = Path.Combine(dataDirectory, "EarSide.iad");
+            var earSideFilePath = Path.Combine(dataDirectory, "earside.iad");
             if (File.Exists(earSideFilePath))
             {
                 var reader = new EarSideReader(earSideFilePath);

@@ -29,7 +29,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         public override void Write()
         {
             // Names join a 3-digit session number from 1 with a 3-digit test number from 0. For
-            // example, the second session's first test gives BackupFile002000.iad. PadLeft never
+            // example, the second session's first test gives backupfile002000.iad. PadLeft never
             // truncates, so 1000 gives four digits.
             var j = 1;
             foreach (var session in sessions)
@@ -40,9 +40,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 foreach (var test in session.Tests)
                 {
                     var subnumber = (k++).ToString(CultureInfo.InvariantCulture).PadLeft(3, paddingChar);
-                    // The directory is concatenated with no separator, so the path given must end
-                    // with one.
-                    filePath = dataDirectory + "BackupFile" + filenumber + subnumber + ".iad";
+                    filePath = System.IO.Path.Combine(dataDirectory, "backupfile" + filenumber + subnumber + ".iad");
                     WriteData(test.Data);
                 }
             }

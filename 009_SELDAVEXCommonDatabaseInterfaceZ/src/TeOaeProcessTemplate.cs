@@ -12,8 +12,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
     internal class TeOaeProcessTemplate : ProcessTemplate
     {
         /// <summary>
-        /// Fixed exchange file names for this program. Windows names are case-insensitive, so
-        /// earside.iad is the same file as EarSide.iad written by the base.
+        /// Fixed exchange file names for this program.
         /// </summary>
         private const string dataFileName = "yesaud.iad";
         private const string historyFileName = "hist.iad";
@@ -63,7 +62,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 };
                 // The dialog shows the path, the error and the stack trace. Yes reads the edit
                 // file again, No gives up.
-                bool repeatMessage(Exception e) => MessageBoxResult.Yes == MessageBox.Show(string.Format(Resources.FailedToRead, editFilePath, e.Message, Environment.StackTrace), Resources.Error, MessageBoxButton.YesNo);
+                bool repeatMessage(Exception e) => MessageBoxResult.Yes == MessageBox.Show(string.Format(Resources.FailedToRead, editFilePath, e.Message, e.StackTrace), Resources.Error, MessageBoxButton.YesNo);
                 fileDelete.TryRepeat(repeatMessage);
             }
             else if (File.Exists(filePath))

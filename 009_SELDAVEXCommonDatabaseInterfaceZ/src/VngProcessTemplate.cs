@@ -39,7 +39,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             var sessionHistoryWriter = new SessionHistoryWriter(sessions, dataDirectory);
             sessionHistoryWriter.Write();
 
-            var docListWriter = new DocumentListWriter(patient, instrumentName, Path.Combine(dataDirectory, docListFile));
+            var docListWriter = new DocumentListWriter(patient, moduleName, Path.Combine(dataDirectory, docListFile));
             docListWriter.Write();
 
             var sessionIdWriter = new SessionIdWriter(sessions, moduleGuid, Path.Combine(dataDirectory, sessionIdsfileName));
