@@ -9,6 +9,7 @@ using System.IO;
 using System.Resources;
 using System.Windows;
 using System.Windows.Threading;
+using File = System.IO.File;
 
 namespace ZALNERO.Atlas.Interface
 {
@@ -39,7 +40,7 @@ namespace ZALNERO.Atlas.Interface
 
                     using (var writer = new StreamWriter(logFileName))
                     {
-                        writer.WriteLine($"Arguments: \n{arguments}");
+                        writer.WriteLine($"Arguments: \n{Environment.CommandLine}");
                         writer.WriteLine("Message: \n" + args.Exception.Message);
                         writer.WriteLine("\nHelp link: \n" + args.Exception.HelpLink);
                         writer.WriteLine("\nSource: \n" + args.Exception.Source);
