@@ -254,28 +254,15 @@ namespace SqlServerStub
         {
             string d = (decl ?? "").ToLowerInvariant();
             object v = null;
-            bool big = false, longText = false;
             foreach (object[] row in rows)
-            {
-                object x = row[i];
-                if (x is DBNull) continue;
-                if (v == null) v = x;
-                if (x is long && ((long)x > int.MaxValue || (long)x < int.MinValue)) big = true;
-                if (x is string && ((string)x).Length > 4000) longText = true;
-            }
+                if (!(row[i] is DBNull) && (v == null || row[i] is string && ((string)row[i]).Length > 4000)) v = row[i];
+            bool longText = v is string && ((string)v).Length > 4000;
+            if (d.Length == 0) d = v is bool ? "bit" : v == null || v is long ? "int" : v is byte[] ? "image" : v is Guid ? "uniqueidentifier" : "nvarchar";
             if (d.Contains("bit")) return Wire.Bit;
-            if (d.Contains("int")) return big || d.Contains("bigint") ? Wire.BigInt : Wire.Int;
-            if (d.Contains("image") || d.Contains("binary") || d.Contains("blob")) return Wire.Image;
-            if (d.Contains("text") || d.Contains("xml") || longText) return Wire.NText;
-            if (d.Contains("char")) return Wire.NVarChar;
+            if (d.Contains("int")) return Wire.Int;
+            if (d.Contains("image")) return Wire.Image;
             if (d.Contains("uniqueidentifier")) return Wire.Guid;
-            if (d.Contains("real") || d.Contains("float") || d.Contains("double") || d.Contains("dec") || d.Contains("num") || d.Contains("money")) return Wire.Float;
-            if (v == null || v is long || v is int) return big ? Wire.BigInt : Wire.Int;
-            if (v is bool) return Wire.Bit;
-            if (v is double) return Wire.Float;
-            if (v is byte[]) return Wire.Image;
-            if (v is Guid) return Wire.Guid;
-            return Wire.NVarChar;
+            return d.Contains("text") || longText ? Wire.NText : Wire.NVarChar;
         }
 
         void Exec(List<Tok> t, IDictionary<string, object> prm, TdsSession.Out w)

@@ -21,7 +21,7 @@ namespace SqlServerStub
 
     static class TSql
     {
-        static readonly string[] StringFuncs = { "CONVERT", "LEFT", "RIGHT", "SUBSTRING", "ISNULL", "NEWID", "UPPER", "LOWER", "LTRIM", "RTRIM" };
+        static readonly string[] StringFuncs = { "CONVERT", "LEFT", "RIGHT", "ISNULL" };
 
         public static List<Tok> Lex(string s)
         {
@@ -213,8 +213,6 @@ namespace SqlServerStub
                 case "LEFT": return "substr(" + a[0] + ",1," + a[1] + ")";
                 case "RIGHT": return "substr(" + a[0] + ",-(" + a[1] + "))";
                 case "ISNULL": return "ifnull(" + a[0] + "," + a[1] + ")";
-                case "LEN": return "length(" + a[0] + ")";
-                case "SUBSTRING": return "substr(" + string.Join(",", a) + ")";
                 case "NEWID": return "(lower(hex(randomblob(4))||'-'||hex(randomblob(2))||'-'||hex(randomblob(2))||'-'||hex(randomblob(2))||'-'||hex(randomblob(6))))";
                 case "CONVERT":
                     string type = t[first].Up;

@@ -1,4 +1,4 @@
-// SqlServerStub (stand-in for SQL Server, not part of the product): the TDS 7.0/7.1 side of a
+// SqlServerStub (stand-in for SQL Server, not part of the product): the TDS side of a
 // connection - packets, PRELOGIN, LOGIN7, SQL batch, RPC sp_executesql, Attention - and the tokens
 // written back (LOGINACK, ENVCHANGE, COLMETADATA, ROW, DONE, ERROR). Protocol layout: [MS-TDS];
 // the reply is TDS 7.2 (SQL Server 2005), the oldest version Mono's SqlClient accepts.
@@ -10,7 +10,7 @@ using System.Text;
 
 namespace SqlServerStub
 {
-    enum Wire { Int, BigInt, Bit, Float, NVarChar, NText, Image, Guid }
+    enum Wire { Int, Bit, NVarChar, NText, Image, Guid }
 
     sealed class Column
     {
@@ -183,27 +183,26 @@ namespace SqlServerStub
 
         static string Str(byte[] m, ref int p, int chars) { p += chars * 2; return Encoding.Unicode.GetString(m, p - chars * 2, chars * 2); }
 
-        // One RPC parameter: TYPE_INFO then its value (the types SqlClient sends for SqlParameters).
+        // One RPC parameter: TYPE_INFO then its value, for the types SqlClient sends for the code's
+        // SqlParameters (image, nvarchar) and int, bit, ntext, varbinary.
         object Value(byte[] m, ref int p)
         {
             byte t = m[p++];
             int len;
             switch (t)
             {
-                case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24:
+                case 0x26: case 0x68:
                     p++;
                     len = m[p++];
                     if (len == 0) return DBNull.Value;
                     break;
-                case 0xA5: case 0xAD: case 0xA7: case 0xAF: case 0xE7: case 0xEF:
-                    bool plp = U16(m, ref p) == 0xFFFF;
-                    p += (t & 0x0F) == 0x07 || (t & 0x0F) == 0x0F ? 5 : 0;
-                    if (plp) return Plp(m, ref p, t);
+                case 0xA5: case 0xE7:
+                    p += t == 0xE7 ? 7 : 2;
                     len = U16(m, ref p);
                     if (len == 0xFFFF) return DBNull.Value;
                     break;
-                case 0x22: case 0x23: case 0x63:
-                    p += 4 + (t != 0x22 ? 5 : 0);
+                case 0x22: case 0x63:
+                    p += t == 0x63 ? 9 : 4;
                     len = BitConverter.ToInt32(m, p);
                     p += 4;
                     if (len == -1) return DBNull.Value;
@@ -214,36 +213,13 @@ namespace SqlServerStub
             p += len;
             switch (t)
             {
-                case 0xA5: case 0xAD: case 0x22:
-                    byte[] b = new byte[len];
-                    Buffer.BlockCopy(m, at, b, 0, len);
-                    return b;
-                case 0xE7: case 0xEF: case 0x63: return Encoding.Unicode.GetString(m, at, len);
-                case 0xA7: case 0xAF: case 0x23: return Encoding.GetEncoding(1252).GetString(m, at, len);
                 case 0x68: return m[at] != 0;
-                case 0x6D: return len == 4 ? BitConverter.ToSingle(m, at) : BitConverter.ToDouble(m, at);
-                case 0x24: byte[] g = new byte[16]; Buffer.BlockCopy(m, at, g, 0, 16); return new Guid(g).ToString();
-                case 0x6F:
-                    if (len == 4) return new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(m, at)).AddMinutes(BitConverter.ToUInt16(m, at + 2));
-                    return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(m, at)).AddMilliseconds(BitConverter.ToUInt32(m, at + 4) * 10 / 3.0);
+                case 0x26: return len == 4 ? BitConverter.ToInt32(m, at) : len == 2 ? BitConverter.ToInt16(m, at) : len == 1 ? m[at] : BitConverter.ToInt64(m, at);
+                case 0xE7: case 0x63: return Encoding.Unicode.GetString(m, at, len);
             }
-            long v = 0;
-            for (int i = len - 1; i >= 0; i--) v = v << 8 | m[at + i];
-            return len == 2 ? (short)v : len == 4 ? (int)v : v;
-        }
-
-        // Partially length-prefixed value of a (max) parameter: ULONGLONG total, then chunks up to a 0 chunk.
-        static object Plp(byte[] m, ref int p, byte t)
-        {
-            long total = BitConverter.ToInt64(m, p);
-            p += 8;
-            if (total == -1) return DBNull.Value;
-            MemoryStream ms = new MemoryStream();
-            for (int n; (n = BitConverter.ToInt32(m, p)) != 0; p += n) { p += 4; ms.Write(m, p, n); }
-            p += 4;
-            if (t == 0xE7 || t == 0xEF) return Encoding.Unicode.GetString(ms.ToArray());
-            if (t == 0xA7 || t == 0xAF) return Encoding.GetEncoding(1252).GetString(ms.ToArray());
-            return ms.ToArray();
+            byte[] b = new byte[len];
+            Buffer.BlockCopy(m, at, b, 0, len);
+            return b;
         }
 
         // Token stream of one reply. The last DONE gets its MORE bit cleared in Finish().
@@ -322,7 +298,20 @@ namespace SqlServerStub
                 Done(0, 0, false);
             }
 
+            // A value that cannot be sent leaves nothing of the result behind, so the error follows cleanly.
             public void Rows(List<Column> cols, List<object[]> rows, bool hasCount)
+            {
+                long start = ms.Position, done = lastDone;
+                try { Result(cols, rows, hasCount); }
+                catch
+                {
+                    ms.SetLength(start);
+                    lastDone = done;
+                    throw;
+                }
+            }
+
+            void Result(List<Column> cols, List<object[]> rows, bool hasCount)
             {
                 bw.Write((byte)0x81);
                 bw.Write((ushort)cols.Count);
@@ -333,9 +322,7 @@ namespace SqlServerStub
                     switch (c.Type)
                     {
                         case Wire.Int: bw.Write(new byte[] { 0x26, 4 }); break;
-                        case Wire.BigInt: bw.Write(new byte[] { 0x26, 8 }); break;
                         case Wire.Bit: bw.Write(new byte[] { 0x68, 1 }); break;
-                        case Wire.Float: bw.Write(new byte[] { 0x6D, 8 }); break;
                         case Wire.Guid: bw.Write(new byte[] { 0x24, 16 }); break;
                         case Wire.NVarChar: bw.Write((byte)0xE7); bw.Write((ushort)8000); Collation(); break;
                         case Wire.NText: bw.Write((byte)0x63); bw.Write(0x7FFFFFFF); Collation(); bw.Write((byte)1); USVar("t"); break;
@@ -376,9 +363,7 @@ namespace SqlServerStub
                 switch (t)
                 {
                     case Wire.Int: bw.Write((byte)4); bw.Write(Convert.ToInt32(v)); break;
-                    case Wire.BigInt: bw.Write((byte)8); bw.Write(Convert.ToInt64(v)); break;
                     case Wire.Bit: bw.Write((byte)1); bw.Write(Convert.ToBoolean(v)); break;
-                    case Wire.Float: bw.Write((byte)8); bw.Write(Convert.ToDouble(v)); break;
                     case Wire.Guid: bw.Write((byte)16); bw.Write(((Guid)v).ToByteArray()); break;
                 }
             }
