@@ -1,12 +1,13 @@
 // SqlServerStub: a stand-in for SQL Server for runs and tests here, NOT part of the product.
 // The product talks to a SQL Server named instance (<machine>\ZALNERO, catalog MIA) through
 // System.Data.SqlClient; SQL Server cannot be had on these machines. This program listens on
-// 127.0.0.1 (with the browser also on the machine's addresses), speaks the part of TDS 7.2 that Mono's managed SqlClient uses (prelogin without
-// encryption, login, SQL batch, RPC sp_executesql, results, errors) and answers the SQL Server
-// Browser request (UDP 1434) for the instance. The work is done by SQLite (Mono.Data.Sqlite):
-// one SQLite file per catalog in the data folder, created from the schema script when missing.
-// T-SQL constructs the code sends are rewritten to SQLite (TSql.cs); BACKUP/RESTORE DATABASE,
-// backup devices and SINGLE_USER/MULTI_USER work on the SQLite files (Engine.cs).
+// 127.0.0.1 (with the browser also on the machine's own addresses), speaks the part of TDS 7.2
+// that Mono's managed SqlClient uses (prelogin without encryption, login, SQL batch, RPC
+// sp_executesql, results, errors) and answers the SQL Server Browser request (UDP 1434) for the
+// instance. The work is done by SQLite (Mono.Data.Sqlite): one SQLite file per catalog in the data
+// folder, created from the schema script when missing. The T-SQL constructs the code sends are
+// rewritten to SQLite (TSql.cs); BACKUP/RESTORE DATABASE, backup devices and SINGLE_USER/MULTI_USER
+// work on the SQLite files (Engine.cs). Logins are not checked.
 //
 // Usage: mono SqlServerStub.exe [--port N] [--data DIR] [--schema FILE] [--instance NAME] [--no-browser] [--trace]
 //   or the environment SQLSTUB_PORT, SQLSTUB_DATA, SQLSTUB_SCHEMA, SQLSTUB_INSTANCE.
