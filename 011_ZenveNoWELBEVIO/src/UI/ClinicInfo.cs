@@ -29,7 +29,8 @@ namespace ZenveNo.WELBEVIO.UI
 			this.tableLayoutPanel1.ColumnCount = 2;
 			this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
 			this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-			this.tableLayoutPanel1.Dock = DockStyle.Fill;
+			this.tableLayoutPanel1.AutoSize = true;
+			this.tableLayoutPanel1.Dock = DockStyle.Top;
 
 			this.textBoxName = (TextBox)this.AddRow("Name", new TextBox());
 			this.textBoxAddress = (TextBox)this.AddRow("Address", new TextBox());
