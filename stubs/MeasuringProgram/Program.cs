@@ -3,7 +3,7 @@
 // it in its module folder; it tells the module by the folder's name and the software id in set.iad,
 // reads the files the module wrote and writes the result files that module reads back, then exits.
 // Every result holds a record "<folder>|<set.iad line>|<first> <last> (from cpr.iad)|run <n>", n-1
-// being the runs found in the history the module handed over.
+// being the records in hist.iad (VNG: the sessions exported to it) the module handed over.
 //   ERA, TEOAE, IAP, DPOAE: given an edit file (edit*.iad) it appends "edited <record>" to it (the
 //     edit case); else it writes the record to YESAUD.iad and the session name to measurename.iad.
 //     EPX5 (software id EclipseEP.*) writes it as chunks BackupFile1.iad and BackupFile2.iad, the
@@ -36,15 +36,15 @@ namespace MeasuringProgram
                 return;
             }
 
+            string hist = File.Exists("hist.iad") ? File.ReadAllText("hist.iad") : "";
+            record += (Regex.Matches(hist, @"\|run ").Count + 1) + "\r\n";
             string[] edit = Directory.GetFiles(".", "edit*.iad");
             if (edit.Length > 0)
             {
-                File.AppendAllText(edit[0], "edited " + record + "\r\n");
+                File.AppendAllText(edit[0], "edited " + record);
                 return;
             }
 
-            string hist = File.Exists("hist.iad") ? File.ReadAllText("hist.iad") : "";
-            record += (Regex.Matches(hist, @"\|run ").Count + 1) + "\r\n";
             if (set.StartsWith("\"EclipseEP."))
             {
                 File.WriteAllText("BackupFile1.iad", record.Substring(0, record.Length / 2));
@@ -52,7 +52,7 @@ namespace MeasuringProgram
             }
             else
                 File.WriteAllText("YESAUD.iad", record);
-            File.WriteAllText("measurename.iad", set.Split(',')[0].Trim('"') + "\r\n");
+            File.WriteAllText("measurename.iad", set.Split('.')[0].Trim('"') + "\r\n");
         }
 
         private static void Vng(string record)
@@ -64,7 +64,9 @@ namespace MeasuringProgram
 
             if (sessions == 0)
             {
-                DateTime now = DateTime.Now;
+                // The module takes a session with the same date as the same session, so the dates
+                // keep clear of the sessions the other modules store at the moment they save.
+                DateTime now = DateTime.Now.AddHours(-1);
                 for (int s = 1; s <= 2; s++)
                 {
                     string date = now.AddSeconds(s - 2).ToString(System.Globalization.CultureInfo.InvariantCulture);

@@ -605,6 +605,8 @@ namespace ZALNERO.MIA.IAB2loader
 
 		private void SaveNewTests(FileInfo[] files, ISession s)
 			{
+			// Name order puts the header (000) first; GetFiles does not sort on every file system.
+			Array.Sort(files, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 			foreach (FileInfo fi in files)
 				{
 				byte[] byteArr = ReadBytesFromFile(fi);
