@@ -45,18 +45,18 @@ namespace ZALNERO.MIA.GDT
 		{
 			if ( ! checkBoxAllwaysImport.Checked )
 			{
-				Stack st=new Stack();
+				ArrayList st=new ArrayList();
 				foreach( System.Windows.Forms.ListViewItem item in listViewClients.Items )
 				{
 					if ( ! item.Checked )
-						st.Push( item.Index );
+						st.Add( item.Tag );
 				}
 
-				// Indices were pushed in ascending order, so popping removes the highest first and
-				// each RemoveAt leaves the lower indices unchanged; unticked 1 and 3 remove 3,
-				// then 1. The count is taken once because popping shrinks it.
-				for ( int i=st.Count,j=0; j<i; j++ )
-					gcc.RemoveAt( (int)st.Pop() );
+				// Tag holds the patient's index in the collection (the list is sorted and may skip
+				// patients); removing the highest first leaves the lower indices unchanged.
+				st.Sort();
+				for ( int j=st.Count-1; j>=0; j-- )
+					gcc.RemoveAt( (int)st[j] );
 			}
 			else
 			{
@@ -87,7 +87,7 @@ namespace ZALNERO.MIA.GDT
 		/// <param name="e">EventArgs</param>
 		private void LoadedClients_Load( object sender, System.EventArgs e )
 		{
-			int i=1;
+			int i=1,index=0;
 			foreach( Data.GdtClient gdtClient in gcc )
 			{
 				// The one shared client object is reused as the search criteria for each patient
@@ -96,6 +96,7 @@ namespace ZALNERO.MIA.GDT
 				miaClient.LastName=gdtClient.SurName;
 				miaClient.PersonNumber=gdtClient.PatientNumber;
 				System.Windows.Forms.ListViewItem item=new System.Windows.Forms.ListViewItem();
+				item.Tag=index++;
 				item.SubItems.Add( i.ToString( CultureInfo.InvariantCulture ) );
 				item.SubItems.Add( gdtClient.PatientNumber );
 				item.SubItems.Add( gdtClient.FirstName );
