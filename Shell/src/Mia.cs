@@ -115,6 +115,51 @@ namespace ZenveNo.WELBEVIO.Shell
             this.CurrentSessionId = 0;
         }
 
+        private MenuStrip miaMenu;
+
+        /// <summary>
+        /// The MIA's own commands, merged into the shell's menu: the chosen client exported to a file,
+        /// and such a file imported as a new client of the current examiner.
+        /// </summary>
+        public override MenuStrip MiaMenu
+        {
+            get
+            {
+                if (this.miaMenu == null)
+                {
+                    ToolStripMenuItem clientMenu = new ToolStripMenuItem("Client");
+                    clientMenu.DropDownItems.Add("Export client...", null, delegate
+                    {
+                        ZenveNo.WELBEVIO.UI.ClientExport export = new ZenveNo.WELBEVIO.UI.ClientExport();
+                        if (this.CurrentClientId != 0 && export.ShowDialog() == DialogResult.OK)
+                        {
+                            Client client = new Client { Connection = this.sqlConnection, Id = this.CurrentClientId };
+                            client.Load();
+                            new ZenveNo.WELBEVIO.Logic.XmlBuilder(client, this.sqlConnection).GetXml(export.ExportSessions).Save(export.Filename);
+                        }
+                    });
+                    clientMenu.DropDownItems.Add("Import client...", null, delegate
+                    {
+                        OpenFileDialog open = new OpenFileDialog { Filter = "XML file(*.xml)|*.xml" };
+                        if (open.ShowDialog() == DialogResult.OK)
+                        {
+                            System.Xml.XmlDocument data = new System.Xml.XmlDocument();
+                            data.Load(open.FileName);
+                            Examiner examiner = new Examiner { Connection = this.sqlConnection, Id = this.CurrentExaminerId };
+                            examiner.Load();
+                            if (new ZenveNo.WELBEVIO.Logic.XmlBuilder(null, examiner, this.sqlConnection).LoadClientFromXml(data) != 0)
+                            {
+                                this.LoadClients();
+                            }
+                        }
+                    });
+                    this.miaMenu = new MenuStrip();
+                    this.miaMenu.Items.Add(clientMenu);
+                }
+                return this.miaMenu;
+            }
+        }
+
         public override string DSNstring
         {
             get { return this.sqlConnection.ConnectionString; }

@@ -45,13 +45,21 @@ namespace ZenveNo.WELBEVIO.Shell
                 if (module.ModuleEnabled)
                 {
                     IModule theModule = module;
-                    moduleMenu.DropDownItems.Add(module.ModuleName, null, delegate
+                    moduleMenu.DropDownItems.Add(ShellForm.MenuText(module), null, delegate
                     {
                         this.mia.ChooseInstrument(theModule.ModuleName);
                         theModule.Activate();
                     });
                 }
             }
+            // The measuring modules work on the current client: they are offered once one is chosen.
+            moduleMenu.DropDownOpening += delegate
+            {
+                for (int i = 1; i < moduleMenu.DropDownItems.Count; i++)
+                {
+                    moduleMenu.DropDownItems[i].Enabled = this.mia.CurrentClientId != 0;
+                }
+            };
             this.menuStrip.Items.Add(moduleMenu);
             this.menuStrip.Items.Add("Setup", null, new EventHandler(this.Setup_Click));
 
@@ -81,6 +89,15 @@ namespace ZenveNo.WELBEVIO.Shell
         public IEnumerable<IModule> Modules
         {
             get { return this.modules; }
+        }
+
+        /// <summary>
+        /// The product a module's ModuleType names (several modules share a ModuleName), else its name.
+        /// </summary>
+        private static string MenuText(IModule module)
+        {
+            object[] attributes = module.GetType().GetCustomAttributes(typeof(ModuleTypeAttribute), false);
+            return attributes.Length == 1 ? ((ModuleTypeAttribute)attributes[0]).Product : module.ModuleName;
         }
 
         private void Setup_Click(object sender, EventArgs e)
