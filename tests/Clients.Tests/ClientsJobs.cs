@@ -1,0 +1,167 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+using ZALNERO.MIA.GDT;
+using ZALNERO.MIA.GDT.Data;
+using ZenveNo.WELBEVIO;
+using ZenveNo.WELBEVIO.Logic;
+using ZenveNo.WELBEVIO.UI;
+
+// Client export/import, the Journal's macros and the GDT import dialog, as the program joins them.
+public class ClientsJobs
+{
+    static ClientsJobs()
+    {
+        // Mono reads the registry folder once per process: point it at a folder of this run.
+        if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "registry-" + Guid.NewGuid().ToString("N")));
+        }
+    }
+
+    // Runs act while a timer hands each modal dialog that opens to answer (MessageBoxes block under Xvfb).
+    static T WithDialogs<T>(Action<Form> answer, Func<T> act)
+    {
+        using (Timer timer = new Timer { Interval = 300 })
+        {
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    answer(dialog);
+                    timer.Start();
+                }
+            };
+            timer.Start();
+            return act();
+        }
+    }
+
+    [Fact]
+    public void ExportedClientImportedAgainHasTheSameFieldsSessionsAndTestBytes()
+    {
+        using (SqlServerStub db = new SqlServerStub())
+        using (SqlConnection cn = db.Open())
+        {
+            Client client = new Client { Connection = cn, FirstName = "Åsa", LastName = "Berg & Co", PersonNumber = "19610314-1234", BirthDate = "03/14/1961 00:00:00", Male = false, DefaultExaminerId = 59, XmlInfo = "<root><ERA>x</ERA></root>", City = "Lund", CountryId = 1053, Email = "asa@example.org" };
+            client.SaveNew();
+            new ZenveNo.WELBEVIO.File { Connection = cn, PersonId = client.Id, Picture = new byte[] { 137, 80, 78, 71 }, IsPicture = true, FileTypeId = 1 }.SaveNew();
+            SessionGroup group = new SessionGroup { Connection = cn, CreateDate = "05/01/2024 10:00:00", UpdateDate = "05/01/2024 11:00:00" };
+            group.SaveNew();
+            client.AddSessionGroup(group.Id, 59);
+            Session session = new Session { Connection = cn, SessionGroupId = group.Id, ExaminerId = 59, HardwareId = 1, HardwareGroupId = 1, SessionName = "ABR", SessionDescription = "{\\rtf1 notes}", SessionSettings = "<settings/>" };
+            session.SaveNew();
+            byte[] data = new byte[5000];
+            new Random(3).NextBytes(data);
+            new Test { Connection = cn, SessionId = session.Id, TestData = data, TestName = "Left", TestSettings = "<s/>" }.SaveNew();
+
+            // Export as the MIA's "Export client...": the loaded client, with sessions, saved as text.
+            Client chosen = new Client { Connection = cn, Id = client.Id };
+            chosen.Load();
+            XmlDocument file = new XmlDocument();
+            file.LoadXml(new XmlBuilder(chosen, cn).GetXml(true).OuterXml);
+
+            // Import as "Import client...": the client exists already, and the user goes on.
+            Examiner examiner = new Examiner { Connection = cn, Id = 59 };
+            examiner.Load();
+            int prompts = 0;
+            int id = WithDialogs(d => { prompts++; d.DialogResult = DialogResult.Yes; }, () => new XmlBuilder(null, examiner, cn).LoadClientFromXml(file));
+
+            Assert.Equal(1, prompts);
+            Assert.NotEqual(client.Id, id);
+            Client imported = new Client { Connection = cn, Id = id };
+            imported.Load();
+            Func<Client, object[]> fields = c => new object[] { c.FirstName, c.LastName, c.PersonNumber, c.BirthDate, c.Male, c.XmlInfo, c.City, c.CountryId, c.Email };
+            Assert.Equal(fields(chosen), fields(imported));
+            ZenveNo.WELBEVIO.File picture = new ZenveNo.WELBEVIO.File { Connection = cn };
+            picture.GetFile(id);
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, picture.Picture);
+            DataRow row = imported.GetSessionList().Tables[0].Rows.Cast<DataRow>().Single();
+            Session again = new Session { Connection = cn, Id = (int)row["fld_id"] };
+            again.Load();
+            Assert.Equal(new object[] { "ABR", "{\\rtf1 notes}", "<settings/>", 1, 1 }, new object[] { again.SessionName, again.SessionDescription, again.SessionSettings, again.HardwareId, again.HardwareGroupId });
+            Test test = new Test { Connection = cn, Id = (int)again.GetTestList().Tables[0].Rows.Cast<DataRow>().Single()["fld_id"] };
+            test.Load();
+            Assert.Equal(new object[] { "Left", "<s/>", data }, new object[] { test.TestName, test.TestSettings, test.TestData });
+        }
+    }
+
+    [Fact]
+    public void MacroSavedInMacroEditorIsInsertedByTheJournal()
+    {
+        // The macros file lives beside the program (here the test runner); leave it as it was.
+        string macros = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "macros.xml");
+        string before = System.IO.File.Exists(macros) ? System.IO.File.ReadAllText(macros) : null;
+        try
+        {
+            Journal journal = new Journal();
+            using (Form form = new Form { Controls = { journal }, ClientSize = journal.Size })
+            {
+                form.Show();
+                journal.RichText.Text = "Hearing: ";
+                journal.RichText.SelectionStart = journal.RichText.TextLength;
+
+                // The Journal's context menu opens the MacroEditor; the user writes a macro and adds it.
+                ContextMenuStrip menu = journal.RichText.ContextMenuStrip;
+                WithDialogs<object>(editor =>
+                {
+                    editor.Controls.Find("textBoxMacroName", true)[0].Text = "Normal";
+                    editor.Controls.Find("richTextBoxMacroText", true)[0].Text = "normal on both ears";
+                    ((Button)editor.Controls.Find("buttonAdd", true)[0]).PerformClick();
+                    editor.Close();
+                }, () => { menu.Items[1].PerformClick(); return null; });
+
+                ToolStripComboBox choice = (ToolStripComboBox)((ToolStripMenuItem)menu.Items[0]).DropDownItems[0];
+                choice.SelectedIndex = choice.Items.IndexOf("Normal");
+
+                Assert.Equal("Hearing: normal on both ears", journal.RichText.Text);
+            }
+        }
+        finally
+        {
+            if (before == null) System.IO.File.Delete(macros); else System.IO.File.WriteAllText(macros, before);
+        }
+    }
+
+    [Fact]
+    public void LoadedClientsRemovesExactlyTheUntickedPatients()
+    {
+        using (SqlServerStub db = new SqlServerStub())
+        using (SqlConnection cn = db.Open())
+        {
+            new Client { Connection = cn, FirstName = "P03", LastName = "Known", PersonNumber = "1003", DefaultExaminerId = 59 }.SaveNew();
+            // Seventeen patients: enough for the sorted list to come out of the collection's order.
+            GdtClientCollection patients = new GdtClientCollection();
+            string[] names = Enumerable.Range(0, 17).Select(i => "P" + i.ToString("00")).ToArray();
+            foreach (string name in names)
+            {
+                ((IList)patients).Add(new GdtClient { FirstName = name, SurName = name == "P03" ? "Known" : "New", PatientNumber = name == "P03" ? "1003" : "2" + name, BirthDate = "14031961" });
+            }
+            IMia mia = new ZenveNo.WELBEVIO.Shell.Mia(cn);
+
+            // The known patient (found once) starts unticked; the user also unticks P10 and presses OK.
+            string[] unticked = null;
+            using (LoadedClients dialog = new LoadedClients(ref patients, ref mia))
+            {
+                WithDialogs(d =>
+                {
+                    ListView list = (ListView)d.Controls.Find("listViewClients", true)[0];
+                    unticked = list.Items.Cast<ListViewItem>().Where(i => !i.Checked).Select(i => i.SubItems[3].Text + " " + i.SubItems[6].Text).ToArray();
+                    list.Items.Cast<ListViewItem>().Single(i => i.SubItems[3].Text == "P10").Checked = false;
+                    ((Button)d.Controls.Find("buttonOk", true)[0]).PerformClick();
+                }, () => dialog.ShowDialog());
+            }
+
+            Assert.Equal(new[] { "P03 1" }, unticked);
+            Assert.Equal(names.Except(new[] { "P03", "P10" }), patients.Cast<GdtClient>().Select(p => p.FirstName));
+        }
+    }
+}
