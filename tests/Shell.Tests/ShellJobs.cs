@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using ZenveNo.WELBEVIO;
+using ZenveNo.WELBEVIO.Shell;
+using ZenveNo.WELBEVIO.UI;
+
+// The WinForms program as a user runs it: Program.Main against the SQL Server stand-in, the shell,
+// the MIA's client list and the setup dialog's tabs. Steps act on the forms from a timer on the UI
+// thread, so modal dialogs (MessageBoxes, file dialogs) are answered as they open.
+public class ShellJobs
+{
+    static ShellJobs()
+    {
+        // Mono reads the registry folder once per process: point it at a folder of this run.
+        if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "registry-" + Guid.NewGuid().ToString("N")));
+        }
+    }
+
+    // A step looks at the newest visible form and gives the action to run on it, or null to wait.
+    delegate Action Step(Form top);
+
+    static Step On<T>(Action<T> act) where T : Form
+    {
+        return top => top is T ? () => act((T)top) : (Action)null;
+    }
+
+    // Answers the MessageBox that opens, noting its caption.
+    static Step Answer(DialogResult result, List<string> captions)
+    {
+        return top => top.GetType().Name == "MessageBoxForm" ? () => { captions.Add(top.Text); top.DialogResult = result; } : (Action)null;
+    }
+
+    // Types the path into a file dialog and accepts it.
+    static Step Pick(string path)
+    {
+        return top => top is SetupForm || top.GetType().Name == "MessageBoxForm" ? (Action)null : () =>
+        {
+            top.ActiveControl.Text = path;
+            All(top).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+        };
+    }
+
+    // Runs the program with the steps; each action runs from the message loop once the previous one began.
+    static void Run(params Step[] steps)
+    {
+        int next = 0;
+        bool pending = false;
+        Exception failure = null;
+        DateTime deadline = DateTime.Now.AddSeconds(60);
+        using (Timer timer = new Timer { Interval = 100 })
+        {
+            timer.Tick += delegate
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !f.IsMdiChild);
+                if (top == null || pending)
+                {
+                    return;
+                }
+                Action act = next < steps.Length && failure == null ? steps[next](top) : null;
+                if (act != null)
+                {
+                    next++;
+                    pending = true;
+                    top.BeginInvoke((MethodInvoker)delegate
+                    {
+                        pending = false;
+                        try { act(); }
+                        catch (Exception e) { failure = e; }
+                    });
+                }
+                else if (failure != null || DateTime.Now > deadline)
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                    {
+                        form.Close();
+                    }
+                }
+            };
+            timer.Start();
+            typeof(ShellForm).Assembly.EntryPoint.Invoke(null, null);
+        }
+        if (failure != null)
+        {
+            throw new Exception("step " + next + " failed", failure);
+        }
+        Assert.True(next == steps.Length, "stopped before step " + (next + 1));
+    }
+
+    static IEnumerable<Control> All(Control root)
+    {
+        foreach (Control child in root.Controls)
+        {
+            yield return child;
+            foreach (Control grandChild in All(child))
+            {
+                yield return grandChild;
+            }
+        }
+    }
+
+    static T Find<T>(Control root, string name) where T : Control
+    {
+        return (T)root.Controls.Find(name, true)[0];
+    }
+
+    static void Click(Control root, string name)
+    {
+        Find<Button>(root, name).PerformClick();
+    }
+
+    static void Tab(SetupForm setup, string name)
+    {
+        Find<TabControl>(setup, "tabControl1").SelectedTab = Find<TabPage>(setup, name);
+    }
+
+    static string[] Clients(ShellForm shell)
+    {
+        ListView list = All(shell.MdiChildren.OfType<Mia>().Single()).OfType<ListView>().Single();
+        return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+
+    static object Registry(string name)
+    {
+        return Application.CommonAppDataRegistry.GetValue(name);
+    }
+
+    [Fact]
+    public void StartWithoutDsnAsksForTheDatabaseThenListsTheClients()
+    {
+        using (SqlServerStub db = new SqlServerStub())
+        {
+            Application.CommonAppDataRegistry.DeleteValue("DSN", false);
+            using (SqlConnection cn = db.Open())
+            {
+                new Client { Connection = cn, FirstName = "Anna", LastName = "Berg", DefaultExaminerId = 59 }.SaveNew();
+            }
+            string[] before = null, after = null;
+
+            Run(On<SetupForm>(setup =>
+                {
+                    Assert.Equal(new[] { "tabPageDatabase" }, Find<TabControl>(setup, "tabControl1").TabPages.Cast<TabPage>().Select(p => p.Name));
+                    Find<ComboBox>(setup, "comboBoxServername").Text = new SqlConnectionStringBuilder(db.ConnectionString).DataSource;
+                    Find<TextBox>(setup, "textBoxLogin").Text = "sa";
+                    Click(setup, "buttonOk");
+                }),
+                On<ShellForm>(shell =>
+                {
+                    before = Clients(shell);
+                    using (SqlConnection cn = db.Open())
+                    {
+                        new Client { Connection = cn, FirstName = "Carl", LastName = "Dahl", DefaultExaminerId = 59 }.SaveNew();
+                    }
+                    All(shell.MdiChildren[0]).OfType<ToolStrip>().Single().Items[0].PerformClick();
+                    after = Clients(shell);
+                    shell.Close();
+                }));
+
+            Assert.Contains("Initial Catalog=MIA", (string)Registry("DSN"));
+            Assert.Equal(new[] { "Anna" }, before);
+            Assert.Equal(new[] { "Anna", "Carl" }, after);
+        }
+    }
+}
