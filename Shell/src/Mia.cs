@@ -155,6 +155,11 @@ namespace ZenveNo.WELBEVIO.Shell
                     });
                     this.miaMenu = new MenuStrip();
                     this.miaMenu.Items.Add(clientMenu);
+                    // The shell merges the main menu of its active MDI child anew each time one is activated;
+                    // the items show there only.
+                    this.miaMenu.Visible = false;
+                    this.MainMenuStrip = this.miaMenu;
+                    this.Controls.Add(this.miaMenu);
                 }
                 return this.miaMenu;
             }
