@@ -167,4 +167,77 @@ public class ShellJobs
             Assert.Equal(new[] { "Anna", "Carl" }, after);
         }
     }
+
+    static Step Setup()
+    {
+        return On<ShellForm>(shell => ((ToolStripMenuItem)shell.MainMenuStrip.Items[1]).PerformClick());
+    }
+
+    [Fact]
+    public void SetupKeepsTheSettingsListsTheModulesSavesTheClinicAndResets()
+    {
+        using (SqlServerStub db = SqlServerStub.Start(true))
+        {
+            Application.CommonAppDataRegistry.SetValue("DSN", db.ConnectionString);
+            using (SqlConnection cn = db.Open())
+            {
+                new Client { Connection = cn, FirstName = "Anna", DefaultExaminerId = 59 }.SaveNew();
+                new Client { Connection = cn, FirstName = "Carl", DefaultExaminerId = 59 }.SaveNew();
+            }
+            List<string> captions = new List<string>();
+            string[][] modules = null;
+            int listed = 0;
+
+            Run(Setup(), On<SetupForm>(setup =>
+                {
+                    Find<NumericUpDown>(setup, "numericUpDownMaxRecords").Value = 1;
+                    Find<CheckBox>(setup, "checkBoxLogging").Checked = true;
+                    Find<CheckBox>(setup, "checkBoxMaximizedFromStart").Checked = true;
+                    Find<CheckBox>(setup, "checkBoxPromptUser").Checked = true;
+                    Find<CheckBox>(setup, "checkBoxPasswordDontExpire").Checked = false;
+                    Find<NumericUpDown>(setup, "numericUpDownPasswordExpiration").Value = 45;
+                    Find<ListView>(setup, "listViewRequiredFields").Items[9].Checked = true;
+                    Tab(setup, "tabPageClinicInfo");
+                    All(Find<Control>(setup, "clinicInfo1")).OfType<TextBox>().First().Text = "North Clinic";
+                    Click(setup, "buttonOk");
+                }),
+                On<ShellForm>(shell => shell.Close()));
+            Assert.Equal("1", Registry("Maximized"));
+            Run(On<ShellForm>(shell =>
+                {
+                    listed = Clients(shell).Length;
+                    ((ToolStripMenuItem)shell.MainMenuStrip.Items[1]).PerformClick();
+                }),
+                On<SetupForm>(setup =>
+                {
+                    Assert.Equal(1, Find<NumericUpDown>(setup, "numericUpDownMaxRecords").Value);
+                    Assert.True(Find<CheckBox>(setup, "checkBoxLogging").Checked && Find<CheckBox>(setup, "checkBoxPromptUser").Checked);
+                    Assert.Equal(45, Find<NumericUpDown>(setup, "numericUpDownPasswordExpiration").Value);
+                    Assert.True(Find<ListView>(setup, "listViewRequiredFields").Items[9].Checked);
+                    Tab(setup, "tabPageModules");
+                    modules = Find<ListView>(setup, "listViewModules").Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(t => t.Text).ToArray()).ToArray();
+                    Click(setup, "buttonReset");
+                }),
+                Answer(DialogResult.OK, captions),
+                On<SetupForm>(setup =>
+                {
+                    Assert.Equal(100, Find<NumericUpDown>(setup, "numericUpDownMaxRecords").Value);
+                    Click(setup, "buttonCancel");
+                }),
+                On<ShellForm>(shell => shell.Close()));
+
+            Assert.Equal(1, listed);
+            Assert.Contains(new[] { "IAP", "1.1.0.0", "ZALNERO" }, modules);
+            Assert.Contains(new[] { "VNG", "1.3.0.0", "IA" }, modules);
+            Assert.Equal(new[] { "Reset" }, captions);
+            Assert.Equal("0", Registry("Maximized"));
+            Assert.Contains(Environment.MachineName + "\\ZALNERO", (string)Registry("DSN"));
+            using (SqlConnection cn = db.Open())
+            {
+                Clinic clinic = new Clinic { Connection = cn, Id = 1 };
+                clinic.Load();
+                Assert.Equal("North Clinic", clinic.Name);
+            }
+        }
+    }
 }
