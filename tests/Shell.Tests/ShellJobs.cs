@@ -240,4 +240,78 @@ public class ShellJobs
             }
         }
     }
+
+    static ExaminerEditor Examiners(SetupForm setup, string select)
+    {
+        ExaminerEditor editor = Find<ExaminerEditor>(setup, "examinerEditor1");
+        editor.Examiners.SelectedItem = editor.Examiners.Items.Cast<Examiner>().FirstOrDefault(e => e.FirstName == select);
+        return editor;
+    }
+
+    static void AddExaminer(ExaminerEditor editor, string first, string username)
+    {
+        Click(editor, "buttonNew");
+        editor.FirstName.Text = first;
+        editor.User.Checked = true;
+        editor.Username.Text = username;
+        editor.Password.Text = "pw";
+        Click(editor, "buttonSave");
+    }
+
+    [Fact]
+    public void ExaminersAreListedAddedRefusedChangedGivenGroupsAndDeleted()
+    {
+        using (SqlServerStub db = new SqlServerStub())
+        {
+            Application.CommonAppDataRegistry.SetValue("DSN", db.ConnectionString);
+            List<string> captions = new List<string>();
+            string[] listed = null, left = null;
+
+            Run(Setup(), On<SetupForm>(setup =>
+                {
+                    Tab(setup, "tabPageExaminer");
+                    ExaminerEditor editor = Examiners(setup, null);
+                    listed = editor.Examiners.Items.Cast<Examiner>().Select(e => e.FirstName).ToArray();
+                    AddExaminer(editor, "Eva", "eva");
+                    AddExaminer(editor, "Per", "eva");
+                }),
+                Answer(DialogResult.OK, captions),
+                On<SetupForm>(setup =>
+                {
+                    ExaminerEditor editor = Examiners(setup, "Eva");
+                    editor.LastName.Text = "Lund";
+                    Click(editor, "buttonSave");
+                    Click(Examiners(setup, "Administrator"), "buttonPermissions");
+                }),
+                Answer(DialogResult.OK, captions),
+                On<SetupForm>(setup => Click(Examiners(setup, "Eva"), "buttonPermissions")),
+                On<PermissionView>(view =>
+                {
+                    Find<CheckedListBox>(view, "checkedListBoxView").SetItemChecked(0, true);
+                    Click(view, "buttonOk");
+                }),
+                On<SetupForm>(setup => Click(Examiners(setup, "Per"), "buttonDelete")),
+                Answer(DialogResult.OK, captions),
+                On<SetupForm>(setup =>
+                {
+                    left = Examiners(setup, null).Examiners.Items.Cast<Examiner>().Select(e => e.FirstName).ToArray();
+                    Click(setup, "buttonCancel");
+                }),
+                On<ShellForm>(shell => shell.Close()));
+
+            Assert.Equal(new[] { "Administrator" }, listed);
+            Assert.Equal(new[] { "Error", "Permissions", "Delete" }, captions);
+            Assert.Equal(new[] { "Administrator", "Eva" }, left);
+            using (SqlConnection cn = db.Open())
+            {
+                User user = new User { Connection = cn, Username = "eva" };
+                user.Load();
+                Examiner eva = new Examiner { Connection = cn, Id = user.Id };
+                eva.Load();
+                Assert.Equal("Lund", eva.LastName);
+                Assert.NotEqual("pw", user.Password);
+                Assert.Equal(new[] { 1, 2 }, user.GetUserGroups().Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r["fld_group_id"])).OrderBy(g => g));
+            }
+        }
+    }
 }
