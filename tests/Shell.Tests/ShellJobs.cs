@@ -314,4 +314,51 @@ public class ShellJobs
             }
         }
     }
+
+    [Fact]
+    public void InstrumentsAreAddedToAModulesHardwareGroupAndRemoved()
+    {
+        using (SqlServerStub db = new SqlServerStub())
+        {
+            Application.CommonAppDataRegistry.SetValue("DSN", db.ConnectionString);
+            string[] added = null, left = null;
+            string shownModule = null;
+            int vng = -1, iap = -1;
+
+            Run(Setup(), On<SetupForm>(setup =>
+                {
+                    Tab(setup, "tabPageInstruments");
+                    Instruments instruments = Find<Instruments>(setup, "instruments1");
+                    instruments.SoftwareModules.SelectedItem = instruments.SoftwareModules.Items.Cast<ComboBoxExItem>().Single(i => i.Text.ToString() == "VNG");
+                    instruments.Hardware.SelectedIndex = instruments.Hardware.FindStringExact("VNG");
+                    instruments.InstrumentName.Text = "Vng 1";
+                    Click(instruments, "buttonAddInstrument");
+                    added = instruments.SessionInstruments.Items.Cast<ListBoxExItem>().Select(i => i.Text.ToString()).ToArray();
+
+                    Mia mia = Application.OpenForms.OfType<Mia>().Single();
+                    mia.ChooseInstrument("VNG");
+                    vng = mia.CurrentInstrumentId;
+                    mia.ChooseInstrument("IAP");
+                    iap = mia.CurrentInstrumentId;
+
+                    instruments.SoftwareModules.SelectedIndex = 0;
+                    instruments.SessionInstruments.SelectedIndex = 0;
+                    shownModule = ((ComboBoxExItem)instruments.SoftwareModules.SelectedItem).Text.ToString();
+                    Click(instruments, "buttonRemoveImstrument");
+                    left = instruments.SessionInstruments.Items.Cast<ListBoxExItem>().Select(i => i.Text.ToString()).ToArray();
+                    Click(setup, "buttonCancel");
+                }),
+                On<ShellForm>(shell => shell.Close()));
+
+            Assert.Equal(new[] { "Vng 1" }, added);
+            Assert.Equal("VNG", shownModule);
+            Assert.Empty(left);
+            Assert.Equal(0, iap);
+            Assert.NotEqual(0, vng);
+            using (SqlConnection cn = db.Open())
+            {
+                Assert.Equal(0, new Instrument { Connection = cn }.List().Tables[0].Rows.Count);
+            }
+        }
+    }
 }
