@@ -299,8 +299,8 @@ namespace ZALNERO.MIA.Era
 
         protected override void CleanUpFiles()
         {
-            // dataFileName is used as a search pattern here, so every match is deleted.
-            foreach (FileInfo fi in ModulePath.GetFiles(dataFileName))
+            // In multi-file mode the chunk pattern is used, so every chunk is deleted.
+            foreach (FileInfo fi in ModulePath.GetFiles(multiFile ? multiFileName : dataFileName))
             {
                 DeleteFile(fi.FullName);
             }
@@ -587,7 +587,7 @@ namespace ZALNERO.MIA.Era
         private void SaveSessionToDB(IClient c)
         {
             FileInfo fi = new FileInfo(ModulePath.FullName + dataFileName);
-            FileInfo fi2 = new FileInfo(ModulePath.FullName + "edit" + ModuleFolderName + ".iad");
+            FileInfo fi2 = new FileInfo(ModulePath.FullName + EditFilename);
 
             if (!ModuleEnabled)
                 return;

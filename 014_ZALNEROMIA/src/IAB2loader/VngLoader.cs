@@ -366,7 +366,6 @@ namespace ZALNERO.MIA.IAB2loader
 				{
 				strTemp = parms[19].Replace("\"", "");
 				id = Convert.ToInt32(strTemp, System.Globalization.CultureInfo.InvariantCulture);
-				MessageBox.Show(id.ToString());
 				}
 			catch
 				{ id = 0; }
