@@ -70,8 +70,9 @@ public sealed class InstallFixture : IDisposable
     {
         Db.Dispose();
         Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registryPath);
-        // The registry folder stays: Mono writes the keys back to it when the test domain unloads.
-        Directory.Delete(Path.Combine(Root, "install"), true);
+        Application.CommonAppDataRegistry.Flush();
+        Registry.LocalMachine.OpenSubKey(@"Software\Evrovex\ZenmeTo").Flush();
+        Directory.Delete(Root, true);
     }
 }
 
@@ -113,11 +114,18 @@ public class ModuleJobs : IClassFixture<InstallFixture>
                         boxes.Add(box.Text);
                         box.DialogResult = DialogResult.No;
                     }
-                    else if (shell != null && !busy && (next == steps.Length || failure != null || DateTime.Now > deadline))
+                    else if (busy)
                     {
-                        shell.Close();
                     }
-                    else if (shell != null && !busy && shell.IsHandleCreated)
+                    else if (next == steps.Length || failure != null || DateTime.Now > deadline)
+                    {
+                        // A measuring program still running (its cpr.iad still there) may finish first, within a bound.
+                        if (!Directory.GetFiles(install.Folder(""), "cpr.iad", SearchOption.AllDirectories).Any() || DateTime.Now > deadline.AddSeconds(30))
+                        {
+                            foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToList()) form.Close();
+                        }
+                    }
+                    else if (shell != null && shell.IsHandleCreated)
                     {
                         busy = true;
                         shell.BeginInvoke((MethodInvoker)delegate
@@ -213,6 +221,7 @@ public class ModuleJobs : IClassFixture<InstallFixture>
         return folder + "|" + set + "|" + client + "|run " + run;
     }
 
+    // ABRIS, EP15 and EP25 share EraLoader's single-file path; EP25 gets EP15's test of the same group as history.
     [Fact]
     public void EraModulesStoreEachRecordingAsASessionOfTheirGroupWithTheGroupsHistory()
     {
@@ -228,6 +237,7 @@ public class ModuleJobs : IClassFixture<InstallFixture>
         Assert.Empty(boxes);
     }
 
+    // Chunks left by a run that never stored them are offered for saving; refused, all of them go.
     [Fact]
     public void Epx5JoinsTheChunkFilesAfterDiscardingTheChunksOfAnInterruptedRun()
     {
@@ -240,6 +250,7 @@ public class ModuleJobs : IClassFixture<InstallFixture>
         Assert.Empty(Directory.GetFiles(install.Folder("ERA"), "BackupFile*"));
     }
 
+    // No TEOAE25.i2a: "Application not found", the exchange files removed, no session; the shell goes on.
     [Fact]
     public void TeoaeWithoutItsI2aStartsNothingAndTheShellRunsTheNextModule()
     {
@@ -252,6 +263,7 @@ public class ModuleJobs : IClassFixture<InstallFixture>
         Assert.Equal(new[] { "TEOAE/EclipseTE: " + Record("TEOAE", "\"EclipseTE.100\",\"Eclipse on USB\",0,\"USB\",\"TEOAE\"", "Tom Teoae", 1) + "\r\n" }, Sessions(client));
     }
 
+    // Between the runs the COM-port instrument of the IAP group is removed and a USB one added.
     [Fact]
     public void IapWritesTheComPortOrUsbInstrumentToSetIad()
     {
@@ -271,6 +283,8 @@ public class ModuleJobs : IClassFixture<InstallFixture>
         }, Sessions(client));
     }
 
+    // The second run edits the session of the first (the MIA's current session; the shell lists none to
+    // choose from) and gets it as history.
     [Fact]
     public void DpoaeStoresANewSessionThenReplacesItsTestsWithTheEditedSession()
     {
@@ -287,6 +301,7 @@ public class ModuleJobs : IClassFixture<InstallFixture>
         Assert.Equal(new[] { "DPOAE/DPOAE: " + Record("DPOAE", set, "Dora Dpoae", 1) + "\r\nedited " + Record("DPOAE", set, "Dora Dpoae", 2) + "\r\n" }, Sessions(client));
     }
 
+    // The second run gets both sessions exported, edits test 1.1 and deletes test 2.2; doclist.iad goes to XmlInfo.
     [Fact]
     public void VngStoresSessionsWithTestsThenAnEditedAndADeletedTestAndTheDocList()
     {
