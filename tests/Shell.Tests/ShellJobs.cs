@@ -157,7 +157,7 @@ public class ShellJobs
                     {
                         new Client { Connection = cn, FirstName = "Carl", LastName = "Dahl", DefaultExaminerId = 59 }.SaveNew();
                     }
-                    All(shell.MdiChildren[0]).OfType<ToolStrip>().Single().Items[0].PerformClick();
+                    All(shell.MdiChildren[0]).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Refresh").PerformClick();
                     after = Clients(shell);
                     shell.Close();
                 }));
