@@ -77,9 +77,14 @@ public class ShellJobs
                 }
                 else if (failure != null || DateTime.Now > deadline)
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                    // Gives up: closes the forms one a tick, so the program ends.
+                    if (top.Modal)
                     {
-                        form.Close();
+                        top.DialogResult = DialogResult.Cancel;
+                    }
+                    else
+                    {
+                        top.Close();
                     }
                 }
             };
@@ -359,6 +364,74 @@ public class ShellJobs
             {
                 Assert.Equal(0, new Instrument { Connection = cn }.List().Tables[0].Rows.Count);
             }
+        }
+    }
+
+    [Fact]
+    public void DatabaseTabTestsAndSavesTheConnectionAndTheCatalogIsBackedUpAndRestored()
+    {
+        using (SqlServerStub db = SqlServerStub.Start(true))
+        {
+            Application.CommonAppDataRegistry.SetValue("DSN", db.ConnectionString);
+            using (SqlConnection cn = db.Open())
+            {
+                new Client { Connection = cn, FirstName = "Anna", DefaultExaminerId = 59 }.SaveNew();
+            }
+            string backup = Path.Combine(db.DataFolder, "mia.bak");
+            List<string> captions = new List<string>();
+            bool bad = true, good = false;
+            string[] changed = null, restored = null;
+
+            Run(Setup(), On<SetupForm>(setup =>
+                {
+                    Tab(setup, "tabPageDatabase");
+                    Find<ComboBox>(setup, "comboBoxServername").Text = Environment.MachineName + "\\NOSUCH";
+                    Click(setup, "buttonTestConnection");
+                }),
+                Answer(DialogResult.OK, captions),
+                On<SetupForm>(setup =>
+                {
+                    bad = Find<SqlSelector>(setup, "sqlSelector1").ConnectionIsValid;
+                    Find<ComboBox>(setup, "comboBoxServername").Text = Environment.MachineName + "\\ZALNERO";
+                    Find<TextBox>(setup, "textBoxLogin").Text = "user";
+                    Click(setup, "buttonTestConnection");
+                }),
+                Answer(DialogResult.OK, captions),
+                On<SetupForm>(setup =>
+                {
+                    good = Find<SqlSelector>(setup, "sqlSelector1").ConnectionIsValid;
+                    Click(setup, "buttonApply");
+                    Tab(setup, "tabPageBackup");
+                    Click(setup, "buttonBackup");
+                }),
+                Pick(backup),
+                Answer(DialogResult.OK, captions),
+                On<SetupForm>(setup =>
+                {
+                    using (SqlConnection cn = db.Open())
+                    {
+                        new Client { Connection = cn, FirstName = "Carl", DefaultExaminerId = 59 }.SaveNew();
+                    }
+                    Mia mia = Application.OpenForms.OfType<Mia>().Single();
+                    mia.LoadClients();
+                    changed = Clients((ShellForm)mia.MdiParent);
+                    Click(setup, "buttonRestore");
+                }),
+                Pick(backup),
+                Answer(DialogResult.OK, captions),
+                Answer(DialogResult.OK, captions),
+                On<ShellForm>(shell =>
+                {
+                    restored = Clients(shell);
+                    shell.Close();
+                }));
+
+            Assert.False(bad);
+            Assert.True(good);
+            Assert.Contains("Data Source=" + Environment.MachineName + "\\ZALNERO", (string)Registry("DSN"));
+            Assert.Equal(new[] { "Connection", "Connection", "Backup", "Restore", "Restore" }, captions);
+            Assert.Equal(new[] { "Anna", "Carl" }, changed);
+            Assert.Equal(new[] { "Anna" }, restored);
         }
     }
 }
