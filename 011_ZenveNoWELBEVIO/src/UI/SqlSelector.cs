@@ -226,7 +226,7 @@ namespace ZenveNo.WELBEVIO.UI
                     this.textBoxCatalog.Text = d["Initial Catalog"];
                     this.comboBoxServername.Text = d["Data Source"];
 
-                    if (d.ContainsValue("Use Encryption for Data"))
+                    if (d["Encrypt"] == "True")
                     {
                         this.checkBoxUseEncryption.Checked = true;
                     }
@@ -269,7 +269,7 @@ namespace ZenveNo.WELBEVIO.UI
                 this.textBoxCatalog.Text = d["Initial Catalog"];
                 this.comboBoxServername.Text = d["Data Source"];
 
-                if (d.ContainsValue("Use Encryption for Data"))
+                if (d["Encrypt"] == "True")
                 {
                     this.checkBoxUseEncryption.Checked = true;
                 }
