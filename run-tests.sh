@@ -4,6 +4,8 @@
 set -e
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# All test assemblies share one Mono process: its registry is a folder of this run, never the machine's.
+export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$(mktemp -d)}"
 dotnet build ZenveNo.sln -nologo -v q
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
