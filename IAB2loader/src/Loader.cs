@@ -155,10 +155,11 @@ namespace ZALNERO.MIA.IAB2loader
         }
 
         /// <summary>
-        /// The module has no window of its own, so there is nothing to hide.
+        /// The module has no window of its own to hide; the MIA learns that the session is done.
         /// </summary>
         public void Deactivate()
         {
+            im.SessionFinalized();
         }
         #endregion
 
@@ -299,8 +300,12 @@ namespace ZALNERO.MIA.IAB2loader
             process.Start();
         }
 
+        /// <summary>
+        /// Runs when the program has exited.
+        /// </summary>
         protected virtual void HandleClick(object sender, EventArgs e)
         {
+            ExitModule();
         }
 
         /// <summary>
@@ -357,16 +362,16 @@ namespace ZALNERO.MIA.IAB2loader
         }
 
         /// <summary>
-        /// The modules show message boxes while they store the results, so ExitModule runs on the
+        /// The modules show message boxes while they store the results, so HandleClick runs on the
         /// shell's thread.
         /// </summary>
         private void ProcessExited(object sender, EventArgs e)
         {
             ISynchronizeInvoke owner = shell as ISynchronizeInvoke;
             if (owner != null && owner.InvokeRequired)
-                owner.BeginInvoke(new MethodInvoker(ExitModule), null);
+                owner.BeginInvoke(new EventHandler(HandleClick), new object[] { sender, e });
             else
-                ExitModule();
+                HandleClick(sender, e);
         }
 
         /// <summary>

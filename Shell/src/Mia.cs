@@ -15,6 +15,7 @@ namespace ZenveNo.WELBEVIO.Shell
         private const int adminId = 59;
 
         private ListView listViewClients;
+        private ListView listViewSessions;
 
         public Mia(SqlConnection connection)
         {
@@ -31,10 +32,23 @@ namespace ZenveNo.WELBEVIO.Shell
             this.listViewClients.Columns.Add("First name", 150);
             this.listViewClients.Columns.Add("Last name", 150);
             this.listViewClients.Columns.Add("Person number", 150);
+            this.listViewClients.Name = "listViewClients";
             this.listViewClients.SelectedIndexChanged += new EventHandler(this.listViewClients_SelectedIndexChanged);
+            this.listViewSessions = new ListView();
+            this.listViewSessions.Name = "listViewSessions";
+            this.listViewSessions.Dock = DockStyle.Bottom;
+            this.listViewSessions.Height = 120;
+            this.listViewSessions.View = View.Details;
+            this.listViewSessions.FullRowSelect = true;
+            this.listViewSessions.MultiSelect = false;
+            this.listViewSessions.Columns.Add("Session", 150);
+            this.listViewSessions.Columns.Add("Module", 150);
+            this.listViewSessions.Columns.Add("Created", 150);
+            this.listViewSessions.SelectedIndexChanged += new EventHandler(this.listViewSessions_SelectedIndexChanged);
             this.toolBar = new ToolStrip();
             this.toolBar.Items.Add("Refresh", null, delegate { this.LoadClients(); });
             this.Controls.Add(this.listViewClients);
+            this.Controls.Add(this.listViewSessions);
             this.Controls.Add(this.toolBar);
 
             // No login: the examiner is the administrator, the clinic the database's clinic.
@@ -108,11 +122,54 @@ namespace ZenveNo.WELBEVIO.Shell
                 return;
             }
 
+            this.CurrentClientId = (int)this.listViewClients.SelectedItems[0].Tag;
+            this.LoadSessions();
+        }
+
+        /// <summary>
+        /// Lists the sessions of the current client; none is chosen, so a module starts a new one.
+        /// </summary>
+        private void LoadSessions()
+        {
             IClient client = this.GetClientObject;
-            client.Id = (int)this.listViewClients.SelectedItems[0].Tag;
-            this.CurrentClientId = client.Id;
+            client.Id = this.CurrentClientId;
+            client.Load();
             this.CurrentSessionGroupId = client.GetLastSessionGroupId();
             this.CurrentSessionId = 0;
+
+            this.listViewSessions.Items.Clear();
+            foreach (DataRow row in client.GetSessionList().Tables[0].Rows)
+            {
+                ListViewItem item = new ListViewItem(row["fld_sessionname"].ToString());
+                item.SubItems.Add(row["fld_groupname"].ToString());
+                item.SubItems.Add(row["fld_createdate"].ToString());
+                item.Tag = row;
+                this.listViewSessions.Items.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// The chosen session is the one a module that can edit sessions hands to its program.
+        /// </summary>
+        private void listViewSessions_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (this.listViewSessions.SelectedItems.Count == 0)
+            {
+                this.CurrentSessionId = 0;
+                return;
+            }
+
+            DataRow row = (DataRow)this.listViewSessions.SelectedItems[0].Tag;
+            this.CurrentSessionId = Convert.ToInt32(row["fld_id"], CultureInfo.InvariantCulture);
+            this.CurrentSessionGroupId = Convert.ToInt32(row["fld_session_group_id"], CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A module has stored its results: the client's sessions are listed anew.
+        /// </summary>
+        public override void SessionFinalized()
+        {
+            this.LoadSessions();
         }
 
         private MenuStrip miaMenu;

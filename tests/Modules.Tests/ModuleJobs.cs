@@ -153,7 +153,7 @@ public class ModuleJobs : IClassFixture<InstallFixture>
     {
         return (shell, mia) =>
         {
-            ListView clients = mia.Controls.OfType<ListView>().Single();
+            ListView clients = (ListView)mia.Controls["listViewClients"];
             clients.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == lastName).Selected = true;
             return mia.CurrentClientId != 0;
         };
@@ -283,18 +283,13 @@ public class ModuleJobs : IClassFixture<InstallFixture>
         }, Sessions(client));
     }
 
-    // The second run edits the session of the first (the MIA's current session; the shell lists none to
-    // choose from) and gets it as history.
+    // The second run edits the session of the first (chosen in the MIA's session list) and gets it as history.
     [Fact]
     public void DpoaeStoresANewSessionThenReplacesItsTestsWithTheEditedSession()
     {
         int client = NewClient("Dora", "Dpoae");
         Run(Choose("Dpoae"), Measure("DPOAE", "DPOAE"),
-            Do(mia =>
-            {
-                using (SqlConnection cn = install.Db.Open())
-                    mia.CurrentSessionId = Convert.ToInt32(SessionRows(cn, client).Single()["fld_id"]);
-            }),
+            Do(mia => ((ListView)mia.Controls["listViewSessions"]).Items.Cast<ListViewItem>().Single().Selected = true),
             Measure("DPOAE", "DPOAE"));
 
         string set = "\"EclipseDP.100\",\"Eclipse on USB\",0,\"USB\",\"DPOAE\"";

@@ -127,7 +127,7 @@ public class ShellJobs
 
     static string[] Clients(ShellForm shell)
     {
-        ListView list = All(shell.MdiChildren.OfType<Mia>().Single()).OfType<ListView>().Single();
+        ListView list = (ListView)shell.MdiChildren.OfType<Mia>().Single().Controls["listViewClients"];
         return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
     }
 
