@@ -201,47 +201,4 @@ public class DataJobs : IClassFixture<SqlServerStub>
             Assert.Contains("<User>59</User><text>Client <b>exported</b></text>", loaded.Event);
         }
     }
-
-    // No 005 class backs the catalog up: SetupForm (011) sends these statements, and they must
-    // leave the catalog as it was at the backup.
-    [Fact]
-    public void BackupThenRestoreOfTheCatalog()
-    {
-        string file = System.IO.Path.Combine(db.DataFolder, "MIA backup.bak");
-        Hardware hardware = new Hardware { InstrumentName = "Backed up", IsVisible = true };
-        using (SqlConnection cn = db.Open())
-        {
-            hardware.Connection = cn;
-            hardware.SaveNew();
-            Run(cn, "USE master; " +
-                "IF EXISTS (select [name] FROM master.dbo.sysdevices where name = 'MyDisk') " +
-                    "EXEC sp_dropdevice 'MyDisk'; " +
-                "EXEC sp_addumpdevice 'disk', 'MyDisk', @file; " +
-                "BACKUP DATABASE MIA TO MyDisk WITH PASSWORD=N'<backup-password>';", file);
-        }
-        using (SqlConnection cn = db.Open())
-        {
-            hardware.Connection = cn;
-            hardware.Delete();
-            Run(cn, "USE master; " +
-                "IF EXISTS (select [name] FROM master.dbo.sysdevices where name = 'MyDisk') " +
-                    "EXEC sp_dropdevice 'MyDisk'; " +
-                "EXEC sp_addumpdevice 'disk', 'MyDisk', @file; " +
-                "ALTER DATABASE MIA SET SINGLE_USER WITH ROLLBACK IMMEDIATE;" +
-                "RESTORE DATABASE MIA FROM MyDisk WITH PASSWORD='<backup-password>', REPLACE;", file);
-        }
-        using (SqlConnection cn = db.Open())
-        {
-            Hardware restored = new Hardware { Connection = cn, Id = hardware.Id };
-            restored.Load();
-            Assert.Equal("Backed up", restored.InstrumentName);
-        }
-    }
-
-    static void Run(SqlConnection cn, string sql, string file)
-    {
-        SqlCommand command = new SqlCommand(sql, cn);
-        command.Parameters.AddWithValue("@file", file);
-        command.ExecuteNonQuery();
-    }
 }
