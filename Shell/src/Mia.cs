@@ -50,6 +50,7 @@ namespace ZenveNo.WELBEVIO.Shell
             this.Controls.Add(this.listViewClients);
             this.Controls.Add(this.listViewSessions);
             this.Controls.Add(this.toolBar);
+            this.CreateMiaMenu();
 
             // No login: the examiner is the administrator, the clinic the database's clinic.
             this.CurrentUserId = Mia.adminId;
@@ -174,52 +175,50 @@ namespace ZenveNo.WELBEVIO.Shell
 
         private MenuStrip miaMenu;
 
-        /// <summary>
-        /// The MIA's own commands, merged into the shell's menu: the chosen client exported to a file,
-        /// and such a file imported as a new client of the current examiner.
-        /// </summary>
         public override MenuStrip MiaMenu
         {
-            get
+            get { return this.miaMenu; }
+        }
+
+        /// <summary>
+        /// Builds the MIA's own commands, merged into the shell's menu: the chosen client exported to a
+        /// file, and such a file imported as a new client of the current examiner.
+        /// </summary>
+        private void CreateMiaMenu()
+        {
+            ToolStripMenuItem clientMenu = new ToolStripMenuItem("Client");
+            clientMenu.DropDownItems.Add("Export client...", null, delegate
             {
-                if (this.miaMenu == null)
+                ZenveNo.WELBEVIO.UI.ClientExport export = new ZenveNo.WELBEVIO.UI.ClientExport();
+                if (this.CurrentClientId != 0 && export.ShowDialog() == DialogResult.OK)
                 {
-                    ToolStripMenuItem clientMenu = new ToolStripMenuItem("Client");
-                    clientMenu.DropDownItems.Add("Export client...", null, delegate
-                    {
-                        ZenveNo.WELBEVIO.UI.ClientExport export = new ZenveNo.WELBEVIO.UI.ClientExport();
-                        if (this.CurrentClientId != 0 && export.ShowDialog() == DialogResult.OK)
-                        {
-                            Client client = new Client { Connection = this.sqlConnection, Id = this.CurrentClientId };
-                            client.Load();
-                            new ZenveNo.WELBEVIO.Logic.XmlBuilder(client, this.sqlConnection).GetXml(export.ExportSessions).Save(export.Filename);
-                        }
-                    });
-                    clientMenu.DropDownItems.Add("Import client...", null, delegate
-                    {
-                        OpenFileDialog open = new OpenFileDialog { Filter = "XML file(*.xml)|*.xml" };
-                        if (open.ShowDialog() == DialogResult.OK)
-                        {
-                            System.Xml.XmlDocument data = new System.Xml.XmlDocument();
-                            data.Load(open.FileName);
-                            Examiner examiner = new Examiner { Connection = this.sqlConnection, Id = this.CurrentExaminerId };
-                            examiner.Load();
-                            if (new ZenveNo.WELBEVIO.Logic.XmlBuilder(null, examiner, this.sqlConnection).LoadClientFromXml(data) != 0)
-                            {
-                                this.LoadClients();
-                            }
-                        }
-                    });
-                    this.miaMenu = new MenuStrip();
-                    this.miaMenu.Items.Add(clientMenu);
-                    // The shell merges the main menu of its active MDI child anew each time one is activated;
-                    // the items show there only.
-                    this.miaMenu.Visible = false;
-                    this.MainMenuStrip = this.miaMenu;
-                    this.Controls.Add(this.miaMenu);
+                    Client client = new Client { Connection = this.sqlConnection, Id = this.CurrentClientId };
+                    client.Load();
+                    new ZenveNo.WELBEVIO.Logic.XmlBuilder(client, this.sqlConnection).GetXml(export.ExportSessions).Save(export.Filename);
                 }
-                return this.miaMenu;
-            }
+            });
+            clientMenu.DropDownItems.Add("Import client...", null, delegate
+            {
+                OpenFileDialog open = new OpenFileDialog { Filter = "XML file(*.xml)|*.xml" };
+                if (open.ShowDialog() == DialogResult.OK)
+                {
+                    System.Xml.XmlDocument data = new System.Xml.XmlDocument();
+                    data.Load(open.FileName);
+                    Examiner examiner = new Examiner { Connection = this.sqlConnection, Id = this.CurrentExaminerId };
+                    examiner.Load();
+                    if (new ZenveNo.WELBEVIO.Logic.XmlBuilder(null, examiner, this.sqlConnection).LoadClientFromXml(data) != 0)
+                    {
+                        this.LoadClients();
+                    }
+                }
+            });
+            this.miaMenu = new MenuStrip();
+            this.miaMenu.Items.Add(clientMenu);
+            // The shell merges the main menu of its active MDI child anew each time one is activated;
+            // the items show there only.
+            this.miaMenu.Visible = false;
+            this.MainMenuStrip = this.miaMenu;
+            this.Controls.Add(this.miaMenu);
         }
 
         public override string DSNstring

@@ -63,11 +63,6 @@ namespace ZenveNo.WELBEVIO.Shell
             this.menuStrip.Items.Add(moduleMenu);
             this.menuStrip.Items.Add("Setup", null, new EventHandler(this.Setup_Click));
 
-            if (this.mia.MiaMenu != null)
-            {
-                ToolStripManager.Merge(this.mia.MiaMenu, this.menuStrip);
-            }
-
             if (Convert.ToString(Application.CommonAppDataRegistry.GetValue("Maximized")) == "1")
             {
                 this.WindowState = FormWindowState.Maximized;
