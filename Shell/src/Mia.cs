@@ -182,7 +182,7 @@ namespace ZenveNo.WELBEVIO.Shell
 
         /// <summary>
         /// Builds the MIA's own commands, merged into the shell's menu: the chosen client exported to a
-        /// file, and such a file imported as a new client of the current examiner.
+        /// file, encrypted when asked, and such a file imported as a new client of the current examiner.
         /// </summary>
         private void CreateMiaMenu()
         {
@@ -194,16 +194,36 @@ namespace ZenveNo.WELBEVIO.Shell
                 {
                     Client client = new Client { Connection = this.sqlConnection, Id = this.CurrentClientId };
                     client.Load();
-                    new ZenveNo.WELBEVIO.Logic.XmlBuilder(client, this.sqlConnection).GetXml(export.ExportSessions).Save(export.Filename);
+                    System.Xml.XmlDocument data = new ZenveNo.WELBEVIO.Logic.XmlBuilder(client, this.sqlConnection).GetXml(export.ExportSessions);
+                    if (export.EncryptData)
+                    {
+                        System.IO.MemoryStream xml = new System.IO.MemoryStream();
+                        data.Save(xml);
+                        System.IO.File.WriteAllBytes(export.Filename, this.GetCrypto().Encrypt(xml.ToArray()));
+                    }
+                    else
+                    {
+                        data.Save(export.Filename);
+                    }
                 }
             });
             clientMenu.DropDownItems.Add("Import client...", null, delegate
             {
-                OpenFileDialog open = new OpenFileDialog { Filter = "XML file(*.xml)|*.xml" };
+                OpenFileDialog open = new OpenFileDialog { Filter = "XML file(*.xml)|*.xml|Encrypted file(*.enc)|*.enc" };
                 if (open.ShowDialog() == DialogResult.OK)
                 {
                     System.Xml.XmlDocument data = new System.Xml.XmlDocument();
-                    data.Load(open.FileName);
+                    if (open.FileName.EndsWith(".enc", StringComparison.OrdinalIgnoreCase))
+                    {
+                        using (System.IO.Stream file = System.IO.File.OpenRead(open.FileName))
+                        {
+                            data.Load(this.GetCrypto().Decrypt(file));
+                        }
+                    }
+                    else
+                    {
+                        data.Load(open.FileName);
+                    }
                     Examiner examiner = new Examiner { Connection = this.sqlConnection, Id = this.CurrentExaminerId };
                     examiner.Load();
                     if (new ZenveNo.WELBEVIO.Logic.XmlBuilder(null, examiner, this.sqlConnection).LoadClientFromXml(data) != 0)
@@ -219,6 +239,17 @@ namespace ZenveNo.WELBEVIO.Shell
             this.miaMenu.Visible = false;
             this.MainMenuStrip = this.miaMenu;
             this.Controls.Add(this.miaMenu);
+        }
+
+        /// <summary>
+        /// Encrypts and decrypts as the setup dialog does: Rijndael with the catalog's key.
+        /// </summary>
+        private ZenveNo.Logic.SymmCrypto GetCrypto()
+        {
+            string key;
+            string vector;
+            new EncryptionKey { Connection = this.sqlConnection }.GetKey(out key, out vector);
+            return new ZenveNo.Logic.SymmCrypto(ZenveNo.Logic.SymmCrypto.SymmProvEnum.Rijndael, key, vector);
         }
 
         public override string DSNstring

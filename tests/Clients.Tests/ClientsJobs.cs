@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
@@ -10,7 +11,7 @@ using Xunit;
 using ZALNERO.MIA.GDT;
 using ZALNERO.MIA.GDT.Data;
 using ZenveNo.WELBEVIO;
-using ZenveNo.WELBEVIO.Logic;
+using ZenveNo.WELBEVIO.Shell;
 using ZenveNo.WELBEVIO.UI;
 
 // Client export/import, the Journal's macros and the GDT import dialog, as the program joins them.
@@ -46,7 +47,7 @@ public class ClientsJobs
     }
 
     [Fact]
-    public void ExportedClientImportedAgainHasTheSameFieldsSessionsAndTestBytes()
+    public void ClientExportedEncryptedThroughTheMiaMenuIsImportedAgainWithItsSessionsAndTestBytes()
     {
         using (SqlServerStub db = new SqlServerStub())
         using (SqlConnection cn = db.Open())
@@ -62,27 +63,49 @@ public class ClientsJobs
             byte[] data = new byte[5000];
             new Random(3).NextBytes(data);
             new Test { Connection = cn, SessionId = session.Id, TestData = data, TestName = "Left", TestSettings = "<s/>" }.SaveNew();
+            string path = Path.Combine(db.DataFolder, "client.enc");
 
-            // Export as the MIA's "Export client...": the loaded client, with sessions, saved as text.
-            Client chosen = new Client { Connection = cn, Id = client.Id };
-            chosen.Load();
-            XmlDocument file = new XmlDocument();
-            file.LoadXml(new XmlBuilder(chosen, cn).GetXml(true).OuterXml);
-
-            // Import as "Import client...": the client exists already, and the user goes on.
-            Examiner examiner = new Examiner { Connection = cn, Id = 59 };
-            examiner.Load();
+            // The user chooses the client in the MIA, exports it with Encrypt ticked, then imports the file;
+            // the client exists already, and the user goes on.
             int prompts = 0;
-            int id = WithDialogs(d => { prompts++; d.DialogResult = DialogResult.Yes; }, () => new XmlBuilder(null, examiner, cn).LoadClientFromXml(file));
+            Action<Form> answer = d => d.BeginInvoke((MethodInvoker)delegate
+            {
+                if (d is ClientExport)
+                {
+                    ((CheckBox)d.Controls.Find("checkBoxEncrypt", true)[0]).Checked = true;
+                    ((Button)d.Controls.Find("buttonOk", true)[0]).PerformClick();
+                }
+                else if (d.GetType().Name == "MessageBoxForm")
+                {
+                    prompts++;
+                    d.DialogResult = DialogResult.Yes;
+                }
+                else
+                {
+                    d.ActiveControl.Text = path;
+                    All(d).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+                }
+            });
+            using (Mia mia = new Mia(cn))
+            {
+                mia.Show();
+                ((ListView)mia.Controls["listViewClients"]).Items[0].Selected = true;
+                ToolStripItemCollection commands = ((ToolStripMenuItem)mia.MiaMenu.Items[0]).DropDownItems;
+                WithDialogs<object>(answer, () => { commands[0].PerformClick(); return null; });
+                Assert.Throws<XmlException>(() => new XmlDocument().Load(path));
+                WithDialogs<object>(answer, () => { commands[1].PerformClick(); return null; });
+            }
 
             Assert.Equal(1, prompts);
-            Assert.NotEqual(client.Id, id);
-            Client imported = new Client { Connection = cn, Id = id };
+            DataRow[] rows = new Client { Connection = cn }.List().Tables[0].Rows.Cast<DataRow>().Where(r => (int)r["fld_id"] != client.Id).ToArray();
+            Client imported = new Client { Connection = cn, Id = (int)rows.Single()["fld_id"] };
             imported.Load();
             Func<Client, object[]> fields = c => new object[] { c.FirstName, c.LastName, c.PersonNumber, c.BirthDate, c.Male, c.XmlInfo, c.City, c.CountryId, c.Email };
+            Client chosen = new Client { Connection = cn, Id = client.Id };
+            chosen.Load();
             Assert.Equal(fields(chosen), fields(imported));
             ZenveNo.WELBEVIO.File picture = new ZenveNo.WELBEVIO.File { Connection = cn };
-            picture.GetFile(id);
+            picture.GetFile(imported.Id);
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, picture.Picture);
             DataRow row = imported.GetSessionList().Tables[0].Rows.Cast<DataRow>().Single();
             Session again = new Session { Connection = cn, Id = (int)row["fld_id"] };
@@ -91,6 +114,18 @@ public class ClientsJobs
             Test test = new Test { Connection = cn, Id = (int)again.GetTestList().Tables[0].Rows.Cast<DataRow>().Single()["fld_id"] };
             test.Load();
             Assert.Equal(new object[] { "Left", "<s/>", data }, new object[] { test.TestName, test.TestSettings, test.TestData });
+        }
+    }
+
+    static IEnumerable<Control> All(Control root)
+    {
+        foreach (Control child in root.Controls)
+        {
+            yield return child;
+            foreach (Control grandChild in All(child))
+            {
+                yield return grandChild;
+            }
         }
     }
 
@@ -145,7 +180,7 @@ public class ClientsJobs
             {
                 ((IList)patients).Add(new GdtClient { FirstName = name, SurName = name == "P03" ? "Known" : "New", PatientNumber = name == "P03" ? "1003" : "2" + name, BirthDate = "14031961" });
             }
-            IMia mia = new ZenveNo.WELBEVIO.Shell.Mia(cn);
+            IMia mia = new Mia(cn);
 
             // The known patient (found once) starts unticked; the user also unticks P10 and presses OK.
             string[] unticked = null;
