@@ -218,7 +218,7 @@ namespace ZenveNo.WELBEVIO
 					+ SafeBoolean(blnIsPicture)
 					+ ", fld_person_id = "
 					+ SafeInt(intPerson_id)
-					+ ", fld_picture = @imagedata "
+					+ ", fld_picture = @Imagedata "
 					+ ", fld_size = "
 					+ SafeInt(intSize)
 					+ ", fld_updatedate = "
@@ -227,7 +227,9 @@ namespace ZenveNo.WELBEVIO
                     + SafeInt(intWidth)
                     + " WHERE fld_id = " + SafeInt(intId);
 				
-				// Picture must be set, even when only other fields change, because the stored picture is always
+				// The parameter is named @imagedata while the SQL text says @Imagedata; SQL Server
+				// matches parameter names without regard to case on usual collations. Picture must
+				// be set, even when only other fields change, because the stored picture is always
 				// overwritten.
 				SqlParameter parm	= new SqlParameter("@imagedata", SqlDbType.Image, bPicture.Length, ParameterDirection.Input, false, 0, 0, null, DataRowVersion.Current, bPicture);
 				oCom.Parameters.Add(parm);

@@ -511,7 +511,7 @@ namespace ZenveNo.WELBEVIO
                 strSQL.Append("t_group_permissions ON t_group.fld_id = t_group_permissions.fld_group_id INNER JOIN ");
                 strSQL.Append("t_permission ON t_group_permissions.fld_permission_id = t_permission.fld_id ");
                 strSQL.Append("WHERE t_person_user.fld_person_id = " + SafeInt(intPerson_id));
-                strSQL.Append(" AND t_permission.fld_code = " + SafeString(SafeInt(code)));
+                strSQL.Append(" AND t_permission.fld_code = " + SafeInt(code));
 
                 if ((types & PermissionTypes.Create) == PermissionTypes.Create)
                 {

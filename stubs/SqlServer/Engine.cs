@@ -56,7 +56,6 @@ namespace SqlServerStub
 
         static void Run(SqliteConnection c, string sql)
         {
-            if (Program.Trace) Console.Error.WriteLine("  sqlite: " + sql);
             using (SqliteCommand cmd = c.CreateCommand())
             {
                 cmd.CommandText = sql;
@@ -118,7 +117,6 @@ namespace SqlServerStub
 
         public void Execute(string sql, IDictionary<string, object> prm, TdsSession.Out w)
         {
-            if (Program.Trace) Console.Error.WriteLine("sql: " + sql);
             try
             {
                 foreach (List<Tok> st in TSql.Split(TSql.Lex(sql ?? ""))) Statement(st, prm, w);
@@ -225,7 +223,6 @@ namespace SqlServerStub
         {
             SqliteCommand cmd = Conn.CreateCommand();
             cmd.CommandText = TSql.Translate(t, identity);
-            if (Program.Trace) Console.Error.WriteLine("  sqlite: " + cmd.CommandText);
             if (prm != null)
                 foreach (KeyValuePair<string, object> p in prm)
                     cmd.Parameters.Add(new SqliteParameter(p.Key, p.Value is bool ? (object)((bool)p.Value ? 1L : 0L) : p.Value));

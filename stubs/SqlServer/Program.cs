@@ -9,8 +9,7 @@
 // rewritten to SQLite (TSql.cs); BACKUP/RESTORE DATABASE, backup devices and SINGLE_USER/MULTI_USER
 // work on the SQLite files (Engine.cs). Logins are not checked.
 //
-// Usage: mono SqlServerStub.exe [--port N] [--data DIR] [--schema FILE] [--instance NAME] [--no-browser] [--trace]
-//   or the environment SQLSTUB_PORT, SQLSTUB_DATA, SQLSTUB_SCHEMA, SQLSTUB_INSTANCE.
+// Usage: mono SqlServerStub.exe [--port N] [--data DIR] [--schema FILE] [--no-browser]
 //   Port 0 (the default) picks a free port. The first line written to stdout is "port <N>".
 using System;
 using System.Collections.Generic;
@@ -23,14 +22,10 @@ namespace SqlServerStub
 {
     static class Program
     {
-        public static bool Trace;
-
         static int Main(string[] args)
         {
-            string port = Environment.GetEnvironmentVariable("SQLSTUB_PORT") ?? "0";
-            string instance = Environment.GetEnvironmentVariable("SQLSTUB_INSTANCE") ?? "ZALNERO";
-            Engine.DataDir = Environment.GetEnvironmentVariable("SQLSTUB_DATA") ?? "sqlstub-data";
-            Engine.SchemaPath = Environment.GetEnvironmentVariable("SQLSTUB_SCHEMA");
+            string port = "0";
+            Engine.DataDir = "sqlstub-data";
             bool browser = true;
             for (int i = 0; i < args.Length; i++)
             {
@@ -39,9 +34,7 @@ namespace SqlServerStub
                     case "--port": port = args[++i]; break;
                     case "--data": Engine.DataDir = args[++i]; break;
                     case "--schema": Engine.SchemaPath = args[++i]; break;
-                    case "--instance": instance = args[++i]; break;
                     case "--no-browser": browser = false; break;
-                    case "--trace": Trace = true; break;
                     default: Console.Error.WriteLine("unknown argument " + args[i]); return 2;
                 }
             }
@@ -71,7 +64,7 @@ namespace SqlServerStub
             }
             Console.WriteLine("port " + actual);
             Console.Out.Flush();
-            if (browser) StartBrowser(instance, actual);
+            if (browser) StartBrowser("ZALNERO", actual);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

@@ -39,7 +39,7 @@ namespace SqlServerStub
                 byte[] msg;
                 while ((msg = Read(out type)) != null) Handle(type, msg);
             }
-            catch (Exception e) { if (Program.Trace) Console.Error.WriteLine(e); }
+            catch (Exception) { }
             finally
             {
                 lock (Engine.Gate) db.Close();
@@ -267,7 +267,6 @@ namespace SqlServerStub
 
             public void Error(int number, int cls, string msg)
             {
-                if (Program.Trace) Console.Error.WriteLine("error " + number + ": " + msg);
                 Token(0xAA, () =>
                 {
                     bw.Write(number);

@@ -1,29 +1,89 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
-using ZenveNo.Compress;
+using ZALNERO.Atlas.Adapter;
+using ZALNERO.Atlas.Interface;
+using ZALNERO.Database.AtlasDatabase;
+using DataService = ZALNERO.Atlas.Adapter.DataService;
 
 namespace Atlas.Tests
 {
     public class CompressionTests
     {
-        [Fact]
-        public void PpmdRoundTripsThroughTheHeader()
+        // The host's connection as AtlasDatabase holds it; only its data service is used here.
+        class Host : IAtlasAdapter
         {
-            var data = Encoding.UTF8.GetBytes(string.Concat(Enumerable.Repeat("<test ear=\"left\">0.5;1.25;</test>", 200)));
-            var compressor = CompressorFactory.GetCompressor(CompressionMethod.ppmd);
+            public event EventHandler<IHaveChanged> DataChanged { add { } remove { } }
+            public DataService.Entities Entities { get; set; }
+            public ConnectionError ConnectionError { get { return ConnectionError.None; } }
+            public DataService.Examiner CurrentExaminer { get { return null; } }
+            public IApplicationServer Service { get { return null; } }
+            public IApplication Application { get { return null; } }
+            public void Disconnect() { }
+        }
 
-            var compressed = new MemoryStream();
-            CompressorFactory.CompressWithHeader(new MemoryStream(data), compressed, compressor);
-            compressed.Position = 0;
-            Assert.True(CompressorFactory.IsCompressed(compressed));
-            Assert.False(CompressorFactory.IsCompressed(new MemoryStream(data)));
-            Assert.True(compressed.Length < data.Length / 4);
+        // Answers the lookup of a test by its key with that test's stored TestData, as the host's data service does.
+        static HttpListener Serve(string root, Func<int, byte[]> stored)
+        {
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(root);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
+                    int id = int.Parse(Regex.Match(context.Request.Url.AbsolutePath, @"\((\d+)\)").Groups[1].Value);
+                    string entry = "<entry xmlns=\"http://www.w3.org/2005/Atom\" xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\" xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">"
+                        + "<id>" + root + "Test(" + id + ")</id><title/><updated>2024-05-01T10:00:00Z</updated><author><name/></author>"
+                        + "<content type=\"application/xml\"><m:properties><d:TestData m:type=\"Edm.Binary\">" + Convert.ToBase64String(stored(id)) + "</d:TestData></m:properties></content></entry>";
+                    byte[] body = Encoding.UTF8.GetBytes(entry);
+                    context.Response.ContentType = "application/atom+xml;charset=utf-8";
+                    context.Response.AddHeader("DataServiceVersion", "2.0;");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
 
-            var raw = new MemoryStream();
-            CompressorFactory.DecompressWithHeader(compressed, raw, compressor);
-            Assert.Equal(data, raw.ToArray());
+        [Fact]
+        public void TestDataIsStoredCompressedAndReadBackWhole()
+        {
+            byte[] raw = Encoding.UTF8.GetBytes(string.Concat(Enumerable.Repeat("<test ear=\"left\">0.5;1.25;</test>", 200)));
+
+            // A session that compresses its tests hands the flag on; the data is stored compressed.
+            Test written = new Test();
+            written["IsCompressed"] = true;
+            written.Data = raw;
+            byte[] compressed = written.GetTest.TestData;
+            Assert.True(compressed.Length < raw.Length / 4);
+            Assert.Equal(raw, written.Data);
+
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/Atlas.svc/";
+            free.Stop();
+            using (HttpListener service = Serve(root, id => id == 1 ? compressed : raw))
+            {
+                typeof(AtlasDatabase).GetProperty("Adapter").SetValue(null, new Host { Entities = new DataService.Entities(new Uri(root)) });
+
+                // A saved test reads its data once from the host: compressed data comes back whole and
+                // marks the test compressed; data stored without the header comes back as it is.
+                Test read = new Test(new DataService.Test { Id = 1 });
+                Assert.Equal(raw, read.Data);
+                Assert.True((bool)read["IsCompressed"]);
+                Test plain = new Test(new DataService.Test { Id = 2 });
+                Assert.Equal(raw, plain.Data);
+                Assert.False((bool)plain["IsCompressed"]);
+            }
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -163,6 +164,33 @@ public class ClientsJobs
         finally
         {
             if (before == null) System.IO.File.Delete(macros); else System.IO.File.WriteAllText(macros, before);
+        }
+    }
+
+    [Fact]
+    public void JournalPreviewLaysTheTextOutPageByPageOnEveryRun()
+    {
+        Journal journal = new Journal();
+        using (Form form = new Form { Controls = { journal }, ClientSize = journal.Size })
+        {
+            form.Show();
+            journal.RichText.Text = string.Join("\n", Enumerable.Range(1, 300).Select(i => "Session " + i + ": hearing test done, results normal"));
+
+            // The toolbar's preview button shows the pages; the document run again (as printing does)
+            // starts from the text's beginning.
+            PreviewPageInfo[] pages = null;
+            ToolStripItem preview = All(journal).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "newToolStripButton");
+            WithDialogs<object>(d =>
+            {
+                PreviewPrintController again = new PreviewPrintController();
+                PrintDocument document = ((PrintPreviewDialog)d).Document;
+                document.PrintController = again;
+                document.Print();
+                pages = again.GetPreviewPageInfo();
+                d.Close();
+            }, () => { preview.PerformClick(); return null; });
+
+            Assert.InRange(pages.Length, 4, 20);
         }
     }
 

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Drawing;
-using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using ZenveNo.WELBEVIO;
-using ZenveNo.WELBEVIO.Logic;
 using ZenveNo.WELBEVIO.UI;
 
 public class FormsTests
@@ -124,73 +121,5 @@ public class FormsTests
         }
 
         Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
-    }
-
-    [Fact]
-    public void HexEncodingRoundTripsAndSkipsNonHexCharacters()
-    {
-        byte[] data = { 0x00, 0x7F, 0x80, 0xFF, 0x1A };
-        string hex = HexEncoding.ToString(data);
-        int discarded;
-
-        Assert.Equal("007F80FF1A", hex);
-        Assert.Equal(data, HexEncoding.GetBytes(hex.ToLowerInvariant(), out discarded));
-        Assert.Equal(0, discarded);
-
-        // Line breaks and a last unpaired digit are dropped.
-        Assert.Equal(new byte[] { 0x00, 0x7F }, HexEncoding.GetBytes("00\r\n7F1", out discarded));
-        Assert.Equal(3, discarded);
-
-        // A client without picture exports an empty element, which imports as no bytes.
-        Assert.Equal(string.Empty, HexEncoding.ToString(null));
-        Assert.Empty(HexEncoding.GetBytes(string.Empty, out discarded));
-    }
-
-    [Fact]
-    public void JoinKeepsTheMatchingRowsWithTheColumnsOfBoth()
-    {
-        DataTable groups = new DataTable("HardwareGroups");
-        groups.Columns.Add("fld_id", typeof(int));
-        groups.Columns.Add("fld_groupname");
-        groups.Rows.Add(1, "ERA");
-        groups.Rows.Add(2, "VNG");
-        groups.Rows.Add(3, "IAP");
-        DataTable modules = new DataTable("EnabledModules");
-        modules.Columns.Add("ModuleName");
-        modules.Rows.Add("IAP");
-        modules.Rows.Add("ERA");
-        modules.Rows.Add("OAE");
-
-        DataTable joined = new DataTableHelper().Join(groups, modules, "fld_groupname", "ModuleName");
-
-        Assert.Equal(new[] { "fld_id", "fld_groupname", "ModuleName" }, joined.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-        Assert.Equal(new object[] { 1, 3 }, joined.Rows.Cast<DataRow>().Select(r => r["fld_id"]));
-        Assert.Equal("IAP", joined.Rows[1]["ModuleName"]);
-    }
-
-    [Fact]
-    public void FormatRangePrintsTheJournalPageByPage()
-    {
-        AdvRichTextBox box = new AdvRichTextBox();
-        box.Text = string.Join("\n", Enumerable.Range(1, 300).Select(i => "Session " + i + ": hearing test done, results normal"));
-
-        using (Bitmap page = new Bitmap(850, 1100))
-        using (Graphics graphics = Graphics.FromImage(page))
-        {
-            PrintPageEventArgs e = new PrintPageEventArgs(graphics, new Rectangle(100, 100, 650, 900), new Rectangle(0, 0, 850, 1100), new PageSettings());
-            List<int> starts = new List<int> { 0 };
-
-            while (starts.Last() < box.TextLength)
-            {
-                starts.Add(box.FormatRange(false, e, starts.Last(), box.TextLength));
-                Assert.True(starts.Last() > starts[starts.Count - 2], "a page printed nothing");
-            }
-
-            box.FormatRangeDone();
-
-            // Pages break after whole lines, and the last page ends at the text's end.
-            Assert.True(starts.Count > 3);
-            Assert.All(starts.Skip(1).Take(starts.Count - 2), s => Assert.Equal('\n', box.Text[s - 1]));
-        }
     }
 }

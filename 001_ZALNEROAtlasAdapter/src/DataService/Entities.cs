@@ -39,11 +39,6 @@ namespace ZALNERO.Atlas.Adapter.DataService
             AddObject("Log", log);
         }
 
-        public void AddToPatient(Patient patient)
-        {
-            AddObject("Patient", patient);
-        }
-
         public void AddToSession(Session session)
         {
             AddObject("Session", session);
