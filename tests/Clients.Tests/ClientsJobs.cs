@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Drawing.Printing;
@@ -83,8 +82,7 @@ public class ClientsJobs
                 }
                 else
                 {
-                    d.ActiveControl.Text = path;
-                    All(d).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+                    FormControls.PickFile(d, path);
                 }
             });
             using (Mia mia = new Mia(cn))
@@ -115,18 +113,6 @@ public class ClientsJobs
             Test test = new Test { Connection = cn, Id = (int)again.GetTestList().Tables[0].Rows.Cast<DataRow>().Single()["fld_id"] };
             test.Load();
             Assert.Equal(new object[] { "Left", "<s/>", data }, new object[] { test.TestName, test.TestSettings, test.TestData });
-        }
-    }
-
-    static IEnumerable<Control> All(Control root)
-    {
-        foreach (Control child in root.Controls)
-        {
-            yield return child;
-            foreach (Control grandChild in All(child))
-            {
-                yield return grandChild;
-            }
         }
     }
 
@@ -179,7 +165,7 @@ public class ClientsJobs
             // The toolbar's preview button shows the pages; the document run again (as printing does)
             // starts from the text's beginning.
             PreviewPageInfo[] pages = null;
-            ToolStripItem preview = All(journal).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "newToolStripButton");
+            ToolStripItem preview = FormControls.All(journal).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "newToolStripButton");
             WithDialogs<object>(d =>
             {
                 PreviewPrintController again = new PreviewPrintController();

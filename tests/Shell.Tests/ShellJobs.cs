@@ -40,11 +40,7 @@ public class ShellJobs
     // Types the path into a file dialog and accepts it.
     static Step Pick(string path)
     {
-        return top => top is SetupForm || top.GetType().Name == "MessageBoxForm" ? (Action)null : () =>
-        {
-            top.ActiveControl.Text = path;
-            All(top).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
-        };
+        return top => top is SetupForm || top.GetType().Name == "MessageBoxForm" ? (Action)null : () => FormControls.PickFile(top, path);
     }
 
     // Runs the program with the steps; each action runs from the message loop once the previous one began.
@@ -96,18 +92,6 @@ public class ShellJobs
             throw new Exception("step " + next + " failed", failure);
         }
         Assert.True(next == steps.Length, "stopped before step " + (next + 1));
-    }
-
-    static IEnumerable<Control> All(Control root)
-    {
-        foreach (Control child in root.Controls)
-        {
-            yield return child;
-            foreach (Control grandChild in All(child))
-            {
-                yield return grandChild;
-            }
-        }
     }
 
     static T Find<T>(Control root, string name) where T : Control
@@ -162,7 +146,7 @@ public class ShellJobs
                     {
                         new Client { Connection = cn, FirstName = "Carl", LastName = "Dahl", DefaultExaminerId = 59 }.SaveNew();
                     }
-                    All(shell.MdiChildren[0]).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Refresh").PerformClick();
+                    FormControls.All(shell.MdiChildren[0]).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Refresh").PerformClick();
                     after = Clients(shell);
                     shell.Close();
                 }));
@@ -203,7 +187,7 @@ public class ShellJobs
                     Find<NumericUpDown>(setup, "numericUpDownPasswordExpiration").Value = 45;
                     Find<ListView>(setup, "listViewRequiredFields").Items[9].Checked = true;
                     Tab(setup, "tabPageClinicInfo");
-                    All(Find<Control>(setup, "clinicInfo1")).OfType<TextBox>().First().Text = "North Clinic";
+                    FormControls.All(Find<Control>(setup, "clinicInfo1")).OfType<TextBox>().First().Text = "North Clinic";
                     Click(setup, "buttonOk");
                 }),
                 On<ShellForm>(shell => shell.Close()));

@@ -26,21 +26,9 @@ public class FormsTests
         }
     }
 
-    static IEnumerable<Control> All(Control root)
-    {
-        foreach (Control child in root.Controls)
-        {
-            yield return child;
-            foreach (Control grandChild in All(child))
-            {
-                yield return grandChild;
-            }
-        }
-    }
-
     static void AssertLabelled(Control root, string name)
     {
-        foreach (Control c in All(root))
+        foreach (Control c in FormControls.All(root))
         {
             bool labelled = c is Label || c is GroupBox || c is TabPage || (c is ButtonBase && ((ButtonBase)c).Image == null);
             Assert.False(labelled && string.IsNullOrEmpty(c.Text), name + "." + c.Name + " shows no text");
@@ -87,16 +75,16 @@ public class FormsTests
                 }
                 else if (control is Journal)
                 {
-                    Assert.Contains(All(control).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripComboBox>()), c => c.Items.Count == 12);
+                    Assert.Contains(FormControls.All(control).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripComboBox>()), c => c.Items.Count == 12);
                 }
                 else if (control is LogView)
                 {
-                    Assert.Equal(2, All(control).OfType<ListView>().Single().Items.Count);
+                    Assert.Equal(2, FormControls.All(control).OfType<ListView>().Single().Items.Count);
                 }
                 else if (control is ClinicInfo)
                 {
                     // An edit goes straight into the clinic that SetupForm saves.
-                    All(control).OfType<TextBox>().Single(t => t.Text == "North Clinic").Text = "South Clinic";
+                    FormControls.All(control).OfType<TextBox>().Single(t => t.Text == "North Clinic").Text = "South Clinic";
                     Assert.Equal("South Clinic", clinic.Name);
                     Assert.Equal(1033, clinic.CountryId);
                 }
