@@ -86,9 +86,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                         return;
                     var test = session.Tests.FirstOrDefault();
                     if (test != null) test.Data = data;
-                    // The file is deleted before the save is attempted. A
-                    // DatabasePermissionException is only written to the console.
-                    DeleteFile(fi);
+                    // The file is deleted once the save succeeds. A DatabasePermissionException is
+                    // written to the console and passed on, which leaves the file in place.
                     try
                     {
                         session.Save(true);
@@ -96,7 +95,9 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     catch (DatabasePermissionException ex)
                     {
                         Console.WriteLine(ex.Message);
+                        throw;
                     }
+                    DeleteFile(fi);
                     continue;
                 }
                 DeleteFile(fi);

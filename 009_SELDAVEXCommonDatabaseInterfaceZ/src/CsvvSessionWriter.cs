@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 {
     /// <summary>
-    /// Writes each test's data to a file in dataDirectory named by the session's UTF-8 protocol
-    /// settings. The filePath given to the constructor is replaced before any write.
+    /// Writes each session's first test data to a file in dataDirectory named by the session's
+    /// UTF-8 protocol settings, as CsvvSessionReader reads the file back into that test. The
+    /// filePath given to the constructor is replaced before any write.
     /// </summary>
     internal class CsvvSessionWriter : Writer
     {
@@ -24,7 +26,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             if (sessions == null || sessions.Count == 0) return;
             foreach (var session in sessions)
             {
-                foreach (var test in session.Tests)
+                foreach (var test in session.Tests.Take(1))
                 {
                     var settings = Encoding.UTF8.GetString(session.Protocol.Settings);
                     filePath = Path.Combine(dataDirectory, settings);

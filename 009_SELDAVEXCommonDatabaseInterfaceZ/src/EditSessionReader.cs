@@ -56,8 +56,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 test.Name = session.Name;
             }
 
-            // A permission failure is only written to the console. The edit file is deleted
-            // anyway.
+            // A permission failure is written to the console and passed on, so the edit file is
+            // kept.
             try
             {
                 session.Save(false);
@@ -65,6 +65,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             catch(DatabasePermissionException e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
 
             Action delete = () => File.Delete(filePath);

@@ -158,8 +158,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         }
 
         /// <summary>
-        /// On Yes the backup is saved as a session and the files are cleaned up. On No only
-        /// backupfile1.iad is deleted.
+        /// On Yes the backup is saved as a session and the files are cleaned up. On No the backup
+        /// files are deleted.
         /// </summary>
         private void CheckForOrphanFiles()
         {
@@ -173,7 +173,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 }
                 else
                 {
-                    Action delete = () => File.Delete(Path.Combine(dataDirectory, backupFileName));
+                    Action delete = () => Array.ForEach(Directory.GetFiles(dataDirectory, "backupfile*.iad"), File.Delete);
                     delete.TryRepeat(3, TimeSpan.FromMilliseconds(tryTimeoutInMilliseconds));
                 }
             }

@@ -73,7 +73,9 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             }
             catch (DatabasePermissionException e)
             {
+                // Passed on, so the backup files are kept.
                 Console.WriteLine(e.Message);
+                throw;
             }
 
             // Deletes every backupfile*.iad in the top directory, not only the parts read above.

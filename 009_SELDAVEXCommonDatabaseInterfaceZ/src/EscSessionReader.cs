@@ -63,7 +63,9 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     }
                     catch (DatabasePermissionException e)
                     {
+                        // Passed on, so the file is kept.
                         Console.WriteLine(e.Message);
+                        throw;
                     }
                     DeleteFile(file); 
                 }

@@ -40,7 +40,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 foreach (var file in Directory.GetFiles(path, fileName))
                 {
                     StreamReader reader = new StreamReader(file);
-                    var memoryImage = (Bitmap)Image.FromStream(reader.BaseStream);
+                    // A copy, as an image from a stream needs that stream open as long as it lives.
+                    var memoryImage = new Bitmap(Image.FromStream(reader.BaseStream));
                     reader.Close();
                     memoryImages.Add(memoryImage);
                 }
@@ -128,13 +129,13 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         }
 
         /// <summary>
-        /// Returns the smaller of the two size ratios: 640x480 on 660x500 gives 0.97 and 0.96, so
-        /// 0.96.
+        /// Returns the smaller of the two size ratios, so the image fits the page: 1280x960 on
+        /// 660x500 gives 0.516 and 0.521, so 0.516.
         /// </summary>
         private static float Scale(Size imageSize, Size availableSize)
         {
-            float hRatio = (float)imageSize.Width / availableSize.Width;
-            float vRatio = (float)imageSize.Height / availableSize.Height;
+            float hRatio = (float)availableSize.Width / imageSize.Width;
+            float vRatio = (float)availableSize.Height / imageSize.Height;
             float ratio = Math.Min(hRatio, vRatio);
             return ratio;
         }

@@ -94,7 +94,15 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 WriteSession();
                 WriteClient();
                 WriteClinic();
-                StartExternalModule();
+                // A program that cannot be launched is handled like a missing one, and the
+                // transfer files are removed.
+                if (!StartExternalModule())
+                {
+                    MessageBox.Show(Resources.ProcessTemplate_Start_Application_not_found_, Resources.ProcessTemplate_Start_Information, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    IsStarted = false;
+                    CleanUpFiles();
+                    Deactivate();
+                }
             }
         }
 
@@ -237,7 +245,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 externalProcess.StartInfo.CreateNoWindow = false;
                 externalProcess.StartInfo.UseShellExecute = false;
                 externalProcess.EnableRaisingEvents = true;
-                externalProcess.Exited += (sender, args) => Stop();
+                externalProcess.Exited += (sender, args) => { Stop(); ((System.Diagnostics.Process)sender).Dispose(); };
                 externalProcess.Start();
                 return true;
             }

@@ -65,13 +65,14 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 
             try
             {
-                // Only DatabasePermissionException is caught, and then the file is still deleted.
-                // Any other exception leaves the file in place.
+                // A DatabasePermissionException is written to the console and passed on like any
+                // other exception, which leaves the file in place.
                 session.Save(true);
             }
             catch (DatabasePermissionException e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
             // Deleting the file keeps the next run from saving it again. TryRepeat gets 3 tries,
             // 500 ms apart.

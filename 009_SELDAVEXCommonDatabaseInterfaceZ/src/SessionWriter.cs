@@ -27,9 +27,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             // A null session or empty test data writes no file at all.
             if (session == null) return;
             var data = new byte[0];
-            // Unlike SessionsWriter, each test's data is the receiver and the accumulated bytes
-            // the argument.
-            data = session.Tests.Aggregate(data, (current, test) => test.Data.AppendArray(current));
+            // The tests' data in order, as SessionsWriter writes them.
+            data = session.Tests.Aggregate(data, (current, test) => current.AppendArray(test.Data));
             if (data.Length == 0) return;
             WriteData(data);
         }

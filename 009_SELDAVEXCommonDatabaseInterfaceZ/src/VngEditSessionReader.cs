@@ -61,8 +61,10 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             }
             catch (DatabasePermissionException ex)
             {
-                // A permission failure is only written to the console, and the files stay renamed.
+                // A permission failure gives the edit files their names back and is passed on.
                 Console.WriteLine(ex.Message);
+                foreach (var fileInfo in filesFound) File.Move(fileInfo.FullName.Remove(fileInfo.FullName.Length-5, 1), fileInfo.FullName);
+                throw;
             }
         }
     }

@@ -53,7 +53,9 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             }
             catch (DatabasePermissionException ex)
             {
+                // Passed on, so the import stops with the files in place.
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 

@@ -1,8 +1,10 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using SELDAVEX.Common.DatabaseInterface;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo;
 using ZALNERO.Atlas.Interface.Zenmeto2.EyeSeeCam;
 using Xunit;
@@ -143,7 +145,8 @@ namespace Atlas.Tests.Exchange
         [Fact]
         public void EscWritesMatFilesByProtocolNameAndReadsEveryOneBack()
         {
-            var e1 = AddSession(Mod, new DateTime(2020, 1, 2), 1, "M1");
+            // The file goes back into a session's first test, so it holds that test's data.
+            var e1 = AddSession(Mod, new DateTime(2020, 1, 2), 1, "M1", "N1");
             e1.Protocol.Settings = Encoding.UTF8.GetBytes("E1.mat");
             var esc = new EscProcessTemplate(Db, Dir, "EyeSeeCam", Mod);
             Run(esc, "WriteClient");
@@ -158,7 +161,7 @@ namespace Atlas.Tests.Exchange
             Put("E2.mat", "M2");
             Put("E3.mat", "M3");
             Exit(esc);
-            Assert.Equal(new[] { "M1b" }, e1.Data);
+            Assert.Equal(new[] { "M1b", "N1" }, e1.Data);
             Assert.Equal(new[] { "M2", "M3" }, Patient.All.Skip(1).SelectMany(s => ((Session)s).Data).OrderBy(d => d));
             Assert.Equal("ESC Session", Patient.All.Last().Name);
             Assert.Empty(Directory.GetFiles(Dir));
@@ -167,7 +170,8 @@ namespace Atlas.Tests.Exchange
         [Fact]
         public void CsvvWritesCsvFilesByProtocolNameAndReadsEveryOneBack()
         {
-            var c1 = AddSession(Mod, new DateTime(2020, 1, 2), 1, "a;b");
+            // As for ESC, the file holds the first test's data.
+            var c1 = AddSession(Mod, new DateTime(2020, 1, 2), 1, "a;b", "x");
             c1.Protocol.Settings = Encoding.UTF8.GetBytes("C1.csv");
             var csvv = new CsvvProcessTemplate(Db, Dir, "CSVV", Mod);
             WriteAll(csvv);
@@ -179,10 +183,41 @@ namespace Atlas.Tests.Exchange
             Put("R2.svv", "s");
             Put("R3.csv", "r");
             Exit(csvv);
-            Assert.Equal(new[] { "a;c" }, c1.Data);
+            Assert.Equal(new[] { "a;c", "x" }, c1.Data);
             Assert.Equal(new[] { "r", "s" }, Patient.All.Skip(1).SelectMany(s => ((Session)s).Data).OrderBy(d => d));
             Assert.Equal("CSVV Session", Patient.All.Last().Name);
             Assert.Empty(Directory.GetFiles(Dir));
+        }
+
+        [Fact]
+        public void ReadersKeepTheirFilesAndPassOnASaveTheDatabaseRefuses()
+        {
+            var old = AddSession(Mod, new DateTime(2020, 1, 2), 1, "OLD", "T1");
+            old.Protocol.Settings = Encoding.UTF8.GetBytes("E1.mat");
+            AddSession(Mod, new DateTime(2020, 1, 3), 1, "a;b").Protocol.Settings = Encoding.UTF8.GetBytes("C1.csv");
+            Patient.SaveDenied = true;
+            var files = new[] { "yesaud.iad", "editERA.iad", "backupfile1.iad", "C1.csv", "E1.mat", "backupfile001001e.iad" };
+            foreach (var name in files)
+                Put(name, "NEW");
+            var readers = new Reader[]
+            {
+                new SessionReader(Db, Path.Combine(Dir, "yesaud.iad"), App, Mod, 1, null),
+                new EditSessionReader(Db, old, Path.Combine(Dir, "editERA.iad"), App, Mod, 1),
+                new EpSessionReader(Db, Path.Combine(Dir, "backupfile1.iad"), App, Mod, 1),
+                new CsvvSessionReader(Db, Dir, 3, Patient, Mod, App),
+                new EscSessionReader(Db, Dir, Patient, Mod, App),
+                new VngEditSessionReader(Db, "001", old, Dir, 3)
+            };
+            foreach (var reader in readers)
+                Assert.Throws<DatabasePermissionException>(() => reader.Read());
+            Assert.Equal(files.OrderBy(f => f), Directory.GetFiles(Dir).Select(Path.GetFileName).OrderBy(f => f));
+        }
+
+        [Fact]
+        public void ThumbnailPagesScaleAnImageLargerThanThePageDownToIt()
+        {
+            var scale = typeof(ImageReader).GetMethod("Scale", BindingFlags.Static | BindingFlags.NonPublic);
+            Assert.Equal(0.5f, (float)scale.Invoke(null, new object[] { new Size(1320, 1000), new Size(660, 500) }));
         }
     }
 }

@@ -58,13 +58,15 @@ namespace Atlas.Tests.Exchange
         public string Fax { get; set; }
         public string Email { get; set; }
         public string XmlInfo { get; set; }
+        public bool SaveDenied { get; set; }
         public IEnumerable<ISession> Sessions { get { return All; } }
         public T GetInstance<T>() where T : class { return new Session(this) as T; }
         public void Save(bool isLogging) { }
     }
 
     /// <summary>
-    /// Save stores a new session with the next Id; Delete removes it.
+    /// Save stores a new session with the next Id, or throws as the host does when the patient's
+    /// SaveDenied is set; Delete removes it.
     /// </summary>
     public class Session : ISession
     {
@@ -82,7 +84,7 @@ namespace Atlas.Tests.Exchange
         public IEnumerable<ITest> Tests { get { return List; } }
         public IProtocol Protocol { get; } = new Protocol();
         public T GetInstance<T>() where T : class { var test = new Test(); List.Add(test); return test as T; }
-        public void Save(bool isLogging) { if (Id == 0) { Id = ++lastId; patient.All.Add(this); } }
+        public void Save(bool isLogging) { if (patient.SaveDenied) throw new DatabasePermissionException("No permissions to save session."); if (Id == 0) { Id = ++lastId; patient.All.Add(this); } }
         public void Delete() { patient.All.Remove(this); }
         public string[] Data { get { return List.Select(t => Encoding.ASCII.GetString(t.Data)).ToArray(); } }
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using SELDAVEX.Common.DatabaseInterface;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo;
@@ -7,8 +8,8 @@ using SELDAVEX.Common.DatabaseInterface.ZenmeTo;
 namespace ZALNERO.Atlas.Interface.Zenmeto2.EyeSeeCam
 {
     /// <summary>
-    /// Writes each test's data to a file in dataDirectory named by the session's protocol settings,
-    /// decoded as UTF-8.
+    /// Writes each session's first test data to a file in dataDirectory named by the session's
+    /// protocol settings, decoded as UTF-8.
     /// </summary>
     internal class EscSessionWriter : Writer
     {
@@ -28,11 +29,11 @@ namespace ZALNERO.Atlas.Interface.Zenmeto2.EyeSeeCam
             if (sessions == null || sessions.Count == 0) return;
             foreach (var session in sessions)
             {
-                foreach (var test in session.Tests)
+                // The name depends only on the session, and EscSessionReader reads the file back
+                // into the session's first test, so only that test is written.
+                foreach (var test in session.Tests.Take(1))
                 {
                     var settings = Encoding.UTF8.GetString(session.Protocol.Settings);
-                    // The name depends only on the session, so all tests of one session target the
-                    // same file.
                     filePath = Path.Combine(dataDirectory, settings);
                     WriteData(test.Data);
                 }
