@@ -149,7 +149,7 @@ namespace PermissionWriter
                     {
                         try
                         {
-                            RegistrySecurity rSecurity = GetRegSecuritySettings();
+                            RegistrySecurity rSecurity = GetRegSecuritySettings(rKey);
                             rKey.SetAccessControl(rSecurity);
                         }
                         catch (Exception e)
@@ -192,7 +192,7 @@ namespace PermissionWriter
                 {
                     try
                     {                        
-                        DirectorySecurity fsSecurity = GetDirSecuritySettings();
+                        DirectorySecurity fsSecurity = GetDirSecuritySettings(dInfo);
                         Directory.SetAccessControl(dInfo.FullName, fsSecurity);
                     }
                     catch (Exception e)
@@ -204,14 +204,17 @@ namespace PermissionWriter
             }
         }
 
-        private static RegistrySecurity GetRegSecuritySettings()
+        /// <summary>
+        /// The key's own access list with read and write rights added for the users group.
+        /// </summary>
+        private static RegistrySecurity GetRegSecuritySettings(Microsoft.Win32.RegistryKey rKey)
         {
-            SecurityIdentifier s = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+            SecurityIdentifier s = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
             NTAccount ntAccount = s.Translate(typeof(NTAccount)) as NTAccount;
-            RegistrySecurity rs = new RegistrySecurity();
+            RegistrySecurity rs = rKey.GetAccessControl();
             
             RegistryAccessRule rule1 =
-            new RegistryAccessRule(ntAccount, RegistryRights.FullControl, InheritanceFlags.ContainerInherit,
+            new RegistryAccessRule(ntAccount, RegistryRights.ReadKey | RegistryRights.WriteKey | RegistryRights.Delete, InheritanceFlags.ContainerInherit,
             PropagationFlags.None, AccessControlType.Allow);
 
             rs.AddAccessRule(rule1);
@@ -220,15 +223,19 @@ namespace PermissionWriter
 
         }
 
-        private static DirectorySecurity GetDirSecuritySettings()
+        /// <summary>
+        /// The folder's own access list with modify rights on it and everything below added for the
+        /// users group.
+        /// </summary>
+        private static DirectorySecurity GetDirSecuritySettings(System.IO.DirectoryInfo dInfo)
         {
-            SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+            SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
             NTAccount ntAccount = sid.Translate(typeof(NTAccount)) as NTAccount;
 
-            DirectorySecurity sd = new DirectorySecurity();
+            DirectorySecurity sd = dInfo.GetAccessControl();
             FileSystemAccessRule rule =
             new FileSystemAccessRule(ntAccount,
-            FileSystemRights.FullControl,
+            FileSystemRights.Modify,
             InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None,
             AccessControlType.Allow);
             

@@ -63,7 +63,21 @@ public class InstallerHostTests
         Assert.Equal("up to date", File.ReadAllText(Path.Combine(bin, "Text.dll")));
     }
 
-    // Under Mono setting an access list throws PlatformNotSupportedException, so a key or folder that is found ends
+    // A program found under Assemblies is recorded even when no key under HKLM\Software\IA\OtoAccess exists yet.
+    [Fact]
+    public void InstallRecordsTheProgramFolderWithoutItsSoftwareKey()
+    {
+        string root = NewFolder(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+        string registry = Path.Combine(root, "reg"), program = Path.Combine(root, "program");
+        NewFolder(Path.Combine(registry, "ClassesRoot/installer/assemblies", Win(program).Replace('\\', '|') + "|otoaccess.exe"));
+
+        string error;
+        Assert.Equal(0, Host(registry, out error, "004", "/destination=bin"));
+        Assert.Contains(">" + Win(program) + "</value>",
+            File.ReadAllText(Path.Combine(registry, "LocalMachine/software/ia/otoaccess/languagepackage/values.xml")));
+    }
+
+    // Under Mono reading or setting an access list throws PlatformNotSupportedException, so a key or folder that is found ends
     // in the installer's own "Unable to set ... permissions" error; with IGNORE every error is passed over.
     [Fact]
     public void AfterInstallReachesEachKeyAndFolderAndRefusesAnUnknownHive()
