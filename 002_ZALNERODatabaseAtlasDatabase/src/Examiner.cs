@@ -135,6 +135,10 @@ namespace ZALNERO.Database.AtlasDatabase
                 if (clinic != null)
                     return clinic;
 
+                // An unsaved examiner is not on the service yet, so it has no clinic to load.
+                if (!IsSaved)
+                    return null;
+
                 // LoadProperty sends a request to the service, so the first read of Clinic is a
                 // round trip.
                 AtlasDatabase.Adapter.Entities.LoadProperty(examiner, "Clinic");
@@ -230,7 +234,9 @@ namespace ZALNERO.Database.AtlasDatabase
                 if (!AtlasDatabase.Permissions.HasCreate(PermissionObject.Examiner))
                     throw new DatabasePermissionException("No permissions to create examiner.");
 
-                AtlasDatabase.Adapter.Entities.AddToExaminer(examiner);
+                // After a failed insert the context still holds the examiner as added.
+                if (AtlasDatabase.Adapter.Entities.GetEntityDescriptor(examiner) == null)
+                    AtlasDatabase.Adapter.Entities.AddToExaminer(examiner);
                 AtlasDatabase.Adapter.Entities.SaveChanges();
                 AtlasDatabase.Log.Info(Crud.Create, PermissionObject.Examiner, Id, ZALNERO.Database.AtlasDatabase.Properties.Resources.Info_ExaminerCreated);
             }

@@ -80,7 +80,7 @@ namespace ZALNERO.Database.AtlasDatabase
                     var stream = new MemoryStream();
                     image.Save(stream, ImageFormat.Bmp);
                     stream.Seek(0, SeekOrigin.Begin);
-                    return stream.GetBuffer();
+                    return stream.ToArray();
                 }
                 return file.Image;
             }

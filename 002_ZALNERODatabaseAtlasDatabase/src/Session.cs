@@ -422,7 +422,11 @@ namespace ZALNERO.Database.AtlasDatabase
                 AtlasDatabase.Adapter.Entities.AddToSession(this.session);
 
                 if (isLogging)
+                {
+                    // Saved first, so the entry is logged with the Id the store assigns.
+                    AtlasDatabase.Adapter.Entities.SaveChanges();
                     AtlasDatabase.Log.Info(Crud.Create, PermissionObject.Session, this.Id, Resources.Info_SessionSaved);
+                }
                 else
                     // just save the management change without a log event
                     AtlasDatabase.Adapter.Entities.SaveChanges();
@@ -451,7 +455,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 }
                 catch (Exception e)
                 {
-                    throw new GeneralDatabaseException("Failed to save session", e.InnerException); 
+                    throw new GeneralDatabaseException("Failed to save session", e.InnerException ?? e); 
                 }
             }
         }

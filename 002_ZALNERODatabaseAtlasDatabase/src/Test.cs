@@ -117,7 +117,7 @@ namespace ZALNERO.Database.AtlasDatabase
         }
 
         /// <summary>
-        /// An unsaved test returns the last value set, which is null for a new Test. A saved test
+        /// A new test (Id 0) returns the last value set, which is null at first. A stored test
         /// fetches TestData once by Id and caches the uncompressed bytes.
         /// </summary>
         public byte[] Data
@@ -126,7 +126,7 @@ namespace ZALNERO.Database.AtlasDatabase
 
                 // A null cache means not yet loaded. If the stored value is itself null, every
                 // read queries again.
-                if (!this.IsSaved || this.uncompressedDataBytes != null)
+                if (this.Id == 0 || this.uncompressedDataBytes != null)
                     return this.uncompressedDataBytes;
 
                 var canstest = (from t in AtlasDatabase.Adapter.Entities.Test

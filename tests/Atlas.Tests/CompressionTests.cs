@@ -14,10 +14,12 @@ using DataService = ZALNERO.Atlas.Adapter.DataService;
 
 namespace Atlas.Tests
 {
+    // The tests that set AtlasDatabase's host share one collection, so they do not run at the same time.
+    [Collection("AtlasDatabase")]
     public class CompressionTests
     {
         // The host's connection as AtlasDatabase holds it; only its data service is used here.
-        class Host : IAtlasAdapter
+        internal class Host : IAtlasAdapter
         {
             public event EventHandler<IHaveChanged> DataChanged { add { } remove { } }
             public DataService.Entities Entities { get; set; }
@@ -83,6 +85,11 @@ namespace Atlas.Tests
                 Test plain = new Test(new DataService.Test { Id = 2 });
                 Assert.Equal(raw, plain.Data);
                 Assert.False((bool)plain["IsCompressed"]);
+
+                // Renaming a read test before its first Data read still reads the stored data.
+                Test renamed = new Test(new DataService.Test { Id = 1 });
+                renamed.Name = "Renamed";
+                Assert.Equal(raw, renamed.Data);
             }
         }
     }

@@ -1,7 +1,11 @@
 using System;
+using System.Linq;
+using System.Linq.Expressions;
 using Xunit;
 using ZALNERO.Atlas.Adapter.DataService;
 using ZALNERO.Database.AtlasDatabase;
+using ZALNERO.Database.AtlasDatabase.Query;
+using Patient = ZALNERO.Atlas.Adapter.DataService.Patient;
 
 namespace Atlas.Tests
 {
@@ -28,6 +32,17 @@ namespace Atlas.Tests
             Assert.DoesNotContain("Id eq", uri);
             Assert.Contains("((LastName ne null) and (indexof(LastName,'Sm') eq 0))", uri);
             Assert.EndsWith("&$orderby=Id&$skip=0&$top=1&$inlinecount=allpages", uri);
+        }
+
+        [Fact]
+        public void TheConditionOfEveryFieldFiltersPatientsInMemory()
+        {
+            Expression condition = null;
+            foreach (var property in typeof(Patient).GetProperties())
+                condition = condition.GetCondition<Patient>(property.Name, "Sm");
+
+            var patients = new[] { new Patient { Id = 1, LastName = "Smith" }, new Patient { Id = 2, LastName = "Asmus" } }.AsQueryable();
+            Assert.Equal(new[] { 1 }, patients.Where(condition).Select(p => p.Id).ToArray());
         }
     }
 }

@@ -35,8 +35,8 @@ namespace ZALNERO.Atlas.Adapter.Listener
             this.connectionString = connectionString;
             this.notifierCommandProvider = notifierCommandProvider;
      
-            SqlDependency.Stop(connectionString);
-            SqlDependency.Start(connectionString);
+            // SqlDependency's listener is shared by every NotifyListener of the connection string: the first starts it.
+            SafeCountDictionary.Increment(connectionString, s => SqlDependency.Start(s));
             RegisterNotification();
         }
 
@@ -44,7 +44,8 @@ namespace ZALNERO.Atlas.Adapter.Listener
         {
             if(disposing)
             {
-                 SqlDependency.Stop(connectionString);
+                 // The last of them stops it.
+                 SafeCountDictionary.Decrement(connectionString, s => SqlDependency.Stop(s));
             }
         }
 
@@ -55,8 +56,9 @@ namespace ZALNERO.Atlas.Adapter.Listener
 
         public void Restart()
         {
-            SqlDependency.Stop(connectionString);
-            SqlDependency.Start(connectionString);
+            // Stopped and started again only when no other NotifyListener of the connection string uses it.
+            SafeCountDictionary.Decrement(connectionString, s => SqlDependency.Stop(s));
+            SafeCountDictionary.Increment(connectionString, s => SqlDependency.Start(s));
             RegisterNotification();
         }
 

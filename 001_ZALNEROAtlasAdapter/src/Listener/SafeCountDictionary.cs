@@ -23,6 +23,8 @@ namespace ZALNERO.Atlas.Adapter.Listener
 
                 if (safeCount.Counter == 0)
                 {
+                    // Removed, so the next Increment adds the key again and calls its onAdd.
+                    registeredConnectionStrings.TryRemove(key, out safeCount);
                     onZero(key);
                 }
             }

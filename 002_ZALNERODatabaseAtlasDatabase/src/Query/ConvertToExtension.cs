@@ -61,7 +61,8 @@ namespace ZALNERO.Database.AtlasDatabase.Query
 
             if (conditions != null)
             {
-                var lambda  = Expression.Lambda(conditions, param);
+                // Each GetCondition makes its own parameter, so all of them are bound to this one.
+                var lambda  = Expression.Lambda(new ParameterBinder(param).Visit(conditions), param);
 
                 // Queryable.Where is called through the expression tree so that the provider
                 // translates the filter instead of running it in memory.
@@ -172,5 +173,20 @@ namespace ZALNERO.Database.AtlasDatabase.Query
 
         private static readonly object key = new object();
         #endregion
+
+        /// <summary>
+        /// Puts the given parameter in place of every parameter of its type and name.
+        /// </summary>
+        private class ParameterBinder : ExpressionVisitor
+        {
+            private readonly ParameterExpression param;
+
+            public ParameterBinder(ParameterExpression param) { this.param = param; }
+
+            protected override Expression VisitParameter(ParameterExpression node)
+            {
+                return node.Type == param.Type && node.Name == param.Name ? param : node;
+            }
+        }
     }
 }
