@@ -97,7 +97,7 @@ namespace ZALNERO.MIA.Iap
                 {
                     // AppendArray is given each test's bytes in turn, so hist.iad holds all stored
                     // tests in the order of the session list. If there is no data, the file is not
-                    // written and any old hist.iad stays.
+                    // written and any old hist.iad is removed.
                     data = this.AppendArray((byte[])imtr["fld_test_data"], data);
                 }
             }
@@ -108,6 +108,8 @@ namespace ZALNERO.MIA.Iap
                 bw.Write(data);
                 fs.Close();
             }
+            else
+                this.DeleteFile(this.ModulePath.FullName + "hist.iad");
         }
 
 

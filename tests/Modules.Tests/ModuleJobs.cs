@@ -79,11 +79,12 @@ public sealed class InstallFixture : IDisposable
 // Measuring runs as a user starts them: the shell (Program.Main), the client chosen in the MIA window,
 // the module activated through its entry in the Modules menu, the stand-in measuring program started
 // from the install folder; afterwards the sessions and tests stored for the client. Steps run on the
-// UI thread from a timer; MessageBoxes are answered (No) as they open and their captions noted.
+// UI thread from a timer; MessageBoxes are answered (No, or a test's answer) as they open and their captions noted.
 public class ModuleJobs : IClassFixture<InstallFixture>
 {
     readonly InstallFixture install;
     readonly System.Collections.Generic.List<string> boxes = new System.Collections.Generic.List<string>();
+    DialogResult answer = DialogResult.No;
 
     public ModuleJobs(InstallFixture install)
     {
@@ -112,7 +113,7 @@ public class ModuleJobs : IClassFixture<InstallFixture>
                     if (box != null)
                     {
                         boxes.Add(box.Text);
-                        box.DialogResult = DialogResult.No;
+                        box.DialogResult = answer;
                     }
                     else if (busy)
                     {
@@ -318,5 +319,47 @@ public class ModuleJobs : IClassFixture<InstallFixture>
             info.LoadXml(loaded.XmlInfo);
             Assert.Equal(first + "\n" + second + "\n", info.SelectSingleNode("/root/VNG/documents").InnerText.Replace("\r", ""));
         }
+    }
+
+    // A run that never came back leaves the history of its client; a client without tests of the group gets none.
+    [Fact]
+    public void DpoaeAndIapHandAClientWithoutTestsNoHistoryLeftByAnEarlierRun()
+    {
+        int client = NewClient("Nina", "Nohist");
+        foreach (string folder in new[] { "DPOAE", "IAP" }) File.WriteAllText(install.Folder(folder) + "hist.iad", Record(folder, "set", "Old Client", 1) + "\r\n");
+        Run(Choose("Nohist"), Measure("DPOAE", "DPOAE"), Measure("IAP", "IAP"));
+
+        Assert.Equal(new[] { "DPOAE/DPOAE", "IAP/Aud" }, Sessions(client).Select(s => s.Split(':')[0]));
+        Assert.All(Sessions(client), s => Assert.EndsWith("Nina Nohist|run 1\r\n", s));
+    }
+
+    // Files of an interrupted run, saved when asked: both tests of session 1 marked deleted go; a session
+    // header of five fields is not read.
+    [Fact]
+    public void VngSavesTheFilesOfAnInterruptedRunDeletingEachMarkedTest()
+    {
+        int client = NewClient("Lea", "Leftover");
+        answer = DialogResult.Yes;
+        Run(Choose("Leftover"), Measure("VNG", "VNG"), Do(mia =>
+        {
+            string vng = install.Folder("VNG"), sep = ((char)31).ToString();
+            using (SqlConnection cn = install.Db.Open())
+            {
+                DataRow session = SessionRows(cn, client).Single(s => (string)s["fld_sessionname"] == "VNG session 1");
+                File.WriteAllBytes(vng + "backupfile001000.iad", (byte[])new Session { Connection = cn, Id = Convert.ToInt32(session["fld_id"]) }.GetTestList().Tables[0].Rows[0]["fld_test_data"]);
+            }
+            File.WriteAllText(vng + "backupfile001001d.iad", "");
+            File.WriteAllText(vng + "backupfile001002d.iad", "");
+            File.WriteAllText(vng + "backupfile002000.iad", string.Join(sep, "SVNG session 3", "header", DateTime.Now.AddHours(-2).ToString(CultureInfo.InvariantCulture), "", ""));
+            File.WriteAllText(vng + "cpr.iad", string.Join(",", Enumerable.Range(0, 20).Select(i => "\"" + (i == 19 ? client : 0) + "\"")));
+        }), Measure("VNG", "VNG"));
+
+        string first = Record("VNG", "\"VN1.100\",\"VNG on USB\",0,\"USB\",\"VNG\"", "Lea Leftover", 1);
+        Assert.Equal(new[] { "Save" }, boxes);
+        Assert.Equal(new[]
+        {
+            "VNG/VNG session 1: SVNG session 1^header^<date>^^^^" + first,
+            "VNG/VNG session 2: SVNG session 2^header^<date>^^^^" + first + " + T^test 2.1^" + first,
+        }, Sessions(client).Select(s => Regex.Replace(s, @"\^header\^[^^]+", "^header^<date>")));
     }
 }

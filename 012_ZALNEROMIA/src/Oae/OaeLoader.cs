@@ -68,8 +68,8 @@ namespace ZALNERO.MIA.Oae
                 foreach (DataRow testRow in testRows)
                     datArr = AppendArray((Byte[])testRow["fld_test_data"], datArr);
             }
-            // When no matching test data exists, no hist.iad is created and an older one stays in
-            // place.
+            // When no matching test data exists, no hist.iad is created and an older one is
+            // removed.
             if (datArr.Length > 0)
             {
                 FileStream fstrm = new FileStream(ModulePath.FullName + "hist.iad", FileMode.Create,
@@ -78,6 +78,8 @@ namespace ZALNERO.MIA.Oae
                 bWriter.Write(datArr);
                 fstrm.Close();
             }
+            else
+                DeleteFile(ModulePath.FullName + "hist.iad");
         }
 
         /// <summary>

@@ -443,7 +443,7 @@ namespace ZALNERO.MIA.IAB2loader
 			string[] parseString = ParseSession(byteIn);
 			// Fields used are 0 for name, 2 for create date and 6 for description; the first
 			// character of the name is dropped.
-			if (parseString.Length > 3)
+			if (parseString.Length > 6)
 				{
 				string name = parseString[0];
 				if (name.Length > 1)
@@ -550,9 +550,9 @@ namespace ZALNERO.MIA.IAB2loader
 		/// </summary>
 		private void DeleteTests(FileInfo[] files, ISession s)
 			{
+			DataSet dsTests = s.GetTestList();
 			foreach (FileInfo fi in files)
 				{
-				DataSet dsTests = s.GetTestList();
 				// Characters 13 to 15 of the name are the test index, e.g. "backupfile001002d.iad"
 				// gives 2. Index 0 deletes the whole session.
 				int num = Convert.ToInt32(fi.Name.Substring(13, 3), System.Globalization.CultureInfo.InvariantCulture);
@@ -563,8 +563,8 @@ namespace ZALNERO.MIA.IAB2loader
 					try
 						{
 						ITest t = im.GetTestObject;
-						// The index is a row position in the current test list, so it relies on
-						// the list order matching the export.
+						// The index is a row position in the test list as read before any delete,
+						// so it relies on the list order matching the export.
 						t.Id = Convert.ToInt32(dsTests.Tables[0].Rows[num]["fld_id"], System.Globalization.CultureInfo.InvariantCulture);
 						t.Load();
 						if (t.Id != 0)
