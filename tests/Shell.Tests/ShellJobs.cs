@@ -243,7 +243,7 @@ public class ShellJobs
         editor.FirstName.Text = first;
         editor.User.Checked = true;
         editor.Username.Text = username;
-        editor.Password.Text = "pw";
+        editor.Password.Text = "pw\u00e9";
         Click(editor, "buttonSave");
     }
 
@@ -255,6 +255,7 @@ public class ShellJobs
             Application.CommonAppDataRegistry.SetValue("DSN", db.ConnectionString);
             List<string> captions = new List<string>();
             string[] listed = null, left = null;
+            string password = null;
 
             Run(Setup(), On<SetupForm>(setup =>
                 {
@@ -268,6 +269,7 @@ public class ShellJobs
                 On<SetupForm>(setup =>
                 {
                     ExaminerEditor editor = Examiners(setup, "Eva");
+                    password = editor.Password.Text;
                     editor.LastName.Text = "Lund";
                     Click(editor, "buttonSave");
                     Click(Examiners(setup, "Administrator"), "buttonPermissions");
@@ -291,6 +293,7 @@ public class ShellJobs
             Assert.Equal(new[] { "Administrator" }, listed);
             Assert.Equal(new[] { "Error", "Permissions", "Delete" }, captions);
             Assert.Equal(new[] { "Administrator", "Eva" }, left);
+            Assert.Equal("pw\u00e9", password);
             using (SqlConnection cn = db.Open())
             {
                 User user = new User { Connection = cn, Username = "eva" };
@@ -298,7 +301,7 @@ public class ShellJobs
                 Examiner eva = new Examiner { Connection = cn, Id = user.Id };
                 eva.Load();
                 Assert.Equal("Lund", eva.LastName);
-                Assert.NotEqual("pw", user.Password);
+                Assert.NotEqual("pw\u00e9", user.Password);
                 Assert.Equal(new[] { 1, 2 }, user.GetUserGroups().Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r["fld_group_id"])).OrderBy(g => g));
             }
         }

@@ -110,4 +110,34 @@ public class FormsTests
 
         Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
     }
+
+    [Fact]
+    public void RequiredFieldsKeepTheTwoListsTogether()
+    {
+        RequiredFields fields = new RequiredFields();
+        fields.CheckChangeEvent += delegate { };
+        using (Form form = new Form { Controls = { fields } })
+        {
+            form.Show();
+            Application.DoEvents();
+
+            // Toggled without a click first, as the keyboard or the setup dialog does.
+            fields.listViewRequiredFields.Items[9].Checked = true;
+            bool emailShown = fields.listViewShowFields.Items[9].Checked;
+            fields.listViewShowFields.Items[9].Checked = false;
+
+            Assert.True(emailShown);
+            Assert.False(fields.listViewRequiredFields.Items[9].Checked);
+        }
+    }
+
+    [Fact]
+    public void SqlSelectorReadsBackTheConnectionStringItBuilt()
+    {
+        string dsn = "Persist Security Info=True;Password=p=1;User ID=u;Initial Catalog=MIA;Data Source=s;Pooling='True';Encrypt=True";
+
+        Assert.Equal(dsn, new SqlSelector { DSN = dsn }.DSN);
+        Assert.Equal(dsn, new SqlSelector(dsn).DSN);
+        Assert.Equal(dsn, new SqlSelector { DSN = dsn + ";" }.DSN);
+    }
 }

@@ -188,6 +188,7 @@ namespace ZenveNo.WELBEVIO.UI
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
+			this.checkBoxUSB_CheckedChanged(this, EventArgs.Empty);
 		}
 
 		/// <summary> 

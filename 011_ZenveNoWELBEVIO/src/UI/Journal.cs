@@ -623,7 +623,7 @@ namespace ZenveNo.WELBEVIO.UI
                     continue;
                 }
 
-                if (this.advRichTextBox1.SelectionLength + this.advRichTextBox1.SelectionStart != this.advRichTextBox1.TextLength)
+                if (entry.Key != this.advRichTextBox1.Text.Length)
                 {
                     this.advRichTextBox1.SelectionLength = entry.Key - this.advRichTextBox1.SelectionStart - 2;
                     //// -2 because i don't need [13] and [10] which are \r and \n consequently
@@ -788,9 +788,9 @@ namespace ZenveNo.WELBEVIO.UI
                 }
                 else
                 {
-                    // The '[' is not protected, so the search retries from the bracket's own
-                    // index. For a reverse search this looks further back for an earlier '['.
-                    return this.FindTag(this.advRichTextBox1.SelectionStart - 1, props);
+                    // The '[' is not protected, so the search retries past it: a reverse search
+                    // from the bracket's own index, a forward search from just after it.
+                    return this.FindTag(up ? startPos : startPos + 1, props);
                 }
             }
 

@@ -100,6 +100,7 @@ namespace ZenveNo.WELBEVIO.UI
 
 				Brush fillBrush = new SolidBrush(brushColor);
 				gr.FillEllipse(fillBrush, x, y,circleDiameter,circleDiameter );
+				fillBrush.Dispose();
 			}
 			base.OnPaint (e);
 		}

@@ -193,6 +193,7 @@ namespace ZenveNo.WELBEVIO.UI
         private void RequiredFields_Load(object sender, EventArgs e)
         {
             this.SetViewTags();
+            this.listViewRequiredFields_Click(sender, e);
         }
 
         /// <summary>
@@ -232,7 +233,7 @@ namespace ZenveNo.WELBEVIO.UI
         }
 
         /// <summary>
-        /// The check handlers are hooked on the first click rather than at load, so the item states
+        /// The check handlers are hooked at load, once the lists' handles exist, so the item states
         /// restored from resources do not raise ItemCheck through this logic; the flag keeps them
         /// from being added twice.
         /// </summary>

@@ -201,15 +201,15 @@ namespace ZenveNo.WELBEVIO.UI
                 // An empty string leaves all the inputs unchanged.
                 if (value.Length > 0)
                 {
-                    // Every segment needs an '=', and a key seen twice makes StringDictionary.Add
-                    // throw. Keys are matched case-insensitively.
-                    string[] DSNBits = value.Split(';');
+                    // Empty segments are skipped, every other one needs an '=', and a key seen twice
+                    // makes StringDictionary.Add throw. Keys are matched case-insensitively.
+                    string[] DSNBits = value.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                     StringDictionary d = new StringDictionary();
                     foreach (string keypair in DSNBits)
                     {
                         string key = keypair.Split('=')[0];
-                        string val = keypair.Split('=')[1];
+                        string val = keypair.Substring(key.Length + 1);
                         d.Add(key, val);
                     }
 
@@ -249,13 +249,13 @@ namespace ZenveNo.WELBEVIO.UI
             // Parses the string the same way the DSN setter does.
             if (dsn.Length > 0)
             {
-                string[] DSNBits = dsn.Split(';');
+                string[] DSNBits = dsn.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                 StringDictionary d = new StringDictionary();
                 foreach (string keypair in DSNBits)
                 {
                     string key = keypair.Split('=')[0];
-                    string val = keypair.Split('=')[1];
+                    string val = keypair.Substring(key.Length + 1);
                     d.Add(key, val);
                 }
 

@@ -25,6 +25,7 @@ namespace ZenveNo.Logic
 			Bitmap imgOut = new Bitmap((int) intHeight, (int) intWidth);
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(imgOut);
 			g.DrawImage(img, 0, 0, (int) intHeight, (int) intWidth);
+			g.Dispose();
 			return imgOut;
 		}
 	}

@@ -142,7 +142,7 @@ namespace ZenveNo.Logic
 				Key = currentKey;
 			}
 			#endregion
-			return Convert.FromBase64String(Key);
+			return Encoding.ASCII.GetBytes(Key);
 		}
 
 		public string Encrypt(string source)
@@ -154,7 +154,7 @@ namespace ZenveNo.Logic
 			if (source.Length == 0 || strKey.Length == 0 || strIV.Length == 0)
 				return "";
 
-			byte[] bytIn = System.Text.Encoding.ASCII.GetBytes(source);
+			byte[] bytIn = System.Text.Encoding.UTF8.GetBytes(source);
 
 			byte[] bytOut = Encrypt(bytIn);
 			return Convert.ToBase64String(bytOut, 0, bytOut.Length);
