@@ -1,8 +1,8 @@
 // SqlServerStub (stand-in for SQL Server, not part of the product): runs the statements of a batch
 // on SQLite (one file per catalog, created from the schema script when missing) and does the work of
 // USE, SET NOCOUNT, IF EXISTS, sp_addumpdevice/sp_dropdevice (master.dbo.sysdevices), BACKUP/RESTORE
-// DATABASE (a copy of the catalog's SQLite file to/from the device path) and ALTER DATABASE
-// SINGLE_USER/MULTI_USER.
+// DATABASE (a copy of the catalog's SQLite file to/from the device path), ALTER DATABASE
+// SINGLE_USER/MULTI_USER and SqlTransaction's begin, commit and rollback.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -127,6 +127,30 @@ namespace SqlServerStub
                 string m = e.Message.Replace("SQLite error\n", "");
                 w.Error(se != null ? se.Number : m.Contains("no such table") ? 208 : m.Contains("no such column") ? 207
                     : m.Contains("syntax error") ? 102 : m.Contains("constraint") ? 547 : 50000, 16, m);
+                w.Done(2, 0, false);
+            }
+        }
+
+        // Transaction manager request of SqlTransaction: 5 begin, 7 commit, 8 rollback; others only answered.
+        public void Transaction(int request, TdsSession.Out w)
+        {
+            string sql = request == 5 ? "BEGIN" : request == 7 ? "COMMIT" : request == 8 ? "ROLLBACK" : null;
+            try
+            {
+                if (sql != null)
+                {
+                    using (SqliteCommand cmd = Conn.CreateCommand())
+                    {
+                        cmd.CommandText = sql;
+                        cmd.ExecuteNonQuery();
+                    }
+                    w.EnvChangeTransaction((byte)(request == 5 ? 8 : request == 7 ? 9 : 10));
+                }
+                w.Done(0, 0, false);
+            }
+            catch (Exception e)
+            {
+                w.Error(3902, 16, e.Message);
                 w.Done(2, 0, false);
             }
         }

@@ -1,5 +1,6 @@
 // SqlServerStub (stand-in for SQL Server, not part of the product): the TDS side of a
-// connection - packets, PRELOGIN, LOGIN7, SQL batch, RPC sp_executesql, Attention - and the tokens
+// connection - packets, PRELOGIN, LOGIN7, SQL batch, RPC sp_executesql, Attention, transaction
+// manager requests (SqlTransaction's begin, commit, rollback) - and the tokens
 // written back (LOGINACK, ENVCHANGE, COLMETADATA, ROW, DONE, ERROR). Protocol layout: [MS-TDS];
 // the reply is TDS 7.2 (SQL Server 2005), the oldest version Mono's SqlClient accepts.
 using System;
@@ -108,7 +109,10 @@ namespace SqlServerStub
                     }
                 case 0x03: Rpc(msg, w); break;
                 case 0x06: w.Done(0x20, 0, false); break;
-                case 0x0E: w.Done(0, 0, false); break;
+                case 0x0E:
+                    // Transaction manager request: its type follows ALL_HEADERS.
+                    lock (Engine.Gate) db.Transaction(BitConverter.ToUInt16(msg, BitConverter.ToInt32(msg, 0)), w);
+                    break;
                 default: throw new InvalidDataException("packet type " + type);
             }
             Send(4, w.Finish());
@@ -251,6 +255,12 @@ namespace SqlServerStub
             }
 
             public void EnvChange(byte type, string nv, string ov) { Token(0xE3, () => { bw.Write(type); BVar(nv); BVar(ov); }); }
+
+            // 8 begin, 9 commit, 10 rollback: the new or the old value is the session's transaction descriptor.
+            public void EnvChangeTransaction(byte type)
+            {
+                Token(0xE3, () => { bw.Write(type); if (type != 8) bw.Write((byte)0); bw.Write((byte)8); bw.Write(1L); if (type == 8) bw.Write((byte)0); });
+            }
 
             public void EnvChange7() { Token(0xE3, () => { bw.Write((byte)7); bw.Write((byte)5); Collation(); bw.Write((byte)0); }); }
 
