@@ -362,7 +362,7 @@ namespace ZenveNo.WELBEVIO
 			try
 			{
 				sSQL = "DELETE FROM t_person_session_examiner WHERE " +
-					"fld_person_id = " + SafeInt( intPerson_id ) +
+					"fld_person_id = " + SafeInt( Id ) +
 					" AND fld_session_group_id = " + SafeInt( sessionId );
                 if (examinerId != 0)
                     sSQL += " AND fld_examiner_id = " + SafeInt(examinerId);
@@ -395,7 +395,7 @@ namespace ZenveNo.WELBEVIO
 					"FROM t_person " +
                     "INNER JOIN t_person_session_examiner ON t_person.fld_id = t_person_session_examiner.fld_person_id " +
                     "INNER JOIN t_session_group ON t_person_session_examiner.fld_session_group_id = t_session_group.fld_id " +
-					"WHERE t_person.fld_id = " + SafeInt(intPerson_id ) ;
+					"WHERE t_person.fld_id = " + SafeInt(Id) ;
                 if (examinerId != 0)
                     sSQL += " AND t_person_session_examiner.fld_examiner_id = " + SafeInt(examinerId);
                 sSQL += " ORDER BY t_session_group.fld_createdate DESC ";
@@ -426,7 +426,7 @@ namespace ZenveNo.WELBEVIO
                     "INNER JOIN t_session_group ON t_person_session_examiner.fld_session_group_id = t_session_group.fld_id " +
                     "INNER JOIN t_session ON t_session_group.fld_id = t_session.fld_session_group_id " +
                     "INNER JOIN t_hardware_group ON t_session.fld_hardware_group_id = t_hardware_group.fld_id " +
-                    "WHERE t_person.fld_id = " + SafeInt(intPerson_id);
+                    "WHERE t_person.fld_id = " + SafeInt(Id);
                 oCmd = new SqlDataAdapter(sSQL, base.Connection);
                 oCmd.Fill(oTmpDs, "Sessions");
                 oCmd.Dispose();
@@ -456,7 +456,7 @@ namespace ZenveNo.WELBEVIO
                 sSQL = "SELECT COUNT(*) AS fld_sessions FROM t_person_session_examiner " +
                         "INNER JOIN t_session_group ON t_person_session_examiner.fld_session_group_id = t_session_group.fld_id " +
                         "GROUP BY t_person_session_examiner.fld_person_id HAVING t_person_session_examiner.fld_person_id = " +
-                         SafeInt(intPerson_id);
+                         SafeInt(Id);
          
                 oCmd.Connection = base.Connection;
                 oCmd.CommandText = sSQL;
@@ -495,7 +495,7 @@ namespace ZenveNo.WELBEVIO
                         "t_session.fld_session_group_id = t_session_group.fld_id " +
                         "ON t_person_session_examiner.fld_session_group_id = t_session_group.fld_id " +
                         "GROUP BY t_person.fld_id HAVING t_person.fld_id = " +
-                         SafeInt(intPerson_id);
+                         SafeInt(Id);
 
                 oCmd.Connection = base.Connection;
                 oCmd.CommandText = sSQL;

@@ -123,11 +123,15 @@ namespace ZenveNo.WELBEVIO
 
             SqlCommand		command = new SqlCommand();
 
+            // The delete and the insert are one transaction, so a failed insert keeps the old key.
+            SqlTransaction	transaction = oConn.BeginTransaction();
+
             try
             {                
                 strSQL = "DELETE FROM t_key WHERE fld_key <> '' ";
 
                 command.Connection = oConn;
+                command.Transaction = transaction;
                 command.CommandText = strSQL;
 
                 command.ExecuteNonQuery();
@@ -149,6 +153,7 @@ namespace ZenveNo.WELBEVIO
 
                 reader.Close();
                 reader = null;
+                transaction.Commit();
                 command.Dispose();
                 command = null;
 
@@ -156,6 +161,7 @@ namespace ZenveNo.WELBEVIO
             }
             catch( SqlException )
             {
+                transaction.Rollback();
                 throw;
             }
         }

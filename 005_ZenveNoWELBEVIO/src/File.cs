@@ -105,6 +105,11 @@ namespace ZenveNo.WELBEVIO
 			{
 				throw;
 			}
+			finally
+			{
+				// A row that cannot be read leaves no open reader on the shared connection.
+				if(oTmpRs != null) oTmpRs.Close();
+			}
 		}
 
 		public void Load()
@@ -136,6 +141,11 @@ namespace ZenveNo.WELBEVIO
 			catch(SqlException )
 			{
 				throw;
+			}
+			finally
+			{
+				// A row that cannot be read leaves no open reader on the shared connection.
+				if(oTmpRs != null) oTmpRs.Close();
 			}
 		}
 		public void SaveNew()

@@ -160,7 +160,7 @@ namespace ZenveNo.WELBEVIO
 		public virtual void Load()
 		{
 			string SqlCmd;
-			SqlDataReader oRs;
+			SqlDataReader oRs = null;
 			SqlCommand oCm = new SqlCommand();
 			try 
 			{
@@ -189,6 +189,11 @@ namespace ZenveNo.WELBEVIO
 			catch (SqlException) 
 			{
 				throw;
+			}
+			finally
+			{
+				// A row that cannot be read leaves no open reader on the shared connection.
+				if (oRs != null) oRs.Close();
 			}
 		}
 		

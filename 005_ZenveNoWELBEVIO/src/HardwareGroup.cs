@@ -258,7 +258,7 @@ namespace ZenveNo.WELBEVIO
          
          strGroupname = Convert.ToString(oTmpRs ["fld_groupname"]);
 
-         // Unlike Instrument, Id is refreshed from the row, so a search by name fills in the key.
+         // Id is refreshed from the row, so a search by name fills in the key.
          intId = Convert.ToInt32(oTmpRs ["fld_id"]);
 
          blnVisible = Convert.ToBoolean(oTmpRs ["fld_visible"], CultureInfo.InvariantCulture);

@@ -101,8 +101,7 @@ namespace ZenveNo.WELBEVIO
 
          try
          {
-            // fld_id is selected but GetAllProperties never reads it, so Id keeps its filter value
-            // after a load.
+            // GetAllProperties reads fld_id, so a load by name or other filter fills in the key.
             strSql = "SELECT fld_firm_id, fld_group_id, fld_hardware_id, fld_id, fld_instrumentname, " + 
                "fld_baudrate, fld_usb, fld_comport FROM t_instrument " +
                "WHERE " + GetWhereSqlAllFields();
@@ -342,6 +341,8 @@ namespace ZenveNo.WELBEVIO
          intHardware_id = Convert.ToInt32(oTmpRs ["fld_hardware_id"], CultureInfo.InvariantCulture);
 
          strInstrumentname = Convert.ToString(oTmpRs ["fld_instrumentname"]);
+
+         intId = Convert.ToInt32(oTmpRs ["fld_id"]);
 
          blnUsb = Convert.ToBoolean(oTmpRs ["fld_usb"], CultureInfo.InvariantCulture);
 

@@ -34,7 +34,8 @@ namespace ZenveNo.WELBEVIO
 			{
 				// Every assignment wraps the text in an event element with the current time, the
 				// Windows user name and UserId, so UserId must be set before Event. The value is
-				// put in as is, with no XML escaping.
+				// put in as is, with no XML escaping; the text alone is what List searches for.
+				strText = value;
 				strEvent = "<event timestamp=\"" + SafeDateTime(DateTime.Now.ToString(CultureInfo.InvariantCulture)) + "\"><username>" + Environment.UserName + "</username>";
 				strEvent = strEvent + "<User>" + intUserId + "</User>";
 				strEvent = strEvent + "<text>" + value + "</text></event>";
@@ -188,6 +189,7 @@ namespace ZenveNo.WELBEVIO
 		private int intUserId = 0;
 		private string strCreatedate;
 		private string strEvent;
+		private string strText;
 		private SqlConnection oConn	= new SqlConnection();
 
 		public Log()
@@ -209,7 +211,7 @@ namespace ZenveNo.WELBEVIO
 			string	sWhere	=   
 				" 1=1 "
 				+ SqlStringSearch("t_log.fld_createdate",	SafeDateTime(strCreatedate, false),		SearchType.AndNoWildCard)
-				+ " " + SqlStringSearch("t_log.fld_event",	strEvent,								SearchType.AndBothWildCard)
+				+ " " + SqlStringSearch("t_log.fld_event",	strText,								SearchType.AndBothWildCard)
 				+ "  "; 
 			if(intId !=0)
 				sWhere	= sWhere	+ " AND t_log.fld_id = " + SafeInt(intId);

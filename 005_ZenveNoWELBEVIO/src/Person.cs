@@ -240,7 +240,7 @@ namespace ZenveNo.WELBEVIO
         public virtual void Load()
         {
             string strSql;
-            SqlDataReader oTmpRs;
+            SqlDataReader oTmpRs = null;
             SqlCommand cmd=new SqlCommand(); 
 			
             try
@@ -263,6 +263,11 @@ namespace ZenveNo.WELBEVIO
             catch ( SqlException )
             {
                 throw;
+            }
+            finally
+            {
+                // A row that cannot be read leaves no open reader on the shared connection.
+                if ( oTmpRs != null ) oTmpRs.Close();
             }
 		}
 

@@ -49,7 +49,7 @@ namespace ZenveNo.WELBEVIO
 		public virtual void Load()
 		{
 			string strSql;
-			SqlDataReader rs;
+			SqlDataReader rs = null;
 			SqlCommand oCmd = new SqlCommand();
 
 			try
@@ -86,6 +86,11 @@ namespace ZenveNo.WELBEVIO
 			catch(SqlException)
 			{
 				throw;
+			}
+			finally
+			{
+				// A row that cannot be read leaves no open reader on the shared connection.
+				if (rs != null) rs.Close();
 			}
 		}
 

@@ -184,7 +184,15 @@ namespace ZenveNo.WELBEVIO
 						SafeString ( strTestName ) + ");" + " SELECT @@IDENTITY as fld_id;" ;
 
                 SqlParameter ImageParam;
-                SqlParameter DataParam = new SqlParameter("@testdata", System.Data.SqlDbType.Image, bTest_data.Length, System.Data.ParameterDirection.Input, false, 0, 0, null, DataRowVersion.Current, bTest_data);
+                SqlParameter DataParam;
+                if (bTest_data != null)
+                {
+                    DataParam = new SqlParameter("@testdata", System.Data.SqlDbType.Image, bTest_data.Length, System.Data.ParameterDirection.Input, false, 0, 0, null, DataRowVersion.Current, bTest_data);
+                }
+                else
+                {
+                    DataParam = new SqlParameter("@testdata", System.Data.SqlDbType.Image, 0, System.Data.ParameterDirection.Input, true, 0, 0, null, DataRowVersion.Current, DBNull.Value);
+                }
                 if (bImage != null)
                 {
                     ImageParam = new SqlParameter("@imagedata", System.Data.SqlDbType.Image, bImage.Length, System.Data.ParameterDirection.Input, false, 0, 0, null, DataRowVersion.Current, bImage);
@@ -231,7 +239,15 @@ namespace ZenveNo.WELBEVIO
                     SafeString(strTestName) + " WHERE fld_id = " + SafeInt(intId);
 
                 SqlParameter ImageParam;
-                SqlParameter DataParam = new SqlParameter("@testdata", System.Data.SqlDbType.Image, bTest_data.Length, System.Data.ParameterDirection.Input, false, 0, 0, null, DataRowVersion.Current, bTest_data);
+                SqlParameter DataParam;
+                if (bTest_data != null)
+                {
+                    DataParam = new SqlParameter("@testdata", System.Data.SqlDbType.Image, bTest_data.Length, System.Data.ParameterDirection.Input, false, 0, 0, null, DataRowVersion.Current, bTest_data);
+                }
+                else
+                {
+                    DataParam = new SqlParameter("@testdata", System.Data.SqlDbType.Image, 0, System.Data.ParameterDirection.Input, true, 0, 0, null, DataRowVersion.Current, DBNull.Value);
+                }
                 if (bImage != null)
                 {
                     ImageParam = new SqlParameter("@imagedata", System.Data.SqlDbType.Image, bImage.Length, System.Data.ParameterDirection.Input, false, 0, 0, null, DataRowVersion.Current, bImage);

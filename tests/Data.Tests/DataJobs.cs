@@ -74,6 +74,7 @@ public class DataJobs : IClassFixture<SqlServerStub>
             Assert.Equal(examiner.Id, found.Id);
             Assert.Equal("Users", found.GetUserGroups().Tables[0].Rows[0]["fld_groupname"]);
             Assert.Contains(examiner.Id, Ids(new Group { Connection = cn, Id = 2 }.GetUserList(), "fld_person_id"));
+            Assert.Contains("EditClients", new Group { Connection = cn, Id = 2 }.GetPermissionList().Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["fld_permissionname"]));
             Assert.True(found.HasPermission("EditClients", PermissionTypes.Read));
             Assert.True(found.HasPermission(7, PermissionTypes.Update));
             Assert.False(found.HasPermission("EditClients", PermissionTypes.Delete));
@@ -100,6 +101,25 @@ public class DataJobs : IClassFixture<SqlServerStub>
     }
 
     [Fact]
+    public void EncryptionKeyIsKeptWhenTheNewKeyIsRefused()
+    {
+        using (SqlConnection cn = db.Open())
+        {
+            EncryptionKey key = new EncryptionKey { Connection = cn };
+            key.GetKey();
+            string stored = key.Key + key.InitialisationVector;
+            // The table now takes only keys of 44 + 24 characters, so the insert of a shorter key fails after the delete.
+            new SqlCommand("ALTER TABLE t_key ADD fld_size int CHECK (length(fld_key) = 68)", cn).ExecuteNonQuery();
+
+            Assert.Throws<SqlException>(() => key.SetKey(new string('A', 22) + "==", new string('B', 22) + "=="));
+            EncryptionKey again = new EncryptionKey { Connection = cn };
+            again.GetKey();
+            Assert.Equal(stored, again.Key + again.InitialisationVector);
+            Assert.Equal(1, new SqlCommand("SELECT COUNT(*) FROM t_key", cn).ExecuteScalar());
+        }
+    }
+
+    [Fact]
     public void InstrumentOfHardwareInAHardwareGroup()
     {
         using (SqlConnection cn = db.Open())
@@ -115,6 +135,9 @@ public class DataJobs : IClassFixture<SqlServerStub>
             loaded.Load();
             Assert.Equal(new object[] { "Room 2", hardware.Id, group.Id, 9600, 3, false }, new object[] { loaded.InstrumentName, loaded.HardwareId, loaded.GroupId, loaded.BaudRate, loaded.Comport, loaded.Usb });
             Assert.Equal(new[] { instrument.Id }, Ids(new Instrument { Connection = cn, GroupId = group.Id, IsVisible = true }.List()));
+            Instrument byName = new Instrument { Connection = cn, InstrumentName = "Room 2", GroupId = group.Id };
+            byName.Load();
+            Assert.Equal(instrument.Id, byName.Id);
             HardwareGroup module = new HardwareGroup { Connection = cn, Id = group.Id };
             module.Load();
             Assert.Equal("Impedance", module.GroupName);
@@ -147,6 +170,32 @@ public class DataJobs : IClassFixture<SqlServerStub>
             loadedClient.Load();
             Assert.Equal(group.Id, loadedClient.GetLastSessionGroupId());
             Assert.Equal(1, loadedClient.GetSessionCount());
+
+            // A test row whose data is NULL is loaded, renamed and saved.
+            int empty = Convert.ToInt32(new SqlCommand("INSERT INTO t_test (fld_session_id, fld_testname) VALUES (" + session.Id + ", N'Right'); SELECT @@IDENTITY", cn).ExecuteScalar());
+            Test right = new Test { Connection = cn, Id = empty };
+            right.Load();
+            right.TestName = "Right ear";
+            right.Save();
+            Test saved = new Test { Connection = cn, Id = empty };
+            saved.Load();
+            Assert.Equal("Right ear", saved.TestName);
+            Assert.Null(saved.TestData);
+        }
+    }
+
+    [Fact]
+    public void SessionRowThatCannotBeReadLeavesTheConnectionUsable()
+    {
+        using (SqlConnection cn = db.Open())
+        {
+            // A session row written without its examiner (NULL), as another program may leave it.
+            int id = Convert.ToInt32(new SqlCommand("INSERT INTO t_session (fld_sessionname) VALUES (N'Unread'); SELECT @@IDENTITY", cn).ExecuteScalar());
+            Assert.ThrowsAny<InvalidCastException>(() => new Session { Connection = cn, Id = id }.Load());
+
+            Client client = new Client { Connection = cn, LastName = "After" };
+            client.SaveNew();
+            Assert.NotEqual(0, client.Id);
         }
     }
 
@@ -199,6 +248,7 @@ public class DataJobs : IClassFixture<SqlServerStub>
             loaded.Load();
             Assert.Equal(log.Event, loaded.Event);
             Assert.Contains("<User>59</User><text>Client <b>exported</b></text>", loaded.Event);
+            Assert.Equal(new[] { log.Id }, Ids(new Log { Connection = cn, Event = "<b>exported</b>" }.List()));
         }
     }
 }

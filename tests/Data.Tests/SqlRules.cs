@@ -28,6 +28,20 @@ public class SqlRules : IClassFixture<SqlServerStub>
     }
 
     [Fact]
+    public void ExactSearchComparesTheWholeText()
+    {
+        using (SqlConnection cn = db.Open())
+        {
+            Hardware hardware = new Hardware { Connection = cn, InstrumentName = "Eclipse EP25", IsVisible = true };
+            hardware.SaveNew();
+
+            Hardware found = new Hardware { Connection = cn, InstrumentName = "Eclipse EP25" };
+            found.Load();
+            Assert.Equal(hardware.Id, found.Id);
+        }
+    }
+
+    [Fact]
     public void MaxRecordsLimitsTheClientList()
     {
         using (SqlConnection cn = db.Open())

@@ -68,7 +68,11 @@ namespace ZenveNo.Data
 
                     sb.Append( "(" );
 
-                    foreach( string s in search.Split( ' ' ) )
+                    // An exact search compares the whole text; the others take each word, empty ones
+                    // skipped, and match the words after the first anywhere in the field.
+                    string[] words = ( type == SearchType.AndNoWildCard || type == SearchType.OrNoWildCard ) ? new string[] { search } : search.Split( new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries );
+
+                    foreach( string s in words )
                     {
                         // Find out if it is the first item we are going to add.
                         if ( i > 0 )
