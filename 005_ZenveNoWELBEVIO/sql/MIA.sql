@@ -250,7 +250,7 @@ INSERT INTO t_firm (fld_name, fld_country_id) VALUES (N'Clinic', 0);
 INSERT INTO t_firm_clinic (fld_clinic_id) VALUES (1);
 
 -- Person 59, the administrator: an examiner of the clinic and a user. The password column holds
--- Rijndael ciphertext made with the t_key key, so it is left empty (an empty password).
+-- the salted hash SetupForm writes when a password is typed; here it is left empty (no password set).
 SET IDENTITY_INSERT t_person ON;
 INSERT INTO t_person (fld_id, fld_firstname, fld_initials, fld_country_id) VALUES (59, N'Administrator', N'ADM', 0);
 SET IDENTITY_INSERT t_person OFF;
@@ -260,7 +260,7 @@ INSERT INTO t_person_firm (fld_person_id, fld_firm_id) VALUES (59, 1);
 INSERT INTO t_person_user (fld_person_id, fld_username, fld_enabled) VALUES (59, N'admin', 1);
 INSERT INTO t_user_groups (fld_user_id, fld_group_id) VALUES (59, 1);
 
--- The password cipher key: 44 characters of base64 key and 24 of base64 IV (EncryptionKey.GetAllProperties).
+-- The cipher key of encrypted client exports: 44 characters of base64 key and 24 of base64 IV (EncryptionKey.GetAllProperties).
 INSERT INTO t_key (fld_key) VALUES (N'nsugGn4JlgtCXvTdpxJ5nU2QgzH9TEzj1v0mjmlwIyo=DbmVFH1zqJj+esG9pJ305w==');
 
 -- Software modules, named as the modules' ModuleName.

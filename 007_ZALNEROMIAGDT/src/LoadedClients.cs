@@ -127,9 +127,9 @@ namespace ZALNERO.MIA.GDT
 			try
 			{
 				DateTime dt;
-				// On a failed parse dt stays DateTime.MinValue, which is then shown instead of an
-				// empty string.
-				DateTime.TryParseExact( date,"ddMMyyyy",CultureInfo.InvariantCulture, DateTimeStyles.None, out dt );
+				// A date that does not parse is shown as an empty string.
+				if ( ! DateTime.TryParseExact( date,"ddMMyyyy",CultureInfo.InvariantCulture, DateTimeStyles.None, out dt ) )
+					return string.Empty;
 				string result = dt.ToShortDateString();
 				return result;
 			}

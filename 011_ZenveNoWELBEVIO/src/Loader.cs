@@ -103,8 +103,8 @@ namespace ZenveNo.WELBEVIO
     }    
     public virtual int CurrentExaminerId
     {
-      get{return(((ZenveNo.WELBEVIO.Person)(oUser)).Id);}
-      set{((ZenveNo.WELBEVIO.Person)(oUser)).Id=value;}
+      get{return(((ZenveNo.WELBEVIO.Person)(oExaminer)).Id);}
+      set{((ZenveNo.WELBEVIO.Person)(oExaminer)).Id=value;}
     }
 
     public virtual int CurrentSessionId

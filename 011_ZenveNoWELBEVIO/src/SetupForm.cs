@@ -10,6 +10,7 @@ using ZenveNo.WELBEVIO.Logic;
 using Microsoft.Win32;
 using System.Drawing;
 using System.Globalization;
+using System.Security.Cryptography;
 using MIA.Vendors;
 using ZenveNo.WELBEVIO.Shell;
 using ZenveNo.WELBEVIO.UI;
@@ -451,7 +452,9 @@ namespace ZenveNo.WELBEVIO
 
 			examinerEditor1.User.Checked = (user.Id != 0);
 			examinerEditor1.Username.Text = user.Username;
-			examinerEditor1.Password.Text = this.Encode(user.Password, false);
+			// Only a salted hash of the password is stored: the box stays empty and a password typed
+			// into it replaces the stored one.
+			examinerEditor1.Password.Text = string.Empty;
 			examinerEditor1.AccountEnabled.Checked = user.Enabled;
 		}
 
@@ -600,8 +603,9 @@ namespace ZenveNo.WELBEVIO
 				{
 					this.clinic.Save();
 				}
-				catch
+				catch (Exception exception)
 				{
+					MessageBox.Show(exception.Message, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				}
             }
         }
@@ -618,6 +622,17 @@ namespace ZenveNo.WELBEVIO
             }
             catch (NullReferenceException)
             {
+            }
+
+            // SetRequiredView and SetShownView only check items, so the earlier choices are cleared first.
+            foreach (ListViewItem item in this.requiredFields1.listViewRequiredFields.Items)
+            {
+                item.Checked = false;
+            }
+
+            foreach (ListViewItem item in this.requiredFields1.listViewShowFields.Items)
+            {
+                item.Checked = false;
             }
 
             if (saveFieldsRequired.Length > 0)
@@ -929,11 +944,11 @@ namespace ZenveNo.WELBEVIO
 
                 if (user.Id != 0) // existing user
                 {
-                    // if password is different, update
+                    // if a new password is typed, update
                     // the password update date to today's date minus expiration days
-                    if (user.Password != this.Encode(this.examinerEditor1.Password.Text, true))
+                    if (this.examinerEditor1.Password.Text.Length != 0)
                     {
-                        user.Password = this.Encode(this.examinerEditor1.Password.Text, true);
+                        user.Password = SetupForm.HashPassword(this.examinerEditor1.Password.Text);
                         user.PasswordUpdateDate = DateTime.Today.AddDays(-(int)this.numericUpDownPasswordExpiration.Value).ToString(CultureInfo.InvariantCulture);
                     }
 
@@ -956,7 +971,7 @@ namespace ZenveNo.WELBEVIO
                     }
 
                     user.Id = examiner.Id;
-                    user.Password = this.Encode(this.examinerEditor1.Password.Text, true);
+                    user.Password = SetupForm.HashPassword(this.examinerEditor1.Password.Text);
                     user.Enabled = this.examinerEditor1.AccountEnabled.Checked;
                     user.PasswordUpdateDate = DateTime.Today.AddDays(-(int)this.numericUpDownPasswordExpiration.Value).ToString(CultureInfo.InvariantCulture);
                     user.CreateDate = DateTime.Now.ToString(CultureInfo.InvariantCulture);
@@ -1026,11 +1041,27 @@ namespace ZenveNo.WELBEVIO
 			}
 		}
 
+		/// <summary>
+		/// A salted hash of the password (PBKDF2 with SHA-256): 16 bytes of salt, then 32 of hash, in base64.
+		/// </summary>
+		private static string HashPassword(string text)
+		{
+			using (Rfc2898DeriveBytes pbkdf2 = new Rfc2898DeriveBytes(text, 16, 10000, HashAlgorithmName.SHA256))
+			{
+				byte[] salted = new byte[48];
+				pbkdf2.Salt.CopyTo(salted, 0);
+				pbkdf2.GetBytes(32).CopyTo(salted, 16);
+				return Convert.ToBase64String(salted);
+			}
+		}
+
 		#region Instruments
 
 		private void AddInstrument()
 		{
-            if (this.instruments1.InstrumentName.Text.Length == 0)
+            if (this.instruments1.InstrumentName.Text.Length == 0
+                || this.instruments1.SoftwareModules.SelectedItem == null
+                || this.instruments1.Hardware.SelectedItem == null)
             {
                 return;
             }
@@ -1254,9 +1285,11 @@ namespace ZenveNo.WELBEVIO
                                 "EXEC sp_dropdevice 'MyDisk'; " +
                             "EXEC sp_addumpdevice 'disk', 'MyDisk', @file; " +
                             "BACKUP DATABASE MIA TO MyDisk WITH PASSWORD=N'<backup-password>';";
+            string catalog = null;
 
             try
             {
+                catalog = this.sqlConnection.Database;
                 SqlCommand command = new SqlCommand(sql, this.sqlConnection);
                 command.Parameters.AddWithValue("@file", file);
                 command.ExecuteNonQuery();
@@ -1266,6 +1299,14 @@ namespace ZenveNo.WELBEVIO
             catch
             {
                 return false;
+            }
+            finally
+            {
+                // USE master switched the dialog's shared connection: the tabs' queries need the catalog back.
+                if (catalog != null && this.sqlConnection.State == ConnectionState.Open)
+                {
+                    this.sqlConnection.ChangeDatabase(catalog);
+                }
             }
 		}
 

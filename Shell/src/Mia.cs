@@ -54,6 +54,7 @@ namespace ZenveNo.WELBEVIO.Shell
 
             // No login: the examiner is the administrator, the clinic the database's clinic.
             this.CurrentUserId = Mia.adminId;
+            this.CurrentExaminerId = Mia.adminId;
             Clinic clinic = new Clinic();
             clinic.Connection = connection;
             DataRowCollection clinics = clinic.List().Tables[0].Rows;

@@ -211,6 +211,7 @@ public class ShellJobs
                 On<SetupForm>(setup =>
                 {
                     Assert.Equal(100, Find<NumericUpDown>(setup, "numericUpDownMaxRecords").Value);
+                    Assert.False(Find<ListView>(setup, "listViewRequiredFields").Items[9].Checked);
                     Click(setup, "buttonCancel");
                 }),
                 On<ShellForm>(shell => shell.Close()));
@@ -226,6 +227,20 @@ public class ShellJobs
                 Clinic clinic = new Clinic { Connection = cn, Id = 1 };
                 clinic.Load();
                 Assert.Equal("North Clinic", clinic.Name);
+
+                // Another session holds the catalog alone: the clinic cannot be saved, and OK says so.
+                Run(Setup(), On<SetupForm>(setup =>
+                    {
+                        new SqlCommand("ALTER DATABASE MIA SET SINGLE_USER WITH ROLLBACK IMMEDIATE", cn).ExecuteNonQuery();
+                        Click(setup, "buttonOk");
+                    }),
+                    Answer(DialogResult.OK, captions),
+                    On<ShellForm>(shell =>
+                    {
+                        new SqlCommand("ALTER DATABASE MIA SET MULTI_USER", cn).ExecuteNonQuery();
+                        shell.Close();
+                    }));
+                Assert.Equal(new[] { "Reset", "Error" }, captions);
             }
         }
     }
@@ -255,6 +270,7 @@ public class ShellJobs
             Application.CommonAppDataRegistry.SetValue("DSN", db.ConnectionString);
             List<string> captions = new List<string>();
             string[] listed = null, left = null;
+            string shown = null;
 
             Run(Setup(), On<SetupForm>(setup =>
                 {
@@ -268,6 +284,7 @@ public class ShellJobs
                 On<SetupForm>(setup =>
                 {
                     ExaminerEditor editor = Examiners(setup, "Eva");
+                    shown = editor.Password.Text;
                     editor.LastName.Text = "Lund";
                     Click(editor, "buttonSave");
                     Click(Examiners(setup, "Administrator"), "buttonPermissions");
@@ -299,6 +316,8 @@ public class ShellJobs
                 eva.Load();
                 Assert.Equal("Lund", eva.LastName);
                 Assert.NotEqual("pw", user.Password);
+                Assert.Equal("", shown);
+                Assert.Equal(48, Convert.FromBase64String(user.Password).Length);
                 Assert.Equal(new[] { 1, 2 }, user.GetUserGroups().Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r["fld_group_id"])).OrderBy(g => g));
             }
         }
@@ -318,6 +337,9 @@ public class ShellJobs
                 {
                     Tab(setup, "tabPageInstruments");
                     Instruments instruments = Find<Instruments>(setup, "instruments1");
+                    // Without a module and hardware chosen, Add does nothing.
+                    instruments.InstrumentName.Text = "Vng 1";
+                    Click(instruments, "buttonAddInstrument");
                     instruments.SoftwareModules.SelectedItem = instruments.SoftwareModules.Items.Cast<ComboBoxExItem>().Single(i => i.Text.ToString() == "VNG");
                     instruments.Hardware.SelectedIndex = instruments.Hardware.FindStringExact("VNG");
                     instruments.InstrumentName.Text = "Vng 1";
@@ -364,7 +386,7 @@ public class ShellJobs
             string backup = Path.Combine(db.DataFolder, "mia.bak");
             List<string> captions = new List<string>();
             bool bad = true, good = false;
-            string[] changed = null, restored = null;
+            string[] changed = null, restored = null, examiners = null;
 
             Run(Setup(), On<SetupForm>(setup =>
                 {
@@ -392,6 +414,11 @@ public class ShellJobs
                 Answer(DialogResult.OK, captions),
                 On<SetupForm>(setup =>
                 {
+                    // After the backup the dialog still works on the catalog.
+                    Tab(setup, "tabPageExaminer");
+                    AddExaminer(Examiners(setup, null), "Eva", "eva");
+                    examiners = Examiners(setup, null).Examiners.Items.Cast<Examiner>().Select(e => e.FirstName).ToArray();
+                    Tab(setup, "tabPageBackup");
                     using (SqlConnection cn = db.Open())
                     {
                         new Client { Connection = cn, FirstName = "Carl", DefaultExaminerId = 59 }.SaveNew();
@@ -414,6 +441,7 @@ public class ShellJobs
             Assert.True(good);
             Assert.Contains("Data Source=" + Environment.MachineName + "\\ZALNERO", (string)Registry("DSN"));
             Assert.Equal(new[] { "Connection", "Connection", "Backup", "Restore", "Restore" }, captions);
+            Assert.Equal(new[] { "Administrator", "Eva" }, examiners);
             Assert.Equal(new[] { "Anna", "Carl" }, changed);
             Assert.Equal(new[] { "Anna" }, restored);
         }

@@ -41,12 +41,11 @@ namespace ZenveNo.WELBEVIO.Logic
         #region Export function(s)
 
         /// <summary>
-        /// Builds a fresh document for the client held by this instance. Only use this on the
-        /// instance built with the two-argument constructor, because the three-argument one leaves
-        /// doc null.
+        /// Builds a fresh document for the client held by this instance.
         /// </summary>
         public XmlDocument GetXml(bool exportsessions)
         {
+            doc = new XmlDocument();
             CreateExportTemplate();
             ExportCurrentClient();
             if(exportsessions)
@@ -449,9 +448,8 @@ namespace ZenveNo.WELBEVIO.Logic
                     session.CreateDate = xmlsession.Attributes.GetNamedItem("createdate").InnerText;
                     session.UpdateDate = xmlsession.Attributes.GetNamedItem("updatedate").InnerText;
                     session.SessionName = xmlsession.SelectSingleNode("sessionname").InnerText;
-                    // Unlike the session group, this only checks for a null examiner. An examiner
-                    // whose Id is 0 is stored with ExaminerId 0, not adminId.
-                    session.ExaminerId = oExaminer != null ? oExaminer.Id : adminId;
+                    // As for the session group, an examiner id of 0 falls back to adminId.
+                    session.ExaminerId = oExaminer != null && oExaminer.Id != 0 ? oExaminer.Id : adminId;
                     session.SessionDescription = xmlsession.SelectSingleNode("journal").InnerText;
                     session.SessionSettings = xmlsession.SelectSingleNode("sessionsettings").InnerText;
 
