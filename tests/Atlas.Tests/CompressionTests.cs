@@ -30,8 +30,18 @@ namespace Atlas.Tests
             public void Disconnect() { }
         }
 
-        // Answers the lookup of a test by its key with that test's stored TestData, as the host's data service does.
-        static HttpListener Serve(string root, Func<int, byte[]> stored)
+        // The root of a data service on a free loopback port.
+        internal static string FreeRoot()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/Atlas.svc/";
+            free.Stop();
+            return root;
+        }
+
+        // A data service of the host at root: each request is given to answer, then closed.
+        internal static HttpListener Serve(string root, Action<HttpListenerContext> answer)
         {
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add(root);
@@ -42,18 +52,22 @@ namespace Atlas.Tests
                 {
                     HttpListenerContext context;
                     try { context = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
-                    int id = int.Parse(Regex.Match(context.Request.Url.AbsolutePath, @"\((\d+)\)").Groups[1].Value);
-                    string entry = "<entry xmlns=\"http://www.w3.org/2005/Atom\" xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\" xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">"
-                        + "<id>" + root + "Test(" + id + ")</id><title/><updated>2024-05-01T10:00:00Z</updated><author><name/></author>"
-                        + "<content type=\"application/xml\"><m:properties><d:TestData m:type=\"Edm.Binary\">" + Convert.ToBase64String(stored(id)) + "</d:TestData></m:properties></content></entry>";
-                    byte[] body = Encoding.UTF8.GetBytes(entry);
-                    context.Response.ContentType = "application/atom+xml;charset=utf-8";
-                    context.Response.AddHeader("DataServiceVersion", "2.0;");
-                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    answer(context);
                     context.Response.Close();
                 }
             }) { IsBackground = true }.Start();
             return listener;
+        }
+
+        // Writes the Atom entry of the entity at root + key with the given properties, as the host's data service does.
+        internal static void Entry(HttpListenerContext context, string root, string key, string properties, string version)
+        {
+            byte[] body = Encoding.UTF8.GetBytes("<entry xmlns=\"http://www.w3.org/2005/Atom\" xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\" xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">"
+                + "<id>" + root + key + "</id><title/><updated>2024-05-01T10:00:00Z</updated><author><name/></author>"
+                + "<content type=\"application/xml\"><m:properties>" + properties + "</m:properties></content></entry>");
+            context.Response.ContentType = "application/atom+xml;charset=utf-8";
+            context.Response.AddHeader("DataServiceVersion", version);
+            context.Response.OutputStream.Write(body, 0, body.Length);
         }
 
         [Fact]
@@ -69,11 +83,13 @@ namespace Atlas.Tests
             Assert.True(compressed.Length < raw.Length / 4);
             Assert.Equal(raw, written.Data);
 
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            string root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/Atlas.svc/";
-            free.Stop();
-            using (HttpListener service = Serve(root, id => id == 1 ? compressed : raw))
+            // The lookup of a test by its key answers with that test's stored TestData.
+            string root = FreeRoot();
+            using (HttpListener service = Serve(root, context =>
+            {
+                int id = int.Parse(Regex.Match(context.Request.Url.AbsolutePath, @"\((\d+)\)").Groups[1].Value);
+                Entry(context, root, "Test(" + id + ")", "<d:TestData m:type=\"Edm.Binary\">" + Convert.ToBase64String(id == 1 ? compressed : raw) + "</d:TestData>", "2.0;");
+            }))
             {
                 typeof(AtlasDatabase).GetProperty("Adapter").SetValue(null, new Host { Entities = new DataService.Entities(new Uri(root)) });
 

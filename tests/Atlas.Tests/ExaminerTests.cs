@@ -1,8 +1,5 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using Xunit;
 using ZALNERO.Atlas.Interface;
 using ZALNERO.Database.AtlasDatabase;
@@ -32,37 +29,20 @@ namespace Atlas.Tests
         [Fact]
         public void ANewExaminerHasNoClinicAndIsInsertedWhenSavedAgainAfterAFailure()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            string root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/Atlas.svc/";
-            free.Stop();
             int posts = 0;
-            HttpListener service = new HttpListener();
-            service.Prefixes.Add(root);
-            service.Start();
+            string root = CompressionTests.FreeRoot();
             // The first insert fails on the host; the next one stores the examiner as Examiner(7).
-            new Thread(() =>
+            HttpListener service = CompressionTests.Serve(root, context =>
             {
-                while (service.IsListening)
+                if (context.Request.HttpMethod != "POST" || ++posts == 1)
+                    context.Response.StatusCode = 500;
+                else
                 {
-                    HttpListenerContext context;
-                    try { context = service.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
-                    if (context.Request.HttpMethod != "POST" || ++posts == 1)
-                        context.Response.StatusCode = 500;
-                    else
-                    {
-                        byte[] body = Encoding.UTF8.GetBytes("<entry xmlns=\"http://www.w3.org/2005/Atom\" xmlns:d=\"http://schemas.microsoft.com/ado/2007/08/dataservices\" xmlns:m=\"http://schemas.microsoft.com/ado/2007/08/dataservices/metadata\">"
-                            + "<id>" + root + "Examiner(7)</id><title/><updated>2024-05-01T10:00:00Z</updated><author><name/></author>"
-                            + "<content type=\"application/xml\"><m:properties><d:Id m:type=\"Edm.Int32\">7</d:Id></m:properties></content></entry>");
-                        context.Response.StatusCode = 201;
-                        context.Response.ContentType = "application/atom+xml;charset=utf-8";
-                        context.Response.AddHeader("DataServiceVersion", "1.0;");
-                        context.Response.AddHeader("Location", root + "Examiner(7)");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                    }
-                    context.Response.Close();
+                    context.Response.StatusCode = 201;
+                    context.Response.AddHeader("Location", root + "Examiner(7)");
+                    CompressionTests.Entry(context, root, "Examiner(7)", "<d:Id m:type=\"Edm.Int32\">7</d:Id>", "1.0;");
                 }
-            }) { IsBackground = true }.Start();
+            });
 
             using (service)
             {
