@@ -21,7 +21,7 @@ if [ ! -d "$run/install" ]; then
   for d in ERA TEOAE DPOAE VNG; do cp $p "$i/$d/"; done; cp $p "$i/IAP/IADBWIN.EXE"
   printf '<values>\n<value name="InstallPath" type="string">%s/</value>\n</values>\n' "$i" > "$key/values.xml"
 fi
-mono stubs/SqlServer/bin/Debug/SqlServerStub.exe --port "${SQLSTUB_PORT:-1433}" --data "$run/data" --schema 005_ZenveNoWELBEVIO/sql/MIA.sql > "$run/sqlstub.out" &
+mono stubs/SqlServer/bin/Debug/SqlServerStub.exe --port "${SQLSTUB_PORT:-1433}" --data "$run/data" --schema ZenveNo.WELBEVIO/sql/MIA.sql > "$run/sqlstub.out" &
 stub=$!
 trap 'kill $stub' EXIT
 until grep -q '^port' "$run/sqlstub.out" 2>/dev/null; do sleep 0.2; done

@@ -25,7 +25,7 @@ public sealed class SqlServerStub : IDisposable
         while (!File.Exists(Path.Combine(root, "ZenveNo.sln"))) root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
         string args = string.Format("\"{0}\" --port 0 --data \"{1}\" --schema \"{2}\"{3}",
             Path.Combine(root, "stubs", "SqlServer", "bin", "Debug", "SqlServerStub.exe"), DataFolder,
-            Path.Combine(root, "005_ZenveNoWELBEVIO", "sql", "MIA.sql"), browser ? "" : " --no-browser");
+            Path.Combine(root, "ZenveNo.WELBEVIO", "sql", "MIA.sql"), browser ? "" : " --no-browser");
         process = Process.Start(new ProcessStartInfo("mono", args) { UseShellExecute = false, RedirectStandardOutput = true });
         string line = process.StandardOutput.ReadLine();
         if (line == null || !line.StartsWith("port ")) throw new InvalidOperationException("SqlServerStub did not start");
