@@ -1,6 +1,6 @@
 namespace ZALNERO.Atlas.Adapter
 {
-    public delegate void DatabseSettingsChangedDelegate(object sender, string id);
+    public delegate void DatabaseSettingsChangedDelegate(object sender, string id);
 
     public delegate void LocalUserSettingsChangedDelegate(object sender, string id);
 

@@ -40,7 +40,7 @@ namespace ZALNERO.Atlas.Adapter
         /// </summary>
         private readonly IAdapterModel model;
 
-        public event DatabseSettingsChangedDelegate DatabaseSettingsChanged;
+        public event DatabaseSettingsChangedDelegate DatabaseSettingsChanged;
         public event LocalUserSettingsChangedDelegate LocalUserSettingsChanged;
         public event GlobalUserSettingsChangedDelegate GlobalUserSettingsChanged;
 
