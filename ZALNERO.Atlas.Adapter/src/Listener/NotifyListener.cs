@@ -150,10 +150,10 @@ namespace ZALNERO.Atlas.Adapter.Listener
             {
                 var obj = Activator.CreateInstance<T>();
 
-                var properties = obj.GetType().GetProperties().Select(p => p).ToList();
+                var properties = obj.GetType().GetProperties();
                 foreach (var pro in properties)
                 {
-                    var attribute = (pro.GetCustomAttributes(typeof(ColumnAttribute), true));
+                    var attribute = pro.GetCustomAttributes(typeof(ColumnAttribute), true);
                     if (attribute.Length == 0) continue;
 
                     try
