@@ -130,8 +130,7 @@ namespace ZALNERO.MIA.GDT
 				// A date that does not parse is shown as an empty string.
 				if ( ! DateTime.TryParseExact( date,"ddMMyyyy",CultureInfo.InvariantCulture, DateTimeStyles.None, out dt ) )
 					return string.Empty;
-				string result = dt.ToShortDateString();
-				return result;
+				return dt.ToShortDateString();
 			}
 			catch
 			{
