@@ -45,18 +45,18 @@ namespace ZALNERO.MIA.GDT
 		{
 			if ( ! checkBoxAllwaysImport.Checked )
 			{
-				ArrayList st=new ArrayList();
+				ArrayList uncheckedIndices=new ArrayList();
 				foreach( System.Windows.Forms.ListViewItem item in listViewClients.Items )
 				{
 					if ( ! item.Checked )
-						st.Add( item.Tag );
+						uncheckedIndices.Add( item.Tag );
 				}
 
 				// Tag holds the patient's index in the collection (the list is sorted and may skip
 				// patients); removing the highest first leaves the lower indices unchanged.
-				st.Sort();
-				for ( int j=st.Count-1; j>=0; j-- )
-					gcc.RemoveAt( (int)st[j] );
+				uncheckedIndices.Sort();
+				for ( int j=uncheckedIndices.Count-1; j>=0; j-- )
+					gcc.RemoveAt( (int)uncheckedIndices[j] );
 			}
 			else
 			{
