@@ -147,20 +147,20 @@ namespace CreateOtoAccessInstallPathAndCopyFiles
         {
           // Initialize variable
           string strFileName = "";
-          String strTargetFilename = "";
+          String strSourceFilename = "";
 
           // Every key containing "filename" is taken as the full path of a source file.
           if (Key.Contains("filename"))
           {
-            strTargetFilename = Context.Parameters[Key];
-            Trace.WriteLine(strTargetFilename);
+            strSourceFilename = Context.Parameters[Key];
+            Trace.WriteLine(strSourceFilename);
 
             // Extract File-Name
-            for (i = (strTargetFilename.Length - 1); i > 0; i--)
+            for (i = (strSourceFilename.Length - 1); i > 0; i--)
             {
-              if (strTargetFilename[i] == '\\')
+              if (strSourceFilename[i] == '\\')
               {
-                strFileName = strTargetFilename.Substring(i);
+                strFileName = strSourceFilename.Substring(i);
                 Trace.WriteLine("Do " + strOtoAccessDirectory + strDestination + strFileName + " exists?");
                 if (System.IO.File.Exists(strOtoAccessDirectory + strDestination + strFileName))
                 {
@@ -171,27 +171,27 @@ namespace CreateOtoAccessInstallPathAndCopyFiles
                   creationTimeDestination = System.IO.File.GetLastWriteTime(strOtoAccessDirectory + strDestination + strFileName);
                   FileVersionInfo FileVersionInfoDestination = FileVersionInfo.GetVersionInfo(@strOtoAccessDirectory + strDestination + strFileName);
                   DateTime creationTimeSource;
-                  creationTimeSource = System.IO.File.GetLastWriteTime(strTargetFilename);
-                  FileVersionInfo FileVersionInfoSource = FileVersionInfo.GetVersionInfo(@strTargetFilename);
+                  creationTimeSource = System.IO.File.GetLastWriteTime(strSourceFilename);
+                  FileVersionInfo FileVersionInfoSource = FileVersionInfo.GetVersionInfo(@strSourceFilename);
 
                   // Replace only when the existing copy was last written before the source. An
                   // equal or newer copy is left as it is.
                   if (creationTimeDestination.CompareTo(creationTimeSource) < 0)
                   {
-                    Trace.WriteLine("Copying file " + strTargetFilename + " to " + strOtoAccessDirectory + strDestination + strFileName);
+                    Trace.WriteLine("Copying file " + strSourceFilename + " to " + strOtoAccessDirectory + strDestination + strFileName);
                     if (System.IO.File.Exists(strOtoAccessDirectory + strDestination + strFileName))
                     {
                       // File.Copy without overwrite throws if the target exists, so the old copy
                       // is deleted first.
                       System.IO.File.Delete(strOtoAccessDirectory + strDestination + strFileName);
                     }
-                    System.IO.File.Copy(strTargetFilename, strOtoAccessDirectory + strDestination + strFileName);
+                    System.IO.File.Copy(strSourceFilename, strOtoAccessDirectory + strDestination + strFileName);
                   } // check Modify Date
                 }
                 else
                 {
-                  Trace.WriteLine("Copying file " + strTargetFilename + " to " + strOtoAccessDirectory + strDestination + strFileName + " because it isn't already in the folder");
-                  System.IO.File.Copy(strTargetFilename, strOtoAccessDirectory + strDestination + strFileName);
+                  Trace.WriteLine("Copying file " + strSourceFilename + " to " + strOtoAccessDirectory + strDestination + strFileName + " because it isn't already in the folder");
+                  System.IO.File.Copy(strSourceFilename, strOtoAccessDirectory + strDestination + strFileName);
                 }
                 // Stop at the last backslash so each file is copied once.
                 break;  // stop for
