@@ -167,16 +167,16 @@ namespace CreateOtoAccessInstallPathAndCopyFiles
                   Trace.WriteLine(strOtoAccessDirectory + strDestination + strFileName + " exists");
 
                   // Check Modify Date                 
-                  DateTime creationTimeDestination;
-                  creationTimeDestination = System.IO.File.GetLastWriteTime(strOtoAccessDirectory + strDestination + strFileName);
+                  DateTime lastWriteTimeDestination;
+                  lastWriteTimeDestination = System.IO.File.GetLastWriteTime(strOtoAccessDirectory + strDestination + strFileName);
                   FileVersionInfo FileVersionInfoDestination = FileVersionInfo.GetVersionInfo(@strOtoAccessDirectory + strDestination + strFileName);
-                  DateTime creationTimeSource;
-                  creationTimeSource = System.IO.File.GetLastWriteTime(strSourceFilename);
+                  DateTime lastWriteTimeSource;
+                  lastWriteTimeSource = System.IO.File.GetLastWriteTime(strSourceFilename);
                   FileVersionInfo FileVersionInfoSource = FileVersionInfo.GetVersionInfo(@strSourceFilename);
 
                   // Replace only when the existing copy was last written before the source. An
                   // equal or newer copy is left as it is.
-                  if (creationTimeDestination.CompareTo(creationTimeSource) < 0)
+                  if (lastWriteTimeDestination.CompareTo(lastWriteTimeSource) < 0)
                   {
                     Trace.WriteLine("Copying file " + strSourceFilename + " to " + strOtoAccessDirectory + strDestination + strFileName);
                     if (System.IO.File.Exists(strOtoAccessDirectory + strDestination + strFileName))
