@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Data.SqlClient;
-using ZenveNo.Interfaces;
 using ZenveNo.Data;
 
 namespace ZenveNo.WELBEVIO

@@ -7,7 +7,6 @@ namespace ZenveNo.WELBEVIO
    using System.Data.SqlClient;
    using System.Globalization;
    using ZenveNo.Data;
-   using Mint;
 
    /// <summary>
    /// Permet de gérer les objets de type <see cref="HardwareGroup"/>.

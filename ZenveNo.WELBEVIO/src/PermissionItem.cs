@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
 using ZenveNo.Data;
-using ZenveNo.Interfaces;
 
 namespace ZenveNo.WELBEVIO
 {

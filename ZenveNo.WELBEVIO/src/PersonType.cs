@@ -6,7 +6,6 @@ namespace ZenveNo.WELBEVIO
    using System.Data.SqlTypes;
    using System.Data.SqlClient;
    using ZenveNo.Data;
-   using Mint;
 
    /// <summary>
    /// Permet de gérer les objets de type <see cref="PersonType"/>.

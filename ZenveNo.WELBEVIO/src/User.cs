@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Text;
 using System.Globalization;
 using ZenveNo.Data;
-using ZenveNo.Interfaces;
 
 namespace ZenveNo.WELBEVIO
 {
