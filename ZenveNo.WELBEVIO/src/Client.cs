@@ -325,7 +325,7 @@ namespace ZenveNo.WELBEVIO
 		/// Add Client in to t_person_session_examiner
 		/// </summary>
 
-		public void AddSessionGroup(int sessionId, int examinerId)
+		public void AddSessionGroup(int sessionGroupId, int examinerId)
 		{
 			string	sSQL ;
             SqlCommand oCmd = new SqlCommand();
@@ -336,7 +336,7 @@ namespace ZenveNo.WELBEVIO
                         "fld_person_id, fld_session_group_id, fld_examiner_id ) " +
                         "VALUES (" +
 						SafeInt(Id) + ", " +
-                        SafeInt (sessionId) + ", " +
+                        SafeInt (sessionGroupId) + ", " +
                         SafeInt( examinerId) + 
 						");" ;
 
@@ -354,7 +354,7 @@ namespace ZenveNo.WELBEVIO
 		/// <summary>
 		/// Remove Client from t_person_session_examiner
 		/// </summary>
-		public void RemoveSessionGroup(int sessionId, int examinerId)
+		public void RemoveSessionGroup(int sessionGroupId, int examinerId)
 		{
 			string	sSQL ;
             SqlCommand oCmd = new SqlCommand();
@@ -363,7 +363,7 @@ namespace ZenveNo.WELBEVIO
 			{
 				sSQL = "DELETE FROM t_person_session_examiner WHERE " +
 					"fld_person_id = " + SafeInt( Id ) +
-					" AND fld_session_group_id = " + SafeInt( sessionId );
+					" AND fld_session_group_id = " + SafeInt( sessionGroupId );
                 if (examinerId != 0)
                     sSQL += " AND fld_examiner_id = " + SafeInt(examinerId);
 

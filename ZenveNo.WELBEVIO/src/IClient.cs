@@ -16,7 +16,7 @@ namespace ZenveNo.WELBEVIO
         /// </summary>
         DataSet GetSessionList();
         int GetLastSessionGroupId();
-        void AddSessionGroup(int sessionId, int examinerId);
+        void AddSessionGroup(int sessionGroupId, int examinerId);
         int Id { get; set; }
         string FirstName { get; set; }
         string LastName { get; set; }
