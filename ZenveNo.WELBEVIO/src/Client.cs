@@ -525,7 +525,7 @@ namespace ZenveNo.WELBEVIO
             string sSQL;
             SqlDataReader oTmpRs;
             SqlCommand oCmd = new SqlCommand();
-            int iCount = 0;
+            int iSessionGroupId = 0;
 
             try
             {
@@ -540,12 +540,12 @@ namespace ZenveNo.WELBEVIO
 
                 oTmpRs = oCmd.ExecuteReader();
                 if (oTmpRs.Read())
-                    iCount = Convert.ToInt32(oTmpRs["fld_id"], CultureInfo.InvariantCulture);
+                    iSessionGroupId = Convert.ToInt32(oTmpRs["fld_id"], CultureInfo.InvariantCulture);
 
                 oTmpRs.Close();
                 oCmd.Dispose();
 
-                return iCount;
+                return iSessionGroupId;
             }
             catch (SqlException)
             {
