@@ -481,10 +481,10 @@ namespace ZenveNo.WELBEVIO
 		}
 		
 		/// <summary>
-		/// Removes the link between the given person and this firm. Despite the name, it deletes
-		/// only the link and not the firm.
+		/// Removes the link between the given person and this firm. It deletes only the link, and
+		/// neither the person nor the firm.
 		/// </summary>
-		public void RemoveFirm(int personId)
+		public void RemovePerson(int personId)
 		{
 			string SqlCmd;
 			SqlCommand oCm = new SqlCommand();
