@@ -190,8 +190,8 @@ namespace ZenveNo.WELBEVIO
 		public virtual DataSet List()
 		{
 			string strSql;
-			SqlDataAdapter rs;
-			DataSet oTmpRs = new DataSet();		
+			SqlDataAdapter oDa;
+			DataSet oDs = new DataSet();		
 		
 			try
 			{
@@ -206,17 +206,17 @@ namespace ZenveNo.WELBEVIO
 					"FROM t_schedule" +
 					" WHERE " + GetWhereSqlAllFields() + " ORDER BY fld_startdate DESC ";
 
-				rs = new SqlDataAdapter(strSql, oConn);
-				rs.Fill(oTmpRs, "Schedules");
-				rs.Dispose();
-				rs = null;
+				oDa = new SqlDataAdapter(strSql, oConn);
+				oDa.Fill(oDs, "Schedules");
+				oDa.Dispose();
+				oDa = null;
 			}
 			catch(SqlException)
 			{
 				throw;
 			}
 
-			return oTmpRs;
+			return oDs;
 		}
 
 		public virtual void Delete()

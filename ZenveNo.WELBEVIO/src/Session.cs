@@ -185,8 +185,8 @@ namespace ZenveNo.WELBEVIO
 		public virtual DataSet List()
 		{
 			string strSql;
-			SqlDataAdapter rs;
-			DataSet oTmpRs = new DataSet();		
+			SqlDataAdapter oDa;
+			DataSet oDs = new DataSet();		
 			try
 			{
                                   strSql = "SELECT "
@@ -210,16 +210,16 @@ namespace ZenveNo.WELBEVIO
                                     +" LEFT OUTER JOIN t_person ON t_session.fld_examiner_id = t_person.fld_id"
                                     +" WHERE " + GetWhereSqlAllFields() + " ORDER BY t_session.fld_createdate DESC ";
 
-				rs = new SqlDataAdapter(strSql, oConn);
-				rs.Fill(oTmpRs, "Sessions");
-				rs.Dispose();
+				oDa = new SqlDataAdapter(strSql, oConn);
+				oDa.Fill(oDs, "Sessions");
+				oDa.Dispose();
 			}
 			catch(SqlException)
 			{
 				throw;
 			}
 
-			return oTmpRs;
+			return oDs;
 		}
 
 		/// <summary>
@@ -281,8 +281,8 @@ namespace ZenveNo.WELBEVIO
 		public DataSet GetTestList()
 		{
 			string strSql;
-			SqlDataAdapter oRs;
-			DataSet oTmpRs = new DataSet();		
+			SqlDataAdapter oDa;
+			DataSet oDs = new DataSet();		
 		
 			try
 			{
@@ -291,16 +291,16 @@ namespace ZenveNo.WELBEVIO
                                     +"WHERE fld_session_id = " 
                                     + SafeInt(this.Id) + " ORDER BY fld_id ASC ";
 
-				oRs = new SqlDataAdapter(strSql, oConn);
-				oRs.Fill(oTmpRs, "Tests");
-				oRs.Dispose();
+				oDa = new SqlDataAdapter(strSql, oConn);
+				oDa.Fill(oDs, "Tests");
+				oDa.Dispose();
 			}
 			catch(SqlException)
 			{
 				throw;
 			}
 
-			return oTmpRs;
+			return oDs;
 		}
 		
 		/// <summary>

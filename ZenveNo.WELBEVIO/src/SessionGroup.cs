@@ -125,8 +125,8 @@ namespace ZenveNo.WELBEVIO
 		public virtual DataSet List()
 		{
 			string strSql;
-			SqlDataAdapter rs;
-			DataSet oTmpRs = new DataSet();		
+			SqlDataAdapter oDa;
+			DataSet oDs = new DataSet();		
 		
 			try
 			{
@@ -137,16 +137,16 @@ namespace ZenveNo.WELBEVIO
 					"fld_updatedate " + 
 					"FROM t_session_group WHERE " + getWhereSqlAllFields();
 
-				rs = new SqlDataAdapter(strSql, oConn);
-				rs.Fill(oTmpRs, "SessionGroups");
-				rs.Dispose();
+				oDa = new SqlDataAdapter(strSql, oConn);
+				oDa.Fill(oDs, "SessionGroups");
+				oDa.Dispose();
 			}
 			catch(SqlException)
 			{
 				throw;
 			}
 
-			return oTmpRs;
+			return oDs;
 		}
 
 		public virtual void Delete()
