@@ -134,9 +134,7 @@ namespace ZenveNo.Data
 
             if ( text.Length > 0 )
             {
-                string strTmp="N'" + text.Replace( "'", "''" ) + "'"; // Use N' to search in internationalized text fields.
-
-                return strTmp;
+                return "N'" + text.Replace( "'", "''" ) + "'"; // Use N' to search in internationalized text fields.
             }
             return "null";
         }
@@ -200,9 +198,7 @@ namespace ZenveNo.Data
 
                 DateTime.TryParseExact(date, "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
 
-                string s = dt.ToString(CultureInfo.InvariantCulture);
-
-                return s;
+                return dt.ToString(CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -217,8 +213,7 @@ namespace ZenveNo.Data
         /// <returns>The formatted integer as a string.</returns>
         protected virtual string SafeInt( int i )
         {
-            string strTmp=i.ToString( CultureInfo.InvariantCulture );
-            return strTmp;
+            return i.ToString( CultureInfo.InvariantCulture );
         }
 
         /// <summary>
