@@ -325,7 +325,7 @@ namespace ZenveNo.WELBEVIO
 		/// Add Client in to t_person_session_examiner
 		/// </summary>
 
-		public void AddSessionGroup(int sessionId, int examinerId)
+		public void AddSessionGroup(int sessionGroupId, int examinerId)
 		{
 			string	sSQL ;
             SqlCommand oCmd = new SqlCommand();
@@ -336,7 +336,7 @@ namespace ZenveNo.WELBEVIO
                         "fld_person_id, fld_session_group_id, fld_examiner_id ) " +
                         "VALUES (" +
 						SafeInt(Id) + ", " +
-                        SafeInt (sessionId) + ", " +
+                        SafeInt (sessionGroupId) + ", " +
                         SafeInt( examinerId) + 
 						");" ;
 
@@ -354,7 +354,7 @@ namespace ZenveNo.WELBEVIO
 		/// <summary>
 		/// Remove Client from t_person_session_examiner
 		/// </summary>
-		public void RemoveSessionGroup(int sessionId, int examinerId)
+		public void RemoveSessionGroup(int sessionGroupId, int examinerId)
 		{
 			string	sSQL ;
             SqlCommand oCmd = new SqlCommand();
@@ -363,7 +363,7 @@ namespace ZenveNo.WELBEVIO
 			{
 				sSQL = "DELETE FROM t_person_session_examiner WHERE " +
 					"fld_person_id = " + SafeInt( Id ) +
-					" AND fld_session_group_id = " + SafeInt( sessionId );
+					" AND fld_session_group_id = " + SafeInt( sessionGroupId );
                 if (examinerId != 0)
                     sSQL += " AND fld_examiner_id = " + SafeInt(examinerId);
 
@@ -525,7 +525,7 @@ namespace ZenveNo.WELBEVIO
             string sSQL;
             SqlDataReader oTmpRs;
             SqlCommand oCmd = new SqlCommand();
-            int iCount = 0;
+            int iSessionGroupId = 0;
 
             try
             {
@@ -540,12 +540,12 @@ namespace ZenveNo.WELBEVIO
 
                 oTmpRs = oCmd.ExecuteReader();
                 if (oTmpRs.Read())
-                    iCount = Convert.ToInt32(oTmpRs["fld_id"], CultureInfo.InvariantCulture);
+                    iSessionGroupId = Convert.ToInt32(oTmpRs["fld_id"], CultureInfo.InvariantCulture);
 
                 oTmpRs.Close();
                 oCmd.Dispose();
 
-                return iCount;
+                return iSessionGroupId;
             }
             catch (SqlException)
             {
