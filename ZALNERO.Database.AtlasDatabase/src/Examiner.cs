@@ -207,8 +207,7 @@ namespace ZALNERO.Database.AtlasDatabase
 
             // Rebuilt from the sessions already in the context, with the same newest-first order
             // as the getter.
-            var sessionsObj = new ObservableCollection<ISession>(examiner.Sessions.OrderByDescending(s => s.CreateDate).Select(s => new Session(s)).Cast<ISession>().ToList());
-            sessions = new ObservableCollection<ISession>(sessionsObj);
+            sessions = new ObservableCollection<ISession>(examiner.Sessions.OrderByDescending(s => s.CreateDate).Select(s => new Session(s)).Cast<ISession>().ToList());
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 if (lcid == 0)
                     return null;
 
-                var cultures = System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures).Select(ci => ci);
+                var cultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
                 var country = cultures.Where(ci => ci.LCID == lcid).Select(ci => new RegionInfo(ci.LCID)).FirstOrDefault();
                 return country != null ? country.DisplayName : "";
             }
@@ -88,8 +88,7 @@ namespace ZALNERO.Database.AtlasDatabase
             if (string.IsNullOrEmpty(str))
                 return new byte[0];
 
-            var arrayBytes = Encoding.UTF8.GetBytes(str);
-            return arrayBytes;
+            return Encoding.UTF8.GetBytes(str);
         }
     }
 }

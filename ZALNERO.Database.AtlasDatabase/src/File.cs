@@ -76,9 +76,8 @@ namespace ZALNERO.Database.AtlasDatabase
                 // With no stored bytes, the default avatar is encoded as BMP again on every read.
                 if (file == null || file.Image == null)
                 {
-                    var image = defaultImage;
                     var stream = new MemoryStream();
-                    image.Save(stream, ImageFormat.Bmp);
+                    defaultImage.Save(stream, ImageFormat.Bmp);
                     stream.Seek(0, SeekOrigin.Begin);
                     return stream.ToArray();
                 }

@@ -529,7 +529,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 // The Count() call above creates this.tests and loads the stored tests first. The
                 // new test is therefore appended, and because the collection is now non-empty,
                 // later reads keep it.
-                this.tests.Add(iTest as Test);
+                this.tests.Add(iTest);
 
                 return (T)((ITest)iTest);
             }
