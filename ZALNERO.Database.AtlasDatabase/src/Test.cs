@@ -129,7 +129,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 if (this.Id == 0 || this.uncompressedDataBytes != null)
                     return this.uncompressedDataBytes;
 
-                var canstest = (from t in AtlasDatabase.Adapter.Entities.Test
+                var stored = (from t in AtlasDatabase.Adapter.Entities.Test
                     where t.Id == this.Id
                     select new
                         {
@@ -137,11 +137,11 @@ namespace ZALNERO.Database.AtlasDatabase
                         })
                     .FirstOrDefault();
                 
-                if (canstest != null)
+                if (stored != null)
                 {
                     // The raw bytes are cached first, so data without a compression header is
                     // returned unchanged.
-                    this.uncompressedDataBytes = this.test.TestData = canstest.testData;
+                    this.uncompressedDataBytes = this.test.TestData = stored.testData;
                     if (this.test.TestData != null && this.test.TestData.Length > 0)
                     {
                         var compStream = new MemoryStream(this.test.TestData);

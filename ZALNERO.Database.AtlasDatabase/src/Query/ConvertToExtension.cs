@@ -158,7 +158,7 @@ namespace ZALNERO.Database.AtlasDatabase.Query
         {
             lock (key)
             {
-                var temporal = context.MergeOption;
+                var previousMergeOption = context.MergeOption;
                 context.MergeOption = mergeOption;
                 try
                 {
@@ -166,7 +166,7 @@ namespace ZALNERO.Database.AtlasDatabase.Query
                 }
                 finally 
                 {
-                    context.MergeOption = temporal;
+                    context.MergeOption = previousMergeOption;
                 }
             }
         }
