@@ -82,8 +82,8 @@ namespace Costura
             // memory so the resource stream can be disposed before returning.
             if (fullname.EndsWith(".compressed"))
             {
-                using (var gzipStream = executingAssembly.GetManifestResourceStream(fullname))
-                using (var deflateStream = new DeflateStream(gzipStream, CompressionMode.Decompress))
+                using (var resourceStream = executingAssembly.GetManifestResourceStream(fullname))
+                using (var deflateStream = new DeflateStream(resourceStream, CompressionMode.Decompress))
                 {
                     var memoryStream = new MemoryStream();
                     CopyTo(deflateStream, memoryStream);
@@ -157,26 +157,20 @@ namespace Costura
         /// </summary>
         public static Assembly ResolveAssembly(object sender, ResolveEventArgs e)
         {
-            object obj = global::Costura.AssemblyLoader.nullCacheLock;
-            Monitor.Enter(obj);
-            try
+            lock (nullCacheLock)
             {
-                if (global::Costura.AssemblyLoader.nullCache.ContainsKey(e.Name))
+                if (nullCache.ContainsKey(e.Name))
                 {
                     return null;
                 }
             }
-            finally
-            {
-                Monitor.Exit(obj);
-            }
             AssemblyName assemblyName = new AssemblyName(e.Name);
-            Assembly assembly = global::Costura.AssemblyLoader.ReadExistingAssembly(assemblyName);
+            Assembly assembly = ReadExistingAssembly(assemblyName);
             if (assembly != null)
             {
                 return assembly;
             }
-            assembly = global::Costura.AssemblyLoader.ReadFromEmbeddedResources(global::Costura.AssemblyLoader.assemblyNames, global::Costura.AssemblyLoader.symbolNames, assemblyName);
+            assembly = ReadFromEmbeddedResources(assemblyNames, symbolNames, assemblyName);
             if (assembly == null)
             {
                 // The failure is cached before the fallback Load. If that Load raises
