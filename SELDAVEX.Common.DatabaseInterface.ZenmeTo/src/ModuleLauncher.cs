@@ -36,9 +36,9 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 case Module.ABRIS:
                     // If the user closes the patient selector without choosing, Launch returns
                     // without starting a program and without calling onExitAction.
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
-                    var abrirProcessTemplate = new AbrisProcessTemplate(database, Settings.Default.AbrisFolderPath,
+                    var abrisProcessTemplate = new AbrisProcessTemplate(database, Settings.Default.AbrisFolderPath,
                         Settings.Default.AbrisInstrumentName,
                         Modules.Abris.ToGuid(),
                         Settings.Default.EditFileName)
@@ -48,11 +48,11 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     };
                     // Start returns as soon as the program is launched. onExitAction runs later,
                     // from the process Exited event, which may arrive on a thread pool thread.
-                    abrirProcessTemplate.Start();
+                    abrisProcessTemplate.Start();
                     break;
 
                 case Module.ASSR:
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
                     var assrProcessTemplate =
                         new AssrProcessTemplate(database, Settings.Default.AssrFolderPath,
@@ -66,7 +66,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     assrProcessTemplate.Start();
                     break;
                 case Module.DPOAE:
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
 
                     var dpProcessTemplate = new DpOaeProcessTemplate(database, Settings.Default.DpFolderPath,
@@ -80,7 +80,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     dpProcessTemplate.Start();
                     break;
                 case Module.EP:
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
                     var epProcessTemplate = new EpProcessTemplate(database, Settings.Default.EpFolderPath,
                         Settings.Default.EpInstrument,
@@ -95,7 +95,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 // TEOAE takes TeoaeEditFileName, while ABRIS, ASSR, DPOAE and EP share
                 // EditFileName.
                 case Module.TEOAE:
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
                     var teOaeProcessTemplate = new TeOaeProcessTemplate(database, Settings.Default.TeFolderPath,
                         Settings.Default.TeInstrument,
@@ -110,7 +110,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 // VNG, EYESEECAM and SVV are built without an edit file name. VNG uses the VngMfc
                 // id, not Vng, and EYESEECAM uses the Vhit id.
                 case Module.VNG:
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
 
                     var vngProcessTemplate =
@@ -124,7 +124,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     vngProcessTemplate.Start();
                     break;
                 case Module.EYESEECAM:
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
                     var escProcessTemplate = new EscProcessTemplate(database, Settings.Default.EyeSeeCamFolderPath, Settings.Default.EyeSeeCamInstrumentName,
                         Modules.Vhit.ToGuid())
@@ -135,7 +135,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     escProcessTemplate.Start();
                     break;
                 case Module.SVV:
-                    if (!InitializeDatabase())
+                    if (!EnsurePatientSelected())
                         return;
                     var csvvProcessTemplate = new CsvvProcessTemplate(database, Settings.Default.CsvvFolderPath,
                         Settings.Default.CsvvInstrumentName,
@@ -153,7 +153,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         /// True when a patient was already selected or the user picks one in the selector,
         /// otherwise false.
         /// </summary>
-        private bool InitializeDatabase()
+        private bool EnsurePatientSelected()
         {
             if (database.SelectedPatient == null)
             {
