@@ -33,8 +33,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                         if ((readLine = reader.ReadLine()) != null)
                         {
                             int earside;
-                            bool esSuccess = int.TryParse(readLine, out earside);
-                            if (esSuccess) EarSide = earside;
+                            if (int.TryParse(readLine, out earside)) EarSide = earside;
                         }
 
                     }

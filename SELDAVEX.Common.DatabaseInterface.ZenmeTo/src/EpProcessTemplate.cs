@@ -145,7 +145,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             if (!IsStarted)
                 return;
             string fileName = Path.Combine(dataDirectory, continueFileName);
-            if (File.Exists(fileName) == true)
+            if (File.Exists(fileName))
             {
                 Action delete = () => File.Delete(fileName);
                 // TryRepeat is given 3 attempts with a 200 ms interval.

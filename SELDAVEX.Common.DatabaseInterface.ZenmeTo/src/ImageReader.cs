@@ -136,8 +136,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         {
             float hRatio = (float)availableSize.Width / imageSize.Width;
             float vRatio = (float)availableSize.Height / imageSize.Height;
-            float ratio = Math.Min(hRatio, vRatio);
-            return ratio;
+            return Math.Min(hRatio, vRatio);
         }
     }
 }

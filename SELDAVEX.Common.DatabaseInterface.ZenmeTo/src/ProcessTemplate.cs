@@ -313,9 +313,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             // Only .iad files are removed here; SessionReader deletes each result XML itself. Each
             // delete goes through TryRepeat with 3 tries, 200 ms apart.
             var files = Directory.GetFiles(dataDirectory, "*.iad");
-            foreach (string file1 in files)
+            foreach (var file in files)
             {
-                var file = file1;
                 Action fileDelete = () => File.Delete(file);
                 fileDelete.TryRepeat(3, TimeSpan.FromMilliseconds(200));
             }

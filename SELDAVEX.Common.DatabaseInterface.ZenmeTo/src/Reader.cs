@@ -35,8 +35,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (var reader = new BinaryReader(stream))
             {
-                var bytes = reader.ReadBytes((int)stream.Length);
-                return bytes;
+                return reader.ReadBytes((int)stream.Length);
             }
         }
 

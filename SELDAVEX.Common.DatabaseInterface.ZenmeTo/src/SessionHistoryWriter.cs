@@ -12,7 +12,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
     {
         private readonly IList<ISession> sessions;
         private readonly string dataDirectory;
-        private readonly char paddingChar = Convert.ToChar("0", CultureInfo.InvariantCulture);
+        private readonly char paddingChar = '0';
 
         /// <summary>
         /// Session history writer for writting binary session files based on tests data

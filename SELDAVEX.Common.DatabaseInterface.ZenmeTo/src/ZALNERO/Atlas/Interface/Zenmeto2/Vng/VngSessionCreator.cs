@@ -60,8 +60,7 @@ namespace ZALNERO.Atlas.Interface.Zenmeto2.Vng
                 var createDate = sessionVars[2].ToDateTime();
 
                 // Get Session from Database
-                var from = database.SelectedPatient.Sessions.Where(t => t.CreateDate == createDate);
-                var session = from.FirstOrDefault();
+                var session = database.SelectedPatient.Sessions.Where(t => t.CreateDate == createDate).FirstOrDefault();
 
                 // Does Session already exists ?
                 if (session != null)
