@@ -38,8 +38,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 }
                 fs.Close();
             }
-            var provider = line.Split(new string[] { "," }, System.StringSplitOptions.None);
-            ApplicationPath = provider.Length > 1 ? provider[1].Replace("\"", "") : "";
+            var fields = line.Split(new string[] { "," }, System.StringSplitOptions.None);
+            ApplicationPath = fields.Length > 1 ? fields[1].Replace("\"", "") : "";
         }
     }
 }

@@ -33,8 +33,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         protected override void WriteClinic()
         {
             var clinicFilename = Path.Combine(dataDirectory, "company.iad");
-            var cpw = new CsvvClinicWriter(clinic, clinicFilename);
-            cpw.Write();
+            var writer = new CsvvClinicWriter(clinic, clinicFilename);
+            writer.Write();
         }
 
         protected override void SaveSessionToDatabase()

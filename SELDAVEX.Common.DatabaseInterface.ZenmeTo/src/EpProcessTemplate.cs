@@ -98,40 +98,40 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 
             // The edit file takes precedence. The backup files are read only when the edit file
             // does not exist.
-            string sessionFile1 = Path.Combine(dataDirectory, editFilename);
-            string sessionFile2 = Path.Combine(dataDirectory, backupFileName);
+            string editFilePath = Path.Combine(dataDirectory, editFilename);
+            string backupFilePath = Path.Combine(dataDirectory, backupFileName);
 
             // The ear side stays 1 unless earside.iad exists and holds an integer.
             int earSide = 1;
 
-            string earSideFileName1 = Path.Combine(dataDirectory, earSideFileName);
-            if (File.Exists(earSideFileName1))
+            string earSideFilePath = Path.Combine(dataDirectory, earSideFileName);
+            if (File.Exists(earSideFilePath))
             {
-                EarSideReader eReader = new EarSideReader(earSideFileName1);
+                EarSideReader eReader = new EarSideReader(earSideFilePath);
                 eReader.Read();
                 earSide = eReader.EarSide;
             }
             // The thumbnail is read once, so both readers store the same image string.
             string images = ReadImageFile(dataDirectory, "ScreenThumbNail.bmp");
 
-            if (File.Exists(sessionFile1))
+            if (File.Exists(editFilePath))
             {
                 Action readEdit = () =>
                 {
-                    Reader reader = new EditSessionReader(database, session, sessionFile1, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
+                    Reader reader = new EditSessionReader(database, session, editFilePath, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
                     reader.Read();
                 };
                 // Shows the file, the error and the stack trace. Answering Yes is handed to
                 // TryRepeat as true.
-                Func<Exception, bool> ask = e => MessageBoxResult.Yes == MessageBox.Show(String.Format(Resources.FailedToRead, sessionFile1, e.Message, e.StackTrace), Resources.Error, MessageBoxButton.YesNo);
+                Func<Exception, bool> ask = e => MessageBoxResult.Yes == MessageBox.Show(String.Format(Resources.FailedToRead, editFilePath, e.Message, e.StackTrace), Resources.Error, MessageBoxButton.YesNo);
 
                 readEdit.TryRepeat(ask);
 
             }
-            else if (File.Exists(sessionFile2))
+            else if (File.Exists(backupFilePath))
             {
                 // Builds a new session from all backupfile*.iad parts.
-                Reader reader = new EpSessionReader(database, sessionFile2, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
+                Reader reader = new EpSessionReader(database, backupFilePath, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
                 reader.Read();
             }
         }

@@ -69,23 +69,23 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 
             // Splitting on "," between quotes leaves edge quotes on the outer fields, for example
             // "a","b" gives "a and b", hence the Replace below.
-            string[] lines = resultText.ToString().Split(new[] { "\",\"" }, StringSplitOptions.None);
-            int val;
+            string[] fields = resultText.ToString().Split(new[] { "\",\"" }, StringSplitOptions.None);
+            int id;
 
             try
             {
-                string strval = lines[19].Replace("\"", "");
-                val = Convert.ToInt32(strval, CultureInfo.InvariantCulture);
+                string idText = fields[19].Replace("\"", "");
+                id = Convert.ToInt32(idText, CultureInfo.InvariantCulture);
             }
             catch
             {
                 // A missing or non-numeric field falls back to 0, which is then looked up like any
                 // other id.
-                val = 0;
+                id = 0;
             }
 
             int count;
-            IPatient patient = database.Find<IPatient>(val.ToString(), 0, 1, out count, p => p.Id).FirstOrDefault();
+            IPatient patient = database.Find<IPatient>(id.ToString(), 0, 1, out count, p => p.Id).FirstOrDefault();
             return patient;
         }
 

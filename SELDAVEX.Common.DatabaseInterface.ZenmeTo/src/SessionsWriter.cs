@@ -37,7 +37,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             }
             // Sessions in list order, each session's tests in order. Nothing is written when all
             // data is empty.
-            data = sessions.Aggregate(data, (current1, session) => session.Tests.Aggregate(current1, (current, test) => current.AppendArray(test.Data)));
+            data = sessions.Aggregate(data, (previous, session) => session.Tests.Aggregate(previous, (current, test) => current.AppendArray(test.Data)));
             if (data.Length != 0) WriteData(data);
         }
     }

@@ -55,7 +55,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 
             if (File.Exists(editFilePath))
             {
-                Action fileDelete = () =>
+                Action readEdit = () =>
                 {
                     reader = new EditSessionReader(database, session, editFilePath, applicationGuid, moduleGuid, earSide, images, sessionNameReader.SessionName);
                     reader.Read();
@@ -63,7 +63,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 // The dialog shows the path, the error and the stack trace. Yes reads the edit
                 // file again, No gives up.
                 bool repeatMessage(Exception e) => MessageBoxResult.Yes == MessageBox.Show(string.Format(Resources.FailedToRead, editFilePath, e.Message, e.StackTrace), Resources.Error, MessageBoxButton.YesNo);
-                fileDelete.TryRepeat(repeatMessage);
+                readEdit.TryRepeat(repeatMessage);
             }
             else if (File.Exists(filePath))
             {

@@ -37,7 +37,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             {
                 filePath = fileInfo.FullName;
                 var bytes = ReadData();
-                var testLine = ParseSession(bytes);
+                var fields = ParseSession(bytes);
                 var test = session.GetInstance<ITest>();
                 test.Data = bytes;
                 test.EarSideId = 1;
@@ -45,7 +45,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 // Test number 0 keeps the session name; other tests take the second field of the
                 // record.
                 if (Convert.ToInt32(fileInfo.Name.Substring(13, 3), CultureInfo.InvariantCulture) > 0)
-                    test.Name = testLine[1];
+                    test.Name = fields[1];
             }
             try
             {
@@ -65,8 +65,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             var sessionLine = ascii.GetString(bytes);
             // Fields are separated by ASCII 31, the unit separator. ASCII decoding turns non-ASCII
             // bytes into '?'.
-            var seperator = Convert.ToChar(31);
-            return sessionLine.Split(new[] { seperator });
+            var separator = Convert.ToChar(31);
+            return sessionLine.Split(new[] { separator });
         }
     }
 }

@@ -44,10 +44,10 @@ namespace ZALNERO.Atlas.Interface.Zenmeto2.Vng
             }
             // FileShare.ReadWrite lets the file be read while another process still has it open
             // for writing.
-            var filestr = new FileStream(files[0].FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var reader = new BinaryReader(filestr);
-            var bytesIn = reader.ReadBytes((int)filestr.Length);
-            filestr.Close();
+            var stream = new FileStream(files[0].FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            var reader = new BinaryReader(stream);
+            var bytesIn = reader.ReadBytes((int)stream.Length);
+            stream.Close();
 
             var sessionVars = ParseSession(bytesIn);
 
@@ -82,11 +82,11 @@ namespace ZALNERO.Atlas.Interface.Zenmeto2.Vng
         private string[] ParseSession(byte[] bytes)
         {
             var ascii = new System.Text.ASCIIEncoding();
-            var parstring = ascii.GetString(bytes);
+            var text = ascii.GetString(bytes);
             // Fields are split on character 31, the ASCII unit separator. ASCII decoding turns
             // bytes above 127 into '?'.
             var sep = Convert.ToChar(31);
-            return parstring.Split(sep);
+            return text.Split(sep);
         }
     }
 }
