@@ -31,15 +31,15 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             // Names join a 3-digit session number from 1 with a 3-digit test number from 0. For
             // example, the second session's first test gives backupfile002000.iad. PadLeft never
             // truncates, so 1000 gives four digits.
-            var j = 1;
+            var sessionNumber = 1;
             foreach (var session in sessions)
             {
-                var k = 0;
+                var testNumber = 0;
 
-                var filenumber = (j++).ToString(CultureInfo.InvariantCulture).PadLeft(3, paddingChar);
+                var filenumber = (sessionNumber++).ToString(CultureInfo.InvariantCulture).PadLeft(3, paddingChar);
                 foreach (var test in session.Tests)
                 {
-                    var subnumber = (k++).ToString(CultureInfo.InvariantCulture).PadLeft(3, paddingChar);
+                    var subnumber = (testNumber++).ToString(CultureInfo.InvariantCulture).PadLeft(3, paddingChar);
                     filePath = System.IO.Path.Combine(dataDirectory, "backupfile" + filenumber + subnumber + ".iad");
                     WriteData(test.Data);
                 }
