@@ -22,7 +22,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         private const string historyFileName = "hist.iad";
         private const string earSideFileName = "earside.iad";
 
-        private const int tryTimeoutInMilliseconds = 200;
+        private const int retryDelayInMilliseconds = 200;
 
         public EpProcessTemplate(IDatabase database, string epFolderPath, string epInstrument, Guid moduleGuid, string editFileName)
             : base(database, epFolderPath, epInstrument, moduleGuid, editFileName)
@@ -149,7 +149,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             {
                 Action delete = () => File.Delete(fileName);
                 // TryRepeat is given 3 attempts with a 200 ms interval.
-                delete.TryRepeat(3, TimeSpan.FromMilliseconds(tryTimeoutInMilliseconds));
+                delete.TryRepeat(3, TimeSpan.FromMilliseconds(retryDelayInMilliseconds));
                 SaveSessionToDatabase();
                 WriteSessionsAsXml();
             }
@@ -174,7 +174,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 else
                 {
                     Action delete = () => Array.ForEach(Directory.GetFiles(dataDirectory, "backupfile*.iad"), File.Delete);
-                    delete.TryRepeat(3, TimeSpan.FromMilliseconds(tryTimeoutInMilliseconds));
+                    delete.TryRepeat(3, TimeSpan.FromMilliseconds(retryDelayInMilliseconds));
                 }
             }
         }
