@@ -22,7 +22,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         private const string historyFileName = "hist.iad";
         private const string earSideFileName = "earside.iad";
 
-        private const int tryTimeoutInMilliseconds = 200;
+        private const int retryDelayInMilliseconds = 200;
 
         public EpProcessTemplate(IDatabase database, string epFolderPath, string epInstrument, Guid moduleGuid, string editFileName)
             : base(database, epFolderPath, epInstrument, moduleGuid, editFileName)
@@ -98,40 +98,40 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 
             // The edit file takes precedence. The backup files are read only when the edit file
             // does not exist.
-            string sessionFile1 = Path.Combine(dataDirectory, editFilename);
-            string sessionFile2 = Path.Combine(dataDirectory, backupFileName);
+            string editFilePath = Path.Combine(dataDirectory, editFilename);
+            string backupFilePath = Path.Combine(dataDirectory, backupFileName);
 
             // The ear side stays 1 unless earside.iad exists and holds an integer.
             int earSide = 1;
 
-            string earSideFileName1 = Path.Combine(dataDirectory, earSideFileName);
-            if (File.Exists(earSideFileName1))
+            string earSideFilePath = Path.Combine(dataDirectory, earSideFileName);
+            if (File.Exists(earSideFilePath))
             {
-                EarSideReader eReader = new EarSideReader(earSideFileName1);
+                EarSideReader eReader = new EarSideReader(earSideFilePath);
                 eReader.Read();
                 earSide = eReader.EarSide;
             }
             // The thumbnail is read once, so both readers store the same image string.
             string images = ReadImageFile(dataDirectory, "ScreenThumbNail.bmp");
 
-            if (File.Exists(sessionFile1))
+            if (File.Exists(editFilePath))
             {
                 Action readEdit = () =>
                 {
-                    Reader reader = new EditSessionReader(database, session, sessionFile1, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
+                    Reader reader = new EditSessionReader(database, session, editFilePath, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
                     reader.Read();
                 };
                 // Shows the file, the error and the stack trace. Answering Yes is handed to
                 // TryRepeat as true.
-                Func<Exception, bool> ask = e => MessageBoxResult.Yes == MessageBox.Show(String.Format(Resources.FailedToRead, sessionFile1, e.Message, e.StackTrace), Resources.Error, MessageBoxButton.YesNo);
+                Func<Exception, bool> ask = e => MessageBoxResult.Yes == MessageBox.Show(String.Format(Resources.FailedToRead, editFilePath, e.Message, e.StackTrace), Resources.Error, MessageBoxButton.YesNo);
 
                 readEdit.TryRepeat(ask);
 
             }
-            else if (File.Exists(sessionFile2))
+            else if (File.Exists(backupFilePath))
             {
                 // Builds a new session from all backupfile*.iad parts.
-                Reader reader = new EpSessionReader(database, sessionFile2, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
+                Reader reader = new EpSessionReader(database, backupFilePath, applicationGuid, moduleGuid, earSide, images, snReader.SessionName);
                 reader.Read();
             }
         }
@@ -145,11 +145,11 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             if (!IsStarted)
                 return;
             string fileName = Path.Combine(dataDirectory, continueFileName);
-            if (File.Exists(fileName) == true)
+            if (File.Exists(fileName))
             {
                 Action delete = () => File.Delete(fileName);
                 // TryRepeat is given 3 attempts with a 200 ms interval.
-                delete.TryRepeat(3, TimeSpan.FromMilliseconds(tryTimeoutInMilliseconds));
+                delete.TryRepeat(3, TimeSpan.FromMilliseconds(retryDelayInMilliseconds));
                 SaveSessionToDatabase();
                 WriteSessionsAsXml();
             }
@@ -174,7 +174,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 else
                 {
                     Action delete = () => Array.ForEach(Directory.GetFiles(dataDirectory, "backupfile*.iad"), File.Delete);
-                    delete.TryRepeat(3, TimeSpan.FromMilliseconds(tryTimeoutInMilliseconds));
+                    delete.TryRepeat(3, TimeSpan.FromMilliseconds(retryDelayInMilliseconds));
                 }
             }
         }
