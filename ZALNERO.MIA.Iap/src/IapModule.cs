@@ -368,7 +368,7 @@ namespace ZALNERO.MIA.Iap
             FileStream fs = new FileStream(fi.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             BinaryReader br = new BinaryReader(fs);
             // The cast to int limits a single session's test data to files under 2 GB.
-            byte[] binarrydata = br.ReadBytes((int)fs.Length);
+            byte[] binaryData = br.ReadBytes((int)fs.Length);
             fs.Close();
 
             ISession ses = base.im.GetSessionObject;
@@ -386,7 +386,7 @@ namespace ZALNERO.MIA.Iap
 
             ITest imt = base.im.GetTestObject;
             imt.SessionId = ses.Id;
-            imt.TestData = binarrydata;
+            imt.TestData = binaryData;
             imt.SaveNew();
 
             // Deleting the data file keeps the same results from being saved again on a later
@@ -410,34 +410,34 @@ namespace ZALNERO.MIA.Iap
         /// </summary>
         private string GetSessionName(string instrumentname)
         {
-            System.Collections.Specialized.StringDictionary aac = new System.Collections.Specialized.StringDictionary();
-            aac.Add("AA30", "Aud");
-            aac.Add("AA22x", "Aud");
-            aac.Add("AC30", "Aud");
-            aac.Add("AC40", "Aud");
-            aac.Add("AD25", "Aud");
-            aac.Add("AD27", "Aud");
-            aac.Add("AD28", "Aud");
-            aac.Add("AD226", "Aud");
-            aac.Add("AD229", "Aud");
-			aac.Add("AS216", "Aud");
-            aac.Add("BA20", "Aud");
-            aac.Add("BCA3", "Aud");
-            aac.Add("BCA300", "Aud");
+            System.Collections.Specialized.StringDictionary sessionNames = new System.Collections.Specialized.StringDictionary();
+            sessionNames.Add("AA30", "Aud");
+            sessionNames.Add("AA22x", "Aud");
+            sessionNames.Add("AC30", "Aud");
+            sessionNames.Add("AC40", "Aud");
+            sessionNames.Add("AD25", "Aud");
+            sessionNames.Add("AD27", "Aud");
+            sessionNames.Add("AD28", "Aud");
+            sessionNames.Add("AD226", "Aud");
+            sessionNames.Add("AD229", "Aud");
+			sessionNames.Add("AS216", "Aud");
+            sessionNames.Add("BA20", "Aud");
+            sessionNames.Add("BCA3", "Aud");
+            sessionNames.Add("BCA300", "Aud");
 
-            aac.Add("AT22", "Imp");
-            aac.Add("AT235", "Imp");
-            aac.Add("AZ26", "Imp");
-            aac.Add("MT10", "Imp");
-            aac.Add("MTP10", "Imp");
+            sessionNames.Add("AT22", "Imp");
+            sessionNames.Add("AT235", "Imp");
+            sessionNames.Add("AZ26", "Imp");
+            sessionNames.Add("MT10", "Imp");
+            sessionNames.Add("MTP10", "Imp");
 
-            aac.Add("MS20", "Rem");
-            aac.Add("MS25", "Rem");
-            aac.Add("MS40", "Rem");
+            sessionNames.Add("MS20", "Rem");
+            sessionNames.Add("MS25", "Rem");
+            sessionNames.Add("MS40", "Rem");
 
-            if (aac.ContainsKey(instrumentname))
+            if (sessionNames.ContainsKey(instrumentname))
             {
-                return aac[instrumentname];
+                return sessionNames[instrumentname];
             }
             else
             {
