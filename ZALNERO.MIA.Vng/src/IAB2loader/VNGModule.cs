@@ -14,9 +14,9 @@ namespace ZALNERO.MIA.IAB2loader
 		{
 		public VNGModule()
 			{
-			string[] temp = { "VNG" };
+			string[] instrumentNames = { "VNG" };
 			ModuleFolderName = "VNG";
-			InstrumentNames = temp;
+			InstrumentNames = instrumentNames;
 
 			// The bitmap is passed to the shell as PNG bytes in a memory stream.
 			System.IO.MemoryStream mem = new System.IO.MemoryStream();

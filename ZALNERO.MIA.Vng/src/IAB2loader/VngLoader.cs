@@ -40,7 +40,6 @@ namespace ZALNERO.MIA.IAB2loader
 			FileStream fsRead;
 			StreamReader reader;
 			string[] splitStr;
-			string externalModulePath;
 
 			// Either registry key may be absent; the fallback key is tried only when the first is
 			// missing, and any failure here yields an empty path.
@@ -55,8 +54,7 @@ namespace ZALNERO.MIA.IAB2loader
 				}
 			catch
 				{
-				externalModulePath = "";
-				return externalModulePath;
+				return "";
 				}
 
 			fsRead = new FileStream(di.FullName + configFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
@@ -387,8 +385,6 @@ namespace ZALNERO.MIA.IAB2loader
 			if (!ModuleEnabled)
 				{ return; }
 
-			IClient controlClient = c;
-
 			int sessionCounter = 1;
 			// Sessions are walked 001, 002, ... and the loop stops at the first number with no
 			// readable 000 file, so a gap ends the import.
@@ -423,7 +419,7 @@ namespace ZALNERO.MIA.IAB2loader
 				sessionCounter++;
 				}
 
-			SaveDocList(controlClient);
+			SaveDocList(c);
 			}
 
 		private ISession GetSession(string paddedNumber, IClient c)
@@ -630,9 +626,9 @@ namespace ZALNERO.MIA.IAB2loader
 			string testStr = encode.GetString(byteIn);
 
 			// Fields in the test data are separated by character 31.
-			char seperationChar = Convert.ToChar(31);
+			char separatorChar = Convert.ToChar(31);
 			//// value = 31 ie. split.
-			return testStr.Split(seperationChar);
+			return testStr.Split(separatorChar);
 			}
 
 
@@ -689,9 +685,9 @@ namespace ZALNERO.MIA.IAB2loader
 
 		private int CreateNewSessionGroup(IClient c)
 			{
-			int sg = c.GetLastSessionGroupId();
+			int lastGroupId = c.GetLastSessionGroupId();
 			ISessionGroup sgNew = im.GetSessionGroupObject;
-			sgNew.Id = sg;
+			sgNew.Id = lastGroupId;
 			sgNew.Load();
 			// The last session group is reused only when it was created today; otherwise a new
 			// group is made and linked to the current examiner.
