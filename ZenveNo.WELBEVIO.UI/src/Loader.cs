@@ -97,14 +97,13 @@ namespace ZenveNo.WELBEVIO
 
     public virtual int CurrentClientId
     {
-      // The cast makes this use the Id declared on Person, even if Client declares its own Id.
-      get{return(((ZenveNo.WELBEVIO.Person)(oClient)).Id);}
-      set{((ZenveNo.WELBEVIO.Person)(oClient)).Id=value;}
+      get{return(oClient.Id);}
+      set{oClient.Id=value;}
     }    
     public virtual int CurrentExaminerId
     {
-      get{return(((ZenveNo.WELBEVIO.Person)(oExaminer)).Id);}
-      set{((ZenveNo.WELBEVIO.Person)(oExaminer)).Id=value;}
+      get{return(oExaminer.Id);}
+      set{oExaminer.Id=value;}
     }
 
     public virtual int CurrentSessionId
@@ -119,14 +118,14 @@ namespace ZenveNo.WELBEVIO
     }
     public virtual int CurrentClinicId
     {
-      get{return(((ZenveNo.WELBEVIO.Firm)(oClinic)).Id);}
-      set{((ZenveNo.WELBEVIO.Firm)(oClinic)).Id=value;}
+      get{return(oClinic.Id);}
+      set{oClinic.Id=value;}
     }
 
     public virtual int CurrentUserId
     {
-      get{return(((ZenveNo.WELBEVIO.Person)(oUser)).Id);}
-      set{((ZenveNo.WELBEVIO.Person)(oUser)).Id=value;}
+      get{return(oUser.Id);}
+      set{oUser.Id=value;}
 
     }
     public virtual int CurrentInstrumentId
