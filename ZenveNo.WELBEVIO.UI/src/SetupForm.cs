@@ -11,7 +11,6 @@ using Microsoft.Win32;
 using System.Drawing;
 using System.Globalization;
 using System.Security.Cryptography;
-using MIA.Vendors;
 using ZenveNo.WELBEVIO.Shell;
 using ZenveNo.WELBEVIO.UI;
 
