@@ -8,23 +8,23 @@ namespace ZenveNo.Logic
 		{ }
 		public static Image ResizeImage(Image img, int imgHeight, int imgWidth)
 		{
-			double intWidth = imgHeight;
-			double intHeight = imgWidth;
+			double height = imgHeight;
+			double width = imgWidth;
 
 			//Figure out whether we need to set the height or the width to maximum size
 			if (img.Width >= img.Height) 
 			{
-				intWidth = img.Height/((double) img.Width / (double) imgWidth);
+				height = img.Height/((double) img.Width / imgWidth);
 			}
 			else
 			{
-				intHeight = img.Width/((double) img.Height/ (double) imgHeight);
+				width = img.Width/((double) img.Height/ imgHeight);
 			}
 
 			//Create the image and graphics context to draw the new image
-			Bitmap imgOut = new Bitmap((int) intHeight, (int) intWidth);
+			Bitmap imgOut = new Bitmap((int) width, (int) height);
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(imgOut);
-			g.DrawImage(img, 0, 0, (int) intHeight, (int) intWidth);
+			g.DrawImage(img, 0, 0, (int) width, (int) height);
 			g.Dispose();
 			return imgOut;
 		}
