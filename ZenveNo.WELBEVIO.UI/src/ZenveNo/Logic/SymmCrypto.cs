@@ -72,7 +72,7 @@ namespace ZenveNo.Logic
 		{
 			#region Instanciate Service Provder
 
-			switch ((SymmProvEnum) NetSelected)
+			switch (NetSelected)
 			{
 				case SymmProvEnum.DES:
 					mobjCryptoService = new DESCryptoServiceProvider();
