@@ -412,7 +412,7 @@ namespace ZenveNo.WELBEVIO
 
 		#region Examiner end
 
-		private void examiners1_SaveExaminerEvent()
+		private void examinerEditor1_SaveExaminerEvent()
 		{
 			this.SaveExaminer();
 		}
@@ -427,7 +427,7 @@ namespace ZenveNo.WELBEVIO
 			this.examinerEditor1.AccountEnabled.Checked = true;
 		}
 
-		private void examiners1_DeleteExaminerEvent()
+		private void examinerEditor1_DeleteExaminerEvent()
 		{
 			this.DeleteExaminer();
 		}
@@ -708,8 +708,8 @@ namespace ZenveNo.WELBEVIO
                 Application.CommonAppDataRegistry.SetValue("RequiredFields", "FirstName,LastName,PersonId,BirthDate");
                 Application.CommonAppDataRegistry.SetValue("ShownFields", "FirstName,LastName,Initials,PersonId,BirthDate,Gender,Phone,Mobile,Fax,Email,Picture,Address,Address2,Zipcode,City,Country,State,County", RegistryValueKind.String);
 
-                string licence = "Persist Security Info=True;Password=<db-password>;User ID=sa;Initial Catalog=MIA;Data Source=" + Environment.MachineName + "\\ZALNERO;Pooling='True'";
-                Application.CommonAppDataRegistry.SetValue("DSN", licence, RegistryValueKind.String);
+                string dsn = "Persist Security Info=True;Password=<db-password>;User ID=sa;Initial Catalog=MIA;Data Source=" + Environment.MachineName + "\\ZALNERO;Pooling='True'";
+                Application.CommonAppDataRegistry.SetValue("DSN", dsn, RegistryValueKind.String);
 
                 Application.CommonAppDataRegistry.SetValue("AllwaysImport", "0", RegistryValueKind.String);
                 Application.CommonAppDataRegistry.SetValue("MaxClients", "100",RegistryValueKind.String);
@@ -1124,7 +1124,7 @@ namespace ZenveNo.WELBEVIO
 
             this.instruments1.SessionInstruments.ImageList = this.imageListInstrumentTypes;
 
-            int groupId;
+            int imageIndex;
             Instrument iInstrument;
             ListBoxExItem item;
 
@@ -1135,9 +1135,9 @@ namespace ZenveNo.WELBEVIO
                 iInstrument.Id = Convert.ToInt32(row["fld_id"], CultureInfo.InvariantCulture);
                 iInstrument.Load();
 
-				groupId = this.GetImageIndex(iInstrument.GroupId);
+				imageIndex = this.GetImageIndex(iInstrument.GroupId);
 
-				item = new ListBoxExItem(iInstrument, groupId);
+				item = new ListBoxExItem(iInstrument, imageIndex);
 
                 this.instruments1.SessionInstruments.Items.Add(item);
             }
@@ -1145,16 +1145,13 @@ namespace ZenveNo.WELBEVIO
 
 		private int GetImageIndex(int softwareId)
 		{
-			int pos;
-
 			try
 			{
 				foreach (ComboBoxExItem item in this.instruments1.SoftwareModules.Items)
 				{
                     if (((HardwareGroup)item.Text).Id == softwareId)
                     {
-                        pos = item.ImageIndex;
-                        return pos;
+                        return item.ImageIndex;
                     }
 				}
 			}
@@ -1838,8 +1835,8 @@ namespace ZenveNo.WELBEVIO
 			// 
 			resources.ApplyResources(this.examinerEditor1, "examinerEditor1");
 			this.examinerEditor1.Name = "examinerEditor1";
-			this.examinerEditor1.DeleteExaminerEvent += new ZenveNo.WELBEVIO.UI.DeleteExaminerDelegate(this.examiners1_DeleteExaminerEvent);
-			this.examinerEditor1.SaveExaminerEvent += new ZenveNo.WELBEVIO.UI.SaveExaminerDelegate(this.examiners1_SaveExaminerEvent);
+			this.examinerEditor1.DeleteExaminerEvent += new ZenveNo.WELBEVIO.UI.DeleteExaminerDelegate(this.examinerEditor1_DeleteExaminerEvent);
+			this.examinerEditor1.SaveExaminerEvent += new ZenveNo.WELBEVIO.UI.SaveExaminerDelegate(this.examinerEditor1_SaveExaminerEvent);
 			this.examinerEditor1.SelectedIndexChangeEvent += new ZenveNo.WELBEVIO.UI.SelectedIndexChangeDelegate(this.examinerEditor1_SelectedIndexChangeEvent);
 			this.examinerEditor1.ViewPermissionsEvent += new ZenveNo.WELBEVIO.UI.ViewPermissionsDelegate(this.examinerEditor1_ViewPermissionsEvent);
 			// 
