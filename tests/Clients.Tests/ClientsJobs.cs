@@ -165,7 +165,7 @@ public class ClientsJobs
             // The toolbar's preview button shows the pages; the document run again (as printing does)
             // starts from the text's beginning.
             PreviewPageInfo[] pages = null;
-            ToolStripItem preview = FormControls.All(journal).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "newToolStripButton");
+            ToolStripItem preview = FormControls.All(journal).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "printPreviewToolStripButton");
             WithDialogs<object>(d =>
             {
                 PreviewPrintController again = new PreviewPrintController();

@@ -39,7 +39,7 @@ namespace ZenveNo.WELBEVIO.UI
         private ToolStripButton toolStripButtonItalic;
         private ToolStripButton toolStripButtonUnderline;
         private ToolStripSeparator toolStripSeparator2;
-        private ToolStripButton newToolStripButton;
+        private ToolStripButton printPreviewToolStripButton;
         private ToolStripButton printToolStripButton;
         private ToolStripButton saveToolStripButton;
         private List<string> macros = new List<string>();
@@ -102,7 +102,7 @@ namespace ZenveNo.WELBEVIO.UI
             this.toolStripButtonItalic = new System.Windows.Forms.ToolStripButton();
             this.toolStripButtonUnderline = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
-            this.newToolStripButton = new System.Windows.Forms.ToolStripButton();
+            this.printPreviewToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.printToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.saveToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.advRichTextBox1 = new ZenveNo.WELBEVIO.UI.AdvRichTextBox();
@@ -165,7 +165,7 @@ namespace ZenveNo.WELBEVIO.UI
             this.toolStripButtonItalic,
             this.toolStripButtonUnderline,
             this.toolStripSeparator2,
-            this.newToolStripButton,
+            this.printPreviewToolStripButton,
             this.printToolStripButton,
             this.saveToolStripButton});
             this.toolStrip1.Name = "toolStrip1";
@@ -254,12 +254,12 @@ namespace ZenveNo.WELBEVIO.UI
             this.toolStripSeparator2.Name = "toolStripSeparator2";
             resources.ApplyResources(this.toolStripSeparator2, "toolStripSeparator2");
             // 
-            // newToolStripButton
+            // printPreviewToolStripButton
             // 
-            this.newToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            resources.ApplyResources(this.newToolStripButton, "newToolStripButton");
-            this.newToolStripButton.Name = "newToolStripButton";
-            this.newToolStripButton.Click += new System.EventHandler(this.buttonPrintSetup_Click);
+            this.printPreviewToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
+            resources.ApplyResources(this.printPreviewToolStripButton, "printPreviewToolStripButton");
+            this.printPreviewToolStripButton.Name = "printPreviewToolStripButton";
+            this.printPreviewToolStripButton.Click += new System.EventHandler(this.buttonPrintPreview_Click);
             // 
             // printToolStripButton
             // 
@@ -442,9 +442,9 @@ namespace ZenveNo.WELBEVIO.UI
         }
 
         /// <summary>
-        /// Opens the print preview. The toolbar's "new" button is wired to this handler.
+        /// Opens the print preview.
         /// </summary>
-        private void buttonPrintSetup_Click(object sender, EventArgs e)
+        private void buttonPrintPreview_Click(object sender, EventArgs e)
         {
             this.printPreviewDialog1.ShowDialog();
         }
