@@ -608,8 +608,8 @@ namespace ZenveNo.WELBEVIO.UI
             }
 
             bool first = true;
-            string tmpstring = "\n";
-            string tmp = string.Empty;
+            string newline = "\n";
+            string sectionTag = string.Empty;
 
             // Each section runs from one recorded index to the next. Text before the first tag is
             // never returned.
@@ -618,7 +618,7 @@ namespace ZenveNo.WELBEVIO.UI
                 if (first)
                 {
                     this.advRichTextBox1.SelectionStart = entry.Key;
-                    tmp = entry.Value;
+                    sectionTag = entry.Value;
                     first = false;
                     continue;
                 }
@@ -634,22 +634,22 @@ namespace ZenveNo.WELBEVIO.UI
                 }
 
                 // store id and text in Dictionary
-                int pos = this.advRichTextBox1.SelectedText.IndexOf(tmpstring);
+                int pos = this.advRichTextBox1.SelectedText.IndexOf(newline);
 
                 if (pos != -1)
                 {
                     this.advRichTextBox1.SelectionLength -= pos;
-                    this.advRichTextBox1.SelectionStart += pos + tmpstring.Length;
+                    this.advRichTextBox1.SelectionStart += pos + newline.Length;
                     // Tag text must be an integer, or int.Parse throws. A repeated id makes Add
                     // throw.
-                    ret.Add(int.Parse(tmp, CultureInfo.InvariantCulture), this.advRichTextBox1.SelectedRtf);
+                    ret.Add(int.Parse(sectionTag, CultureInfo.InvariantCulture), this.advRichTextBox1.SelectedRtf);
                 }
                 else
                 {
-                    ret.Add(int.Parse(tmp, CultureInfo.InvariantCulture), string.Empty);
+                    ret.Add(int.Parse(sectionTag, CultureInfo.InvariantCulture), string.Empty);
                 }
 
-                tmp = entry.Value;
+                sectionTag = entry.Value;
                 this.advRichTextBox1.SelectionStart = entry.Key;
             }
 
@@ -737,16 +737,15 @@ namespace ZenveNo.WELBEVIO.UI
             // never taken as a tag.
             int startPos;
             int toPosition = this.advRichTextBox1.Text.Length;
-            RichTextBoxFinds tmpProps = props;
             bool up = (props & RichTextBoxFinds.Reverse) == RichTextBoxFinds.Reverse;
 
             if (up)
             {
-                startPos = this.advRichTextBox1.Find("[", 0, position, tmpProps);
+                startPos = this.advRichTextBox1.Find("[", 0, position, props);
             }
             else
             {
-                startPos = this.advRichTextBox1.Find("[", position, toPosition, tmpProps);
+                startPos = this.advRichTextBox1.Find("[", position, toPosition, props);
             }
 
             // In a reverse search, the range 0..position gives the last '[' before the caret. A
