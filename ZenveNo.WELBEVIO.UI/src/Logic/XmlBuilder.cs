@@ -384,9 +384,9 @@ namespace ZenveNo.WELBEVIO.Logic
 
             oClient.SaveNew();
 
-            int iImageLen;
+            int discarded;
             // An empty image element decodes to zero bytes, and no picture row is created for it.
-            byte[] image = HexEncoding.GetBytes(root.SelectSingleNode("/clients/client/image").InnerText, out iImageLen);
+            byte[] image = HexEncoding.GetBytes(root.SelectSingleNode("/clients/client/image").InnerText, out discarded);
             if (image.Length > 0)
             {
                 File oFile = new File();
@@ -484,8 +484,8 @@ namespace ZenveNo.WELBEVIO.Logic
 			    Test oTest = new Test();
                 oTest.Connection = sqlConnection;
 
-                int imagelen;
-                byte[] image = HexEncoding.GetBytes(test.SelectSingleNode("image").InnerText, out imagelen);
+                int discarded;
+                byte[] image = HexEncoding.GetBytes(test.SelectSingleNode("image").InnerText, out discarded);
                 // With an empty image element, oTest.Image is left unset instead of being given an
                 // empty array.
                 if(image.Length>0)
@@ -495,8 +495,8 @@ namespace ZenveNo.WELBEVIO.Logic
 			    oTest.TestName = test.SelectSingleNode("testname").InnerText;
 			    oTest.TestSettings = test.SelectSingleNode("testsettings").InnerText;
  
-			    // The length out-parameter is reused here. Only the returned bytes are stored.
-			    oTest.TestData = HexEncoding.GetBytes(test.SelectSingleNode("data").InnerText, out imagelen);
+			    // The discarded-count out-parameter is reused here. Only the returned bytes are stored.
+			    oTest.TestData = HexEncoding.GetBytes(test.SelectSingleNode("data").InnerText, out discarded);
 
 			    oTest.SaveNew();
 		    }
