@@ -1853,7 +1853,7 @@ namespace ZenveNo.WELBEVIO
 			resources.ApplyResources(this.instruments1, "instruments1");
 			this.instruments1.Name = "instruments1";
 			this.instruments1.USB = true;
-			this.instruments1.SelectedIndexForInstrumentsChangeDelegate += new ZenveNo.WELBEVIO.UI.SelectedIndexForInstrumentsChangeDelegate(this.listBoxSessionInstruments_SelectedIndexChanged);
+			this.instruments1.SelectedIndexForInstrumentsChangeEvent += new ZenveNo.WELBEVIO.UI.SelectedIndexForInstrumentsChangeDelegate(this.listBoxSessionInstruments_SelectedIndexChanged);
 			this.instruments1.CreateInstrumentEvent += new ZenveNo.WELBEVIO.UI.CreateInstrumentDelegate(this.buttonAddInstrument_Click);
 			this.instruments1.DeleteInstrumentEvent += new ZenveNo.WELBEVIO.UI.DeleteInstrumentDelegate(this.buttonRemoveImstrument_Click);
 			// 

@@ -87,7 +87,7 @@ namespace ZenveNo.WELBEVIO.UI
 		/// </summary>
 		[Category("Behavior"),
 		Description("Event occurs when the index of the Examiner list changes")]
-		public event SelectedIndexForInstrumentsChangeDelegate SelectedIndexForInstrumentsChangeDelegate 
+		public event SelectedIndexForInstrumentsChangeDelegate SelectedIndexForInstrumentsChangeEvent 
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
@@ -188,7 +188,7 @@ namespace ZenveNo.WELBEVIO.UI
 		{
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
-			this.checkBoxUSB_CheckedChanged(this, EventArgs.Empty);
+			this.radioButtonUSB_CheckedChanged(this, EventArgs.Empty);
 		}
 
 		/// <summary> 
@@ -270,7 +270,7 @@ namespace ZenveNo.WELBEVIO.UI
       this.radioButtonUSB.Name = "radioButtonUSB";
       this.radioButtonUSB.TabStop = true;
       this.radioButtonUSB.UseVisualStyleBackColor = true;
-      this.radioButtonUSB.CheckedChanged += new System.EventHandler(this.checkBoxUSB_CheckedChanged);
+      this.radioButtonUSB.CheckedChanged += new System.EventHandler(this.radioButtonUSB_CheckedChanged);
       resources.ApplyResources(this.buttonRemoveImstrument, "buttonRemoveImstrument");
       this.buttonRemoveImstrument.MinimumSize = new System.Drawing.Size(0, 27);
       this.buttonRemoveImstrument.Name = "buttonRemoveImstrument";
@@ -402,7 +402,7 @@ namespace ZenveNo.WELBEVIO.UI
 		/// Only the USB button is wired here, but because the pair is grouped it fires on both
 		/// check and uncheck, which covers a switch to Serial too.
 		/// </summary>
-		private void checkBoxUSB_CheckedChanged(object sender, System.EventArgs e)
+		private void radioButtonUSB_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// Port and baud rate matter only for a serial connection, so they stay editable only
 			// while USB is off.
