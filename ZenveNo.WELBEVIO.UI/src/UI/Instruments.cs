@@ -211,7 +211,6 @@ namespace ZenveNo.WELBEVIO.UI
 		/// Required method for Designer support - do not modify 
 		/// the contents of this method with the code editor.
 		/// </summary>
-    #pragma warning disable 109
     private void InitializeComponent() {
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ZenveNo.WELBEVIO.UI.Instruments));
       this.labelAvailableInstruments = new System.Windows.Forms.Label();
@@ -358,7 +357,6 @@ namespace ZenveNo.WELBEVIO.UI
       this.ResumeLayout(false);
     }
 		#endregion
-    #pragma warning restore 109
 
     /// <summary>
     /// Handlers receive the clicked button as sender, not this panel. With no subscriber the click
