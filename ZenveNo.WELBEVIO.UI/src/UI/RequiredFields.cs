@@ -251,7 +251,7 @@ namespace ZenveNo.WELBEVIO.UI
         {
             // Order must match the designer items Items through Items17 in both lists; with fewer
             // than 18 items the indexer throws, and extra items stay untagged.
-            string[] files = new string[] {"FirstName",
+            string[] fields = new string[] {"FirstName",
                                            "LastName",
                                            "Initials",
                                            "PersonId",
@@ -270,10 +270,10 @@ namespace ZenveNo.WELBEVIO.UI
                                            "State",
                                            "County"};
             int cont = 0;
-            foreach (string file in files)
+            foreach (string field in fields)
             {
-                listViewShowFields.Items[cont].Tag = file;
-                listViewRequiredFields.Items[cont].Tag = file;
+                listViewShowFields.Items[cont].Tag = field;
+                listViewRequiredFields.Items[cont].Tag = field;
                 cont++;
             }
         }
