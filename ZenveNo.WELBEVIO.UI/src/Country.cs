@@ -42,10 +42,10 @@ namespace ZenveNo.WELBEVIO
         {
         }
 
-        public Country(string name, int countryId)
+        public Country(string name, int lcid)
         {
             countryName = name;
-            intLCID = countryId;
+            intLCID = lcid;
         }
 
         /// <summary>
