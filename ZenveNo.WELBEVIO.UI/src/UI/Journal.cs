@@ -39,7 +39,7 @@ namespace ZenveNo.WELBEVIO.UI
         private ToolStripButton toolStripButtonItalic;
         private ToolStripButton toolStripButtonUnderline;
         private ToolStripSeparator toolStripSeparator2;
-        private ToolStripButton newToolStripButton;
+        private ToolStripButton printPreviewToolStripButton;
         private ToolStripButton printToolStripButton;
         private ToolStripButton saveToolStripButton;
         private List<string> macros = new List<string>();
@@ -102,7 +102,7 @@ namespace ZenveNo.WELBEVIO.UI
             this.toolStripButtonItalic = new System.Windows.Forms.ToolStripButton();
             this.toolStripButtonUnderline = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
-            this.newToolStripButton = new System.Windows.Forms.ToolStripButton();
+            this.printPreviewToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.printToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.saveToolStripButton = new System.Windows.Forms.ToolStripButton();
             this.advRichTextBox1 = new ZenveNo.WELBEVIO.UI.AdvRichTextBox();
@@ -165,7 +165,7 @@ namespace ZenveNo.WELBEVIO.UI
             this.toolStripButtonItalic,
             this.toolStripButtonUnderline,
             this.toolStripSeparator2,
-            this.newToolStripButton,
+            this.printPreviewToolStripButton,
             this.printToolStripButton,
             this.saveToolStripButton});
             this.toolStrip1.Name = "toolStrip1";
@@ -254,12 +254,12 @@ namespace ZenveNo.WELBEVIO.UI
             this.toolStripSeparator2.Name = "toolStripSeparator2";
             resources.ApplyResources(this.toolStripSeparator2, "toolStripSeparator2");
             // 
-            // newToolStripButton
+            // printPreviewToolStripButton
             // 
-            this.newToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            resources.ApplyResources(this.newToolStripButton, "newToolStripButton");
-            this.newToolStripButton.Name = "newToolStripButton";
-            this.newToolStripButton.Click += new System.EventHandler(this.buttonPrintSetup_Click);
+            this.printPreviewToolStripButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
+            resources.ApplyResources(this.printPreviewToolStripButton, "printPreviewToolStripButton");
+            this.printPreviewToolStripButton.Name = "printPreviewToolStripButton";
+            this.printPreviewToolStripButton.Click += new System.EventHandler(this.buttonPrintPreview_Click);
             // 
             // printToolStripButton
             // 
@@ -442,9 +442,9 @@ namespace ZenveNo.WELBEVIO.UI
         }
 
         /// <summary>
-        /// Opens the print preview. The toolbar's "new" button is wired to this handler.
+        /// Opens the print preview.
         /// </summary>
-        private void buttonPrintSetup_Click(object sender, EventArgs e)
+        private void buttonPrintPreview_Click(object sender, EventArgs e)
         {
             this.printPreviewDialog1.ShowDialog();
         }
@@ -608,8 +608,8 @@ namespace ZenveNo.WELBEVIO.UI
             }
 
             bool first = true;
-            string tmpstring = "\n";
-            string tmp = string.Empty;
+            string newline = "\n";
+            string sectionTag = string.Empty;
 
             // Each section runs from one recorded index to the next. Text before the first tag is
             // never returned.
@@ -618,7 +618,7 @@ namespace ZenveNo.WELBEVIO.UI
                 if (first)
                 {
                     this.advRichTextBox1.SelectionStart = entry.Key;
-                    tmp = entry.Value;
+                    sectionTag = entry.Value;
                     first = false;
                     continue;
                 }
@@ -634,22 +634,22 @@ namespace ZenveNo.WELBEVIO.UI
                 }
 
                 // store id and text in Dictionary
-                int pos = this.advRichTextBox1.SelectedText.IndexOf(tmpstring);
+                int pos = this.advRichTextBox1.SelectedText.IndexOf(newline);
 
                 if (pos != -1)
                 {
                     this.advRichTextBox1.SelectionLength -= pos;
-                    this.advRichTextBox1.SelectionStart += pos + tmpstring.Length;
+                    this.advRichTextBox1.SelectionStart += pos + newline.Length;
                     // Tag text must be an integer, or int.Parse throws. A repeated id makes Add
                     // throw.
-                    ret.Add(int.Parse(tmp, CultureInfo.InvariantCulture), this.advRichTextBox1.SelectedRtf);
+                    ret.Add(int.Parse(sectionTag, CultureInfo.InvariantCulture), this.advRichTextBox1.SelectedRtf);
                 }
                 else
                 {
-                    ret.Add(int.Parse(tmp, CultureInfo.InvariantCulture), string.Empty);
+                    ret.Add(int.Parse(sectionTag, CultureInfo.InvariantCulture), string.Empty);
                 }
 
-                tmp = entry.Value;
+                sectionTag = entry.Value;
                 this.advRichTextBox1.SelectionStart = entry.Key;
             }
 
@@ -737,16 +737,15 @@ namespace ZenveNo.WELBEVIO.UI
             // never taken as a tag.
             int startPos;
             int toPosition = this.advRichTextBox1.Text.Length;
-            RichTextBoxFinds tmpProps = props;
             bool up = (props & RichTextBoxFinds.Reverse) == RichTextBoxFinds.Reverse;
 
             if (up)
             {
-                startPos = this.advRichTextBox1.Find("[", 0, position, tmpProps);
+                startPos = this.advRichTextBox1.Find("[", 0, position, props);
             }
             else
             {
-                startPos = this.advRichTextBox1.Find("[", position, toPosition, tmpProps);
+                startPos = this.advRichTextBox1.Find("[", position, toPosition, props);
             }
 
             // In a reverse search, the range 0..position gives the last '[' before the caret. A
