@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
-using CommonDb;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo.Extensions;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo.Properties;
 

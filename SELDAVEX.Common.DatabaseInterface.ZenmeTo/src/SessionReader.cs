@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CommonDb;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo.Extensions;
 
 namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo

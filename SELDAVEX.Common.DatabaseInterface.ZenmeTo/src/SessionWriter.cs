@@ -1,5 +1,4 @@
 using System.Linq;
-using CommonDb;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo.Extensions;
 
 namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo

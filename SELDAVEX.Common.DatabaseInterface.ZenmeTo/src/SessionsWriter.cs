@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonDb;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo.Extensions;
 
 namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo

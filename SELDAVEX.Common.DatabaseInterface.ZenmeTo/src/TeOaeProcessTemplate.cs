@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using CommonDb;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo.Extensions;
 using SELDAVEX.Common.DatabaseInterface.ZenmeTo.Properties;
 

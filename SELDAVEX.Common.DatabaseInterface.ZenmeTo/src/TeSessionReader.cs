@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CommonDb;
 
 namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
 {

@@ -12,7 +12,6 @@ using Color = System.Drawing.Color;
 using Image = System.Drawing.Image;
 
 using SELDAVEX.Common.DatabaseInterface;
-using SELDAVEX.Common.Utils.Net;
 
 namespace ZALNERO.Database.AtlasDatabase
 {

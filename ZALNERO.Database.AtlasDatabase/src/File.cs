@@ -7,8 +7,6 @@ using System.Linq;
 using ZALNERO.Atlas.Adapter.DataService;
 
 using SELDAVEX.Common.DatabaseInterface;
-using SELDAVEX.Common.Utils.File;
-using SELDAVEX.Common.Utils.Net;
 
 namespace ZALNERO.Database.AtlasDatabase
 {

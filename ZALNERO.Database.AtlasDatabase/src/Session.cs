@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Collections.ObjectModel;
 using ZALNERO.Atlas.Adapter.DataService;
-using ZALNERO.Atlas.Adapter.Entities;
 using SELDAVEX.Common.DatabaseInterface;
 using ZALNERO.Atlas.Interface;
 using ZenveNo;
