@@ -7,7 +7,7 @@
 set -e
 cd "$(dirname "$0")"
 run=$(mkdir -p "${1:-out/run}" && cd "${1:-out/run}" && pwd)
-dotnet build Shell/ZenveNo.WELBEVIO.Shell.csproj -nologo -v q
+dotnet build ZenveNo.WELBEVIO.Shell/ZenveNo.WELBEVIO.Shell.csproj -nologo -v q
 dotnet build stubs/SqlServer/SqlServerStub.csproj -nologo -v q
 dotnet build stubs/MeasuringProgram/MeasuringProgram.csproj -nologo -v q
 export MONO_IOMAP=all MONO_REGISTRY_PATH="$run/registry"
@@ -26,4 +26,4 @@ stub=$!
 trap 'kill $stub' EXIT
 until grep -q '^port' "$run/sqlstub.out" 2>/dev/null; do sleep 0.2; done
 echo "SQL Server stand-in: 127.0.0.1,$(sed -n 's/^port //p' "$run/sqlstub.out") and $(hostname)\\ZALNERO"
-mono Shell/bin/Debug/ZenveNo.WELBEVIO.Shell.exe
+mono ZenveNo.WELBEVIO.Shell/bin/Debug/ZenveNo.WELBEVIO.Shell.exe
