@@ -26,8 +26,8 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         protected override void WriteClient()
         {
             var clientFilename = Path.Combine(dataDirectory, "cpr.iad");
-            var cpw = new CsvvClientWriter(patient, examiner, clientFilename);
-            cpw.Write();
+            var writer = new CsvvClientWriter(patient, examiner, clientFilename);
+            writer.Write();
         }
 
         protected override void WriteClinic()
