@@ -78,8 +78,8 @@ namespace CreateOtoAccessInstallPathAndCopyFiles
                 // is dropped, so "C:\Apps\OtoAccess.exe" becomes "C:\Apps", with no trailing
                 // backslash, the same form as InstallPath below.
                 strOtoAccessDirectory = strOtoAccessDirectoryComplete.Remove(strOtoAccessDirectoryComplete.IndexOf("\\OtoAccess.exe", 0, StringComparison.OrdinalIgnoreCase));
-                RegistryKey rkeyLocalMachineOtoAccess2 = Registry.LocalMachine.CreateSubKey(@"Software\IA\OtoAccess");
-                RegistryKey rkeyLanguagePackage = rkeyLocalMachineOtoAccess2.CreateSubKey("LanguagePackage");
+                RegistryKey rkeyLocalMachineOtoAccess = Registry.LocalMachine.CreateSubKey(@"Software\IA\OtoAccess");
+                RegistryKey rkeyLanguagePackage = rkeyLocalMachineOtoAccess.CreateSubKey("LanguagePackage");
                 // The folder is recorded only when found under Assemblies; the InstallPath
                 // fallback below writes nothing to the registry.
                 rkeyLanguagePackage.SetValue("OtoAccessInstallPath", strOtoAccessDirectory);
