@@ -209,15 +209,15 @@ namespace PermissionWriter
         /// </summary>
         private static RegistrySecurity GetRegSecuritySettings(Microsoft.Win32.RegistryKey rKey)
         {
-            SecurityIdentifier s = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
-            NTAccount ntAccount = s.Translate(typeof(NTAccount)) as NTAccount;
+            SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+            NTAccount ntAccount = sid.Translate(typeof(NTAccount)) as NTAccount;
             RegistrySecurity rs = rKey.GetAccessControl();
             
-            RegistryAccessRule rule1 =
+            RegistryAccessRule rule =
             new RegistryAccessRule(ntAccount, RegistryRights.ReadKey | RegistryRights.WriteKey | RegistryRights.Delete, InheritanceFlags.ContainerInherit,
             PropagationFlags.None, AccessControlType.Allow);
 
-            rs.AddAccessRule(rule1);
+            rs.AddAccessRule(rule);
 
             return rs;
 
