@@ -303,8 +303,7 @@ namespace ZALNERO.Atlas.Adapter
             if(type == null)  throw new Exception(string.Format("Deserialization failed. Unknown type:{0}",strings[0]));
             if (type != typeof(T)) throw new Exception(string.Format("Deserialization failed. Expected type {0}, found {1}", typeof(T), type));
 
-            var p = strings[1];
-            var objectBytes = System.Convert.FromBase64String(p);
+            var objectBytes = System.Convert.FromBase64String(strings[1]);
             using (var ms = new MemoryStream(objectBytes))
             {
                 var formatter = new BinaryFormatter();
