@@ -153,12 +153,12 @@ namespace ZALNERO.Atlas.Adapter.Listener
                 var properties = obj.GetType().GetProperties();
                 foreach (var pro in properties)
                 {
-                    var attribute = pro.GetCustomAttributes(typeof(ColumnAttribute), true);
-                    if (attribute.Length == 0) continue;
+                    var attributes = pro.GetCustomAttributes(typeof(ColumnAttribute), true);
+                    if (attributes.Length == 0) continue;
 
                     try
                     {
-                        var columnAttribute = (ColumnAttribute)attribute[0];
+                        var columnAttribute = (ColumnAttribute)attributes[0];
                         if (dr[columnAttribute.Name] != null && !dr[columnAttribute.Name].Equals(DBNull.Value))
                         {
                             pro.SetValue(obj, dr[columnAttribute.Name], null);
