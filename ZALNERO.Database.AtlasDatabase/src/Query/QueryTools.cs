@@ -88,7 +88,7 @@ namespace ZALNERO.Database.AtlasDatabase.Query
         public static Expression GetCondition<T>(string propertyName, string criteria, Expression conditionChain = null, string parameterName = "p")
         {
             var properties = new List<PropertyInfo>(typeof(Atlas.Adapter.DataService.Patient).GetProperties());
-            Expression ec = null;
+            Expression condition = null;
             var param = Expression.Parameter(typeof(Atlas.Adapter.DataService.Patient), parameterName);
 
             if (properties.Exist(propertyName))
@@ -97,10 +97,10 @@ namespace ZALNERO.Database.AtlasDatabase.Query
 
                 var filter = QueryTools.GetTypeValue(memberExp, criteria);
 
-                QueryTools.HandleFieldCriteria(filter, memberExp, ref ec);
+                QueryTools.HandleFieldCriteria(filter, memberExp, ref condition);
             }
 
-            return ec;
+            return condition;
         }
     }
 }
