@@ -225,7 +225,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 // other pending changes in the shared context.
                 AtlasDatabase.Adapter.Entities.UpdateObject(examiner);
                 AtlasDatabase.Adapter.Entities.SaveChanges();
-                AtlasDatabase.Log.Info(Crud.Update, PermissionObject.Examiner, Id, ZALNERO.Database.AtlasDatabase.Properties.Resources.Info_ExaminerUpdated);
+                AtlasDatabase.Log.Info(Crud.Update, PermissionObject.Examiner, Id, Properties.Resources.Info_ExaminerUpdated);
             }
             else
             {
@@ -236,7 +236,7 @@ namespace ZALNERO.Database.AtlasDatabase
                 if (AtlasDatabase.Adapter.Entities.GetEntityDescriptor(examiner) == null)
                     AtlasDatabase.Adapter.Entities.AddToExaminer(examiner);
                 AtlasDatabase.Adapter.Entities.SaveChanges();
-                AtlasDatabase.Log.Info(Crud.Create, PermissionObject.Examiner, Id, ZALNERO.Database.AtlasDatabase.Properties.Resources.Info_ExaminerCreated);
+                AtlasDatabase.Log.Info(Crud.Create, PermissionObject.Examiner, Id, Properties.Resources.Info_ExaminerCreated);
             }
 
             AtlasDatabase.Adapter.Entities.SaveChanges();
