@@ -303,7 +303,7 @@ namespace ZALNERO.MIA.IAB2loader
         /// <summary>
         /// Runs when the program has exited.
         /// </summary>
-        protected virtual void HandleClick(object sender, EventArgs e)
+        protected virtual void HandleProgramExit(object sender, EventArgs e)
         {
             ExitModule();
         }
@@ -362,16 +362,16 @@ namespace ZALNERO.MIA.IAB2loader
         }
 
         /// <summary>
-        /// The modules show message boxes while they store the results, so HandleClick runs on the
+        /// The modules show message boxes while they store the results, so HandleProgramExit runs on the
         /// shell's thread.
         /// </summary>
         private void ProcessExited(object sender, EventArgs e)
         {
             ISynchronizeInvoke owner = shell as ISynchronizeInvoke;
             if (owner != null && owner.InvokeRequired)
-                owner.BeginInvoke(new EventHandler(HandleClick), new object[] { sender, e });
+                owner.BeginInvoke(new EventHandler(HandleProgramExit), new object[] { sender, e });
             else
-                HandleClick(sender, e);
+                HandleProgramExit(sender, e);
         }
 
         /// <summary>

@@ -262,7 +262,7 @@ namespace ZALNERO.MIA.Era
                 WriteSessionID(im.CurrentSessionId);
         }
 
-        protected override void HandleClick(object sender, EventArgs e)
+        protected override void HandleProgramExit(object sender, EventArgs e)
         {
             ExitModule();
         }
