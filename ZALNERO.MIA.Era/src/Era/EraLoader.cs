@@ -212,8 +212,8 @@ namespace ZALNERO.MIA.Era
                 if (Convert.ToString(dr["fld_groupname"], CultureInfo.InvariantCulture) != this.ModuleName)
                     continue;
 
-                DataRowCollection dsTests = s.GetTestList().Tables[0].Rows;
-                foreach (DataRow dtr in dsTests)
+                DataRowCollection testRows = s.GetTestList().Tables[0].Rows;
+                foreach (DataRow dtr in testRows)
                 {
                     // Calls the base version, not the override below. New data is passed first and
                     // the accumulated data second.
@@ -587,15 +587,15 @@ namespace ZALNERO.MIA.Era
         private void SaveSessionToDB(IClient c)
         {
             FileInfo fi = new FileInfo(ModulePath.FullName + dataFileName);
-            FileInfo fi2 = new FileInfo(ModulePath.FullName + EditFilename);
+            FileInfo editFile = new FileInfo(ModulePath.FullName + EditFilename);
 
             if (!ModuleEnabled)
                 return;
 
             // check for editted file
-            if (fi2.Exists)
+            if (editFile.Exists)
             {
-                SaveOldSession(fi2);
+                SaveOldSession(editFile);
             }
             else if (fi.Exists)
             {
