@@ -124,20 +124,20 @@ namespace ZALNERO.MIA.Oae
         protected override void SaveClientInfo()
         {
             StringBuilder sb = new StringBuilder();
-            String coma = ",";
+            String comma = ",";
             // Year, month and day are left-padded to two digits, so 2009-3-7 becomes 20090307.
             Char zero = Convert.ToChar("0", CultureInfo.InvariantCulture);
-            sb.Append(Encaps(client.FirstName) + coma);
-            sb.Append(Encaps(client.LastName) + coma);
+            sb.Append(Encaps(client.FirstName) + comma);
+            sb.Append(Encaps(client.LastName) + comma);
             DateTime dt = ToDateTime(client.BirthDate);
-            sb.AppendFormat("\"{0}{1}{2}\"" + coma, dt.Year.ToString(CultureInfo.InvariantCulture).PadLeft(2,
+            sb.AppendFormat("\"{0}{1}{2}\"" + comma, dt.Year.ToString(CultureInfo.InvariantCulture).PadLeft(2,
                     zero), dt.Month.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero),
                 dt.Day.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero));
-            sb.Append(Encaps(client.PersonNumber.ToString(CultureInfo.InvariantCulture)) + coma);
-            sb.Append(Encaps(client.Address + " " + client.Address2) + coma);
-            sb.Append(Encaps(client.City) + coma);
-            sb.Append(Encaps(client.State) + coma);
-            sb.Append(Encaps(client.ZipCode) + coma);
+            sb.Append(Encaps(client.PersonNumber.ToString(CultureInfo.InvariantCulture)) + comma);
+            sb.Append(Encaps(client.Address + " " + client.Address2) + comma);
+            sb.Append(Encaps(client.City) + comma);
+            sb.Append(Encaps(client.State) + comma);
+            sb.Append(Encaps(client.ZipCode) + comma);
             String temp = "";
             // The country field takes the text inside the last parentheses of the matching
             // culture's display name, e.g. "German (Germany)" gives "Germany".
@@ -154,26 +154,26 @@ namespace ZALNERO.MIA.Oae
             // With no culture matching the country id, an empty quoted field keeps the column
             // count fixed.
             if (temp.Length == 0)
-                sb.Append(Encaps((String.Empty)) + coma);
+                sb.Append(Encaps((String.Empty)) + comma);
             dt = ToDateTime(client.CreateDate);
             // The create date uses dashes, unlike the birth date, e.g. 2010-05-09.
-            sb.AppendFormat("\"{0}-{1}-{2}\"" + coma, dt.Year.ToString(CultureInfo.InvariantCulture).PadLeft(2,
+            sb.AppendFormat("\"{0}-{1}-{2}\"" + comma, dt.Year.ToString(CultureInfo.InvariantCulture).PadLeft(2,
                 zero), dt.Month.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero),
                 dt.Day.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero));
-            sb.Append(Encaps(examiner.Initials) + coma);
+            sb.Append(Encaps(examiner.Initials) + comma);
             // Two empty fields hold their positions in the fixed column layout.
-            sb.Append(Encaps(String.Empty) + coma);
-            sb.Append(Encaps(String.Empty) + coma);
+            sb.Append(Encaps(String.Empty) + comma);
+            sb.Append(Encaps(String.Empty) + comma);
             // Unknown sex is written as a quoted space, not an empty string.
             if (client.Male != null)
-                sb.Append(Encaps(client.Male.Value ? "M" : "F") + coma);
+                sb.Append(Encaps(client.Male.Value ? "M" : "F") + comma);
             else
-                sb.Append("\" \"" + coma);
+                sb.Append("\" \"" + comma);
 
-            sb.Append(Encaps(client.Telephone) + coma);
-            sb.Append(Encaps(instrument.InstrumentName) + coma);
-            sb.Append(Encaps(hardwareGroup.Id.ToString(CultureInfo.InvariantCulture)) + coma);
-            sb.Append(Encaps(hardwareGroup.GroupName) + coma);
+            sb.Append(Encaps(client.Telephone) + comma);
+            sb.Append(Encaps(instrument.InstrumentName) + comma);
+            sb.Append(Encaps(hardwareGroup.Id.ToString(CultureInfo.InvariantCulture)) + comma);
+            sb.Append(Encaps(hardwareGroup.GroupName) + comma);
             sb.Append(Encaps(client.Email));
 
             FileStream fstrm = new FileStream(ModulePath.FullName + "cpr.iad", FileMode.Create,
@@ -187,15 +187,15 @@ namespace ZALNERO.MIA.Oae
         protected override void SaveClinicInfo()
         {
             StringBuilder sb = new StringBuilder();
-            String coma = ",";
+            String comma = ",";
             Char zero = Convert.ToChar("0", CultureInfo.InvariantCulture);
-            sb.Append(Encaps(clinic.Id.ToString(CultureInfo.InvariantCulture)) + coma);
-            sb.Append(Encaps(clinic.UniqueId) + coma);
-            sb.Append(Encaps(clinic.Name) + coma);
-            sb.Append(Encaps(clinic.Address + " " + clinic.Address2) + coma);
-            sb.Append(Encaps(clinic.City) + coma);
-            sb.Append(Encaps(clinic.State) + coma);
-            sb.Append(Encaps(clinic.ZipCode) + coma);
+            sb.Append(Encaps(clinic.Id.ToString(CultureInfo.InvariantCulture)) + comma);
+            sb.Append(Encaps(clinic.UniqueId) + comma);
+            sb.Append(Encaps(clinic.Name) + comma);
+            sb.Append(Encaps(clinic.Address + " " + clinic.Address2) + comma);
+            sb.Append(Encaps(clinic.City) + comma);
+            sb.Append(Encaps(clinic.State) + comma);
+            sb.Append(Encaps(clinic.ZipCode) + comma);
             String temp = "";
             foreach (System.Globalization.CultureInfo info
                 in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
@@ -204,18 +204,18 @@ namespace ZALNERO.MIA.Oae
                     temp = info.DisplayName;
                     int pos = temp.LastIndexOf("(");
                     temp = temp.Substring(pos + 1, temp.Length - pos - 2);
-                    sb.Append(Encaps(temp) + coma);
+                    sb.Append(Encaps(temp) + comma);
                     break;
                 }
             if (temp.Length == 0)
-                sb.Append(Encaps((String.Empty)) + coma);
+                sb.Append(Encaps((String.Empty)) + comma);
 
-            sb.Append(Encaps(clinic.Telephone) + coma);
-            sb.Append(Encaps(clinic.FaxNumber) + coma);
+            sb.Append(Encaps(clinic.Telephone) + comma);
+            sb.Append(Encaps(clinic.FaxNumber) + comma);
 
             DateTime dt = ToDateTime(clinic.CreateDate);
             // No separators here, e.g. 20100509.
-            sb.AppendFormat("\"{0}{1}{2}\"" + coma, dt.Year.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero),
+            sb.AppendFormat("\"{0}{1}{2}\"" + comma, dt.Year.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero),
                 dt.Month.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero),
                 dt.Day.ToString(CultureInfo.InvariantCulture).PadLeft(2, zero));
 
