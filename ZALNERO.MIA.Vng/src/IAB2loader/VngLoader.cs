@@ -66,8 +66,8 @@ namespace ZALNERO.MIA.IAB2loader
 				}
 			// The config file is read as one joined line with quotes stripped; only a line of
 			// exactly two comma-separated fields is accepted, and the second field is the path.
-			string stbString = stbTemp.ToString().Replace("\"","");
-			splitStr = stbString.Split(',');
+			string strConfig = stbTemp.ToString().Replace("\"","");
+			splitStr = strConfig.Split(',');
 			if (splitStr.Length != 2)
 				{ return ""; }
 			else
@@ -194,7 +194,7 @@ namespace ZALNERO.MIA.IAB2loader
 			stbString.Append(Encaps(client.ZipCode) + delimiter);
 
 			//Get Country
-			string temp1 = "";
+			string country = "";
 			// The country name is the text inside the last parentheses of the culture display
 			// name, e.g. "German (Germany)" gives "Germany". An unmatched CountryId writes an
 			// empty field so the column count stays fixed.
@@ -203,15 +203,15 @@ namespace ZALNERO.MIA.IAB2loader
 				{
 				if (ci.LCID == client.CountryId)
 					{
-					temp1 = ci.DisplayName;
-					int i = temp1.LastIndexOf("(");
-					temp1 = temp1.Substring(i + 1, temp1.Length - i - 2);
+					country = ci.DisplayName;
+					int i = country.LastIndexOf("(");
+					country = country.Substring(i + 1, country.Length - i - 2);
 
-					stbString.Append(Encaps(temp1) + @",");
+					stbString.Append(Encaps(country) + @",");
 					break;
 					}
 				}
-			if (temp1.Length == 0)
+			if (country.Length == 0)
 				{ stbString.Append(Encaps(string.Empty) + delimiter); }
 
 			// Unlike the birth date, the create date uses dashes, e.g. "2010-03-09".
@@ -265,21 +265,21 @@ namespace ZALNERO.MIA.IAB2loader
 			stbString.Append(Encaps(clinic.ZipCode) + @",");
 
 			//Get Country
-			string temp1 = "";
+			string country = "";
 			CultureInfo[] cInfos = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
 			foreach (CultureInfo ci in cInfos)
 				{
 				if (ci.LCID == clinic.CountryId)
 					{
-					temp1 = ci.DisplayName;
-					int i = temp1.LastIndexOf("(");
-					temp1 = temp1.Substring(i + 1, temp1.Length - i - 2);
+					country = ci.DisplayName;
+					int i = country.LastIndexOf("(");
+					country = country.Substring(i + 1, country.Length - i - 2);
 
-					stbString.Append(Encaps(temp1) + @",");
+					stbString.Append(Encaps(country) + @",");
 					break;
 					}
 				}
-			if (temp1.Length == 0)
+			if (country.Length == 0)
 				{ stbString.Append(Encaps(string.Empty) + @","); }
 
 			stbString.Append(Encaps(clinic.Telephone) + @",");
@@ -473,10 +473,10 @@ namespace ZALNERO.MIA.IAB2loader
 			catch { }
 			try
 				{
-				string strModulePath;
-				strModulePath = this.ModulePath + @"doclist.iad";
+				string strDocListPath;
+				strDocListPath = this.ModulePath + @"doclist.iad";
 
-				FileStream fs = new FileStream(strModulePath, FileMode.Create, FileAccess.Write, FileShare.Read);
+				FileStream fs = new FileStream(strDocListPath, FileMode.Create, FileAccess.Write, FileShare.Read);
 				using (StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.Default))
 					{
 					sw.Write(temp);
@@ -493,9 +493,9 @@ namespace ZALNERO.MIA.IAB2loader
 			StringBuilder stbTemp = new StringBuilder();
 			try
 				{
-				string strModulePath;
-				strModulePath = this.ModulePath + @"doclist.iad";
-				FileStream fs = new FileStream(strModulePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+				string strDocListPath;
+				strDocListPath = this.ModulePath + @"doclist.iad";
+				FileStream fs = new FileStream(strDocListPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				using (StreamReader reader = new StreamReader(fs, System.Text.Encoding.Default))
 					{
 					stbTemp.Append(reader.ReadToEnd());
