@@ -436,15 +436,15 @@ namespace ZALNERO.MIA.IAB2loader
 			byte[] byteIn = br.ReadBytes((int)fs.Length);
 			fs.Close();
 
-			string[] parseString = ParseSession(byteIn);
+			string[] fields = ParseSession(byteIn);
 			// Fields used are 0 for name, 2 for create date and 6 for description; the first
 			// character of the name is dropped.
-			if (parseString.Length > 6)
+			if (fields.Length > 6)
 				{
-				string name = parseString[0];
+				string name = fields[0];
 				if (name.Length > 1)
 					{ name = name.Substring(1, name.Length - 1); }
-				s = CreateNewSession(parseString[2], name, parseString[6], c);
+				s = CreateNewSession(fields[2], name, fields[6], c);
 				}
 			else
 				{ return null; }
@@ -605,7 +605,7 @@ namespace ZALNERO.MIA.IAB2loader
 			foreach (FileInfo fi in files)
 				{
 				byte[] byteArr = ReadBytesFromFile(fi);
-				string[] parseString = ParseSession(byteArr);
+				string[] fields = ParseSession(byteArr);
 
 				ITest t = im.GetTestObject;
 				t.SessionId = s.Id;
@@ -614,7 +614,7 @@ namespace ZALNERO.MIA.IAB2loader
 
 				// Only tests with an index above 0 take their name from field 1 of the test data.
 				if (Convert.ToInt32(fi.Name.Substring(13, 3), System.Globalization.CultureInfo.InvariantCulture) > 0)
-					{ t.TestName = parseString[1]; }
+					{ t.TestName = fields[1]; }
 				t.SaveNew();
 				}
 			}
