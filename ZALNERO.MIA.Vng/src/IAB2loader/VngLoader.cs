@@ -66,8 +66,8 @@ namespace ZALNERO.MIA.IAB2loader
 				}
 			// The config file is read as one joined line with quotes stripped; only a line of
 			// exactly two comma-separated fields is accepted, and the second field is the path.
-			string stbString = stbTemp.ToString().Replace("\"","");
-			splitStr = stbString.Split(',');
+			string strConfig = stbTemp.ToString().Replace("\"","");
+			splitStr = strConfig.Split(',');
 			if (splitStr.Length != 2)
 				{ return ""; }
 			else
@@ -194,7 +194,7 @@ namespace ZALNERO.MIA.IAB2loader
 			stbString.Append(Encaps(client.ZipCode) + delimiter);
 
 			//Get Country
-			string temp1 = "";
+			string country = "";
 			// The country name is the text inside the last parentheses of the culture display
 			// name, e.g. "German (Germany)" gives "Germany". An unmatched CountryId writes an
 			// empty field so the column count stays fixed.
@@ -203,15 +203,15 @@ namespace ZALNERO.MIA.IAB2loader
 				{
 				if (ci.LCID == client.CountryId)
 					{
-					temp1 = ci.DisplayName;
-					int i = temp1.LastIndexOf("(");
-					temp1 = temp1.Substring(i + 1, temp1.Length - i - 2);
+					country = ci.DisplayName;
+					int i = country.LastIndexOf("(");
+					country = country.Substring(i + 1, country.Length - i - 2);
 
-					stbString.Append(Encaps(temp1) + @",");
+					stbString.Append(Encaps(country) + @",");
 					break;
 					}
 				}
-			if (temp1.Length == 0)
+			if (country.Length == 0)
 				{ stbString.Append(Encaps(string.Empty) + delimiter); }
 
 			// Unlike the birth date, the create date uses dashes, e.g. "2010-03-09".
@@ -265,21 +265,21 @@ namespace ZALNERO.MIA.IAB2loader
 			stbString.Append(Encaps(clinic.ZipCode) + @",");
 
 			//Get Country
-			string temp1 = "";
+			string country = "";
 			CultureInfo[] cInfos = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
 			foreach (CultureInfo ci in cInfos)
 				{
 				if (ci.LCID == clinic.CountryId)
 					{
-					temp1 = ci.DisplayName;
-					int i = temp1.LastIndexOf("(");
-					temp1 = temp1.Substring(i + 1, temp1.Length - i - 2);
+					country = ci.DisplayName;
+					int i = country.LastIndexOf("(");
+					country = country.Substring(i + 1, country.Length - i - 2);
 
-					stbString.Append(Encaps(temp1) + @",");
+					stbString.Append(Encaps(country) + @",");
 					break;
 					}
 				}
-			if (temp1.Length == 0)
+			if (country.Length == 0)
 				{ stbString.Append(Encaps(string.Empty) + @","); }
 
 			stbString.Append(Encaps(clinic.Telephone) + @",");
@@ -436,15 +436,15 @@ namespace ZALNERO.MIA.IAB2loader
 			byte[] byteIn = br.ReadBytes((int)fs.Length);
 			fs.Close();
 
-			string[] parseString = ParseSession(byteIn);
+			string[] fields = ParseSession(byteIn);
 			// Fields used are 0 for name, 2 for create date and 6 for description; the first
 			// character of the name is dropped.
-			if (parseString.Length > 6)
+			if (fields.Length > 6)
 				{
-				string name = parseString[0];
+				string name = fields[0];
 				if (name.Length > 1)
 					{ name = name.Substring(1, name.Length - 1); }
-				s = CreateNewSession(parseString[2], name, parseString[6], c);
+				s = CreateNewSession(fields[2], name, fields[6], c);
 				}
 			else
 				{ return null; }
@@ -473,10 +473,10 @@ namespace ZALNERO.MIA.IAB2loader
 			catch { }
 			try
 				{
-				string strModulePath;
-				strModulePath = this.ModulePath + @"doclist.iad";
+				string strDocListPath;
+				strDocListPath = this.ModulePath + @"doclist.iad";
 
-				FileStream fs = new FileStream(strModulePath, FileMode.Create, FileAccess.Write, FileShare.Read);
+				FileStream fs = new FileStream(strDocListPath, FileMode.Create, FileAccess.Write, FileShare.Read);
 				using (StreamWriter sw = new StreamWriter(fs, System.Text.Encoding.Default))
 					{
 					sw.Write(temp);
@@ -493,9 +493,9 @@ namespace ZALNERO.MIA.IAB2loader
 			StringBuilder stbTemp = new StringBuilder();
 			try
 				{
-				string strModulePath;
-				strModulePath = this.ModulePath + @"doclist.iad";
-				FileStream fs = new FileStream(strModulePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+				string strDocListPath;
+				strDocListPath = this.ModulePath + @"doclist.iad";
+				FileStream fs = new FileStream(strDocListPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				using (StreamReader reader = new StreamReader(fs, System.Text.Encoding.Default))
 					{
 					stbTemp.Append(reader.ReadToEnd());
@@ -605,7 +605,7 @@ namespace ZALNERO.MIA.IAB2loader
 			foreach (FileInfo fi in files)
 				{
 				byte[] byteArr = ReadBytesFromFile(fi);
-				string[] parseString = ParseSession(byteArr);
+				string[] fields = ParseSession(byteArr);
 
 				ITest t = im.GetTestObject;
 				t.SessionId = s.Id;
@@ -614,7 +614,7 @@ namespace ZALNERO.MIA.IAB2loader
 
 				// Only tests with an index above 0 take their name from field 1 of the test data.
 				if (Convert.ToInt32(fi.Name.Substring(13, 3), System.Globalization.CultureInfo.InvariantCulture) > 0)
-					{ t.TestName = parseString[1]; }
+					{ t.TestName = fields[1]; }
 				t.SaveNew();
 				}
 			}
