@@ -85,8 +85,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             }
 
             int count;
-            IPatient patient = database.Find<IPatient>(id.ToString(), 0, 1, out count, p => p.Id).FirstOrDefault();
-            return patient;
+            return database.Find<IPatient>(id.ToString(), 0, 1, out count, p => p.Id).FirstOrDefault();
         }
 
         private void CheckForExistingFiles()
