@@ -55,20 +55,20 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             var imageFile = ReadImageFile(dataDirectory, screenDumpFilename);
             // Session numbers start at 1 and are padded to three digits, e.g. 7 becomes "007", as
             // in the backup file names.
-            int sessionId = 1;
+            int sessionNumber = 1;
 
             while (true)
             {
-                var sessionIdString = sessionId.ToString(CultureInfo.InvariantCulture).PadLeft(3, padChar);
+                var sessionString = sessionNumber.ToString(CultureInfo.InvariantCulture).PadLeft(3, padChar);
 
                 // Read/Create session from data backup file
-                var sessionCreator = new VngSessionCreator(database, sessionIdString, dataDirectory, moduleGuid, applicationGuid, imageFile);
+                var sessionCreator = new VngSessionCreator(database, sessionString, dataDirectory, moduleGuid, applicationGuid, imageFile);
                 var session = sessionCreator.Create();
                 // Error code 2 skips this number and goes on to the next. A null session with a
                 // lower code is the only way out of the loop.
                 if (sessionCreator.ErrorCode == 2)
                 {
-                    sessionId++;
+                    sessionNumber++;
                 }
                 else
                 {
@@ -78,18 +78,18 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                     }
                     // Created tests are read first, then edits, then deletions. The delete step
                     // may delete or replace the session the earlier steps filled.
-                    var sessionReader = new VngSessionReader(database, sessionIdString, dataDirectory, session);
+                    var sessionReader = new VngSessionReader(database, sessionString, dataDirectory, session);
                     sessionReader.Read();
 
                     // Read
-                    var editSessionReader = new VngEditSessionReader(database, sessionIdString, session, dataDirectory, examinerId, imageFile);
+                    var editSessionReader = new VngEditSessionReader(database, sessionString, session, dataDirectory, examinerId, imageFile);
                     editSessionReader.Read();
 
                     // delete tests and sessions
-                    var deleteReader = new VngSessionTestDeleteReader(database, sessionIdString, session, dataDirectory, examinerId);
+                    var deleteReader = new VngSessionTestDeleteReader(database, sessionString, session, dataDirectory, examinerId);
                     deleteReader.Read();
 
-                    sessionId++;
+                    sessionNumber++;
                 }
             }
             
