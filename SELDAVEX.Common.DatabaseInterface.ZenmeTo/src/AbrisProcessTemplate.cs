@@ -104,7 +104,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             writer.Write();
         }
 
-        protected override void WriteSessionsAsXml()
+        protected override void WriteSessionHistory()
         {
             // Only sessions of this application are listed, most recently updated first. With
             // none, hist.iad is not written, and a file left from an earlier run stays in place.

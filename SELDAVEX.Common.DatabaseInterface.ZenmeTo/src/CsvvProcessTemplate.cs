@@ -17,7 +17,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         }
 
         /// <summary>
-        /// Writes nothing. Session files go out through WriteSessionsAsXml.
+        /// Writes nothing. Session files go out through WriteSessionHistory.
         /// </summary>
         protected override void WriteSession()
         {
@@ -45,7 +45,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             DeleteDataFiles();
         }
 
-        protected override void WriteSessionsAsXml()
+        protected override void WriteSessionHistory()
         {
             // Sessions are chosen by module, not by application. A null or empty list makes the
             // writer return without writing.

@@ -28,7 +28,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             writer.Write();
         }
 
-        protected override void WriteSessionsAsXml()
+        protected override void WriteSessionHistory()
         {
             // Takes only sessions of this application, with the most recently updated first.
             List<ISession> sessions =

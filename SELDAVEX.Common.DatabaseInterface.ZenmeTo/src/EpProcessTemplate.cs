@@ -69,7 +69,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             return isInstalled;
         }
 
-        protected override void WriteSessionsAsXml()
+        protected override void WriteSessionHistory()
         {
             List<ISession> sessions =
                 patient.Sessions.Where(item => item.ApplicationId == applicationGuid)
@@ -151,7 +151,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 // TryRepeat is given 3 attempts with a 200 ms interval.
                 delete.TryRepeat(3, TimeSpan.FromMilliseconds(retryDelayInMilliseconds));
                 SaveSessionToDatabase();
-                WriteSessionsAsXml();
+                WriteSessionHistory();
             }
             else
                 base.Stop();

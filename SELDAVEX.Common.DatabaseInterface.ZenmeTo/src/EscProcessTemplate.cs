@@ -39,7 +39,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
             DeleteDataFiles();
         }
 
-        protected override void WriteSessionsAsXml()
+        protected override void WriteSessionHistory()
         {
             // Leftover .mat files are handled before sessions are written. Sessions are filtered
             // by module here, not by application.

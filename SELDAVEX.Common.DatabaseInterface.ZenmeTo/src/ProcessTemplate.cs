@@ -89,7 +89,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 WriteReadonly();
                 WriteApplicationName();
                 WriteInstrument();
-                WriteSessionsAsXml();
+                WriteSessionHistory();
                 WriteSession();
                 WriteClient();
                 WriteClinic();
@@ -140,7 +140,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         /// <summary>
         /// Write all sessions for the current patient
         /// </summary>
-        protected virtual void WriteSessionsAsXml()
+        protected virtual void WriteSessionHistory()
         {
             // Only this application's sessions, newest first. Each one becomes an XML file named
             // from its CreateDate.

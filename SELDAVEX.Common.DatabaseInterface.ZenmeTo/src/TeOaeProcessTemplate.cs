@@ -83,7 +83,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         }
 
         /// <inheritdoc />
-        protected override void WriteSessionsAsXml()
+        protected override void WriteSessionHistory()
         {
             // Unlike the base, all history goes into the single file hist.iad, newest first, not
             // one XML file per session.

@@ -26,7 +26,7 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         /// Exports this application's sessions, ordered by Id, plus the document list and session
         /// ids into the exchange folder.
         /// </summary>
-        protected override void WriteSessionsAsXml()
+        protected override void WriteSessionHistory()
         {
             // Check for orhan files in the temp exchange area, and remove all files to avoid unpredictable import behaviors.
             CheckForOrphanFiles();

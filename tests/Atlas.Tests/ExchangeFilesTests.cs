@@ -112,7 +112,7 @@ namespace Atlas.Tests.Exchange
             Patient.XmlInfo = "<root><VNG><documents><![CDATA[doc1]]></documents></VNG></root>";
             var vng = new VngProcessTemplate(Db, Dir, "VNG", Mod);
             Run(vng, "WriteInstrument", "WriteClient", "WriteClinic");
-            // WriteSessionsAsXml first asks about leftovers in a WPF dialog; its writers run here.
+            // WriteSessionHistory first asks about leftovers in a WPF dialog; its writers run here.
             var sessions = Patient.Sessions.ToList();
             new SessionHistoryWriter(sessions, Dir).Write();
             new DocumentListWriter(Patient, "VNG", Path.Combine(Dir, "doclist.iad")).Write();
@@ -150,7 +150,7 @@ namespace Atlas.Tests.Exchange
             e1.Protocol.Settings = Encoding.UTF8.GetBytes("E1.mat");
             var esc = new EscProcessTemplate(Db, Dir, "EyeSeeCam", Mod);
             Run(esc, "WriteClient");
-            // WriteSessionsAsXml first asks about leftover .mat files in a WPF dialog; its writer runs here.
+            // WriteSessionHistory first asks about leftover .mat files in a WPF dialog; its writer runs here.
             new EscSessionWriter(Db, Patient.Sessions.ToList(), Dir, "").Write();
             Assert.Equal("M1", Text("E1.mat"));
             // Leftovers are saved to the patient cpr.iad names.

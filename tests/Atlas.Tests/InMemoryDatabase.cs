@@ -187,7 +187,7 @@ namespace Atlas.Tests.Exchange
         /// </summary>
         protected static void WriteAll(object template)
         {
-            Run(template, "WriteReadonly", "WriteApplicationName", "WriteInstrument", "WriteSessionsAsXml", "WriteSession", "WriteClient", "WriteClinic");
+            Run(template, "WriteReadonly", "WriteApplicationName", "WriteInstrument", "WriteSessionHistory", "WriteSession", "WriteClient", "WriteClinic");
         }
 
         /// <summary>
