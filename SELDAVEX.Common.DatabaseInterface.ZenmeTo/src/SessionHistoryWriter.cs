@@ -17,11 +17,11 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         /// Session history writer for writting binary session files based on tests data
         /// </summary>
         /// <param name="sessions">Sessions from a patient</param>
-        /// <param name="filePath">The path of the session files</param>
-        public SessionHistoryWriter(IList<ISession> sessions, string filePath) : base(filePath)
+        /// <param name="dataDirectory">The directory of the session files</param>
+        public SessionHistoryWriter(IList<ISession> sessions, string dataDirectory) : base(dataDirectory)
         {
             this.sessions = sessions;
-            dataDirectory = filePath;
+            this.dataDirectory = dataDirectory;
         }
 
         /// <inheritdoc />
