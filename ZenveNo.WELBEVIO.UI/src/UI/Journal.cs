@@ -584,7 +584,7 @@ namespace ZenveNo.WELBEVIO.UI
             Dictionary<int, string> ret = new Dictionary<int, string>();
             this.advRichTextBox1.BeginUpdate();
             int selectedStart = this.advRichTextBox1.SelectionStart;
-            int selectedLenth = this.advRichTextBox1.SelectionLength;
+            int selectedLength = this.advRichTextBox1.SelectionLength;
             this.advRichTextBox1.SelectionChanged -= advRichTextBox1_SelectionChanged;
             Dictionary<int, string> positionToId = new Dictionary<int, string>();
 
@@ -655,7 +655,7 @@ namespace ZenveNo.WELBEVIO.UI
 
             // Restores the user's selection, which the extraction loop moved.
             this.advRichTextBox1.SelectionStart = selectedStart;
-            this.advRichTextBox1.SelectionLength = selectedLenth;
+            this.advRichTextBox1.SelectionLength = selectedLength;
             this.advRichTextBox1.SelectionChanged += advRichTextBox1_SelectionChanged;
             this.advRichTextBox1.EndUpdate();
             this.advRichTextBox1.Refresh();
@@ -694,7 +694,7 @@ namespace ZenveNo.WELBEVIO.UI
             this.UpdateStatus();
             
             int selectionStart = this.advRichTextBox1.SelectionStart;
-            int selectionLeght = this.advRichTextBox1.SelectionLength;
+            int selectionLength = this.advRichTextBox1.SelectionLength;
 
             string tsession =
                 this.FindTag(this.advRichTextBox1.SelectionStart,
@@ -714,7 +714,7 @@ namespace ZenveNo.WELBEVIO.UI
 
             // Puts the caret back where the user left it after FindTag moved it.
             this.advRichTextBox1.SelectionStart = selectionStart;
-            this.advRichTextBox1.SelectionLength = selectionLeght;
+            this.advRichTextBox1.SelectionLength = selectionLength;
             this.advRichTextBox1.Focus();
 
             this.advRichTextBox1.SelectionChanged += advRichTextBox1_SelectionChanged;
