@@ -394,7 +394,7 @@ namespace ZenveNo.WELBEVIO
 		/// <summary>
 		/// Remove
 		/// </summary>
-		private void buttonRemoveImstrument_Click(object sender, EventArgs e)
+		private void buttonRemoveInstrument_Click(object sender, EventArgs e)
 		{
 			if (instruments1.SessionInstruments.SelectedItem == null)
 			{
@@ -1855,7 +1855,7 @@ namespace ZenveNo.WELBEVIO
 			this.instruments1.USB = true;
 			this.instruments1.SelectedIndexForInstrumentsChangeEvent += new ZenveNo.WELBEVIO.UI.SelectedIndexForInstrumentsChangeDelegate(this.listBoxSessionInstruments_SelectedIndexChanged);
 			this.instruments1.CreateInstrumentEvent += new ZenveNo.WELBEVIO.UI.CreateInstrumentDelegate(this.buttonAddInstrument_Click);
-			this.instruments1.DeleteInstrumentEvent += new ZenveNo.WELBEVIO.UI.DeleteInstrumentDelegate(this.buttonRemoveImstrument_Click);
+			this.instruments1.DeleteInstrumentEvent += new ZenveNo.WELBEVIO.UI.DeleteInstrumentDelegate(this.buttonRemoveInstrument_Click);
 			// 
 			// tabPageDatabase
 			// 

@@ -355,7 +355,7 @@ public class ShellJobs
                     instruments.SoftwareModules.SelectedIndex = 0;
                     instruments.SessionInstruments.SelectedIndex = 0;
                     shownModule = ((ComboBoxExItem)instruments.SoftwareModules.SelectedItem).Text.ToString();
-                    Click(instruments, "buttonRemoveImstrument");
+                    Click(instruments, "buttonRemoveInstrument");
                     left = instruments.SessionInstruments.Items.Cast<ListBoxExItem>().Select(i => i.Text.ToString()).ToArray();
                     Click(setup, "buttonCancel");
                 }),

@@ -23,7 +23,7 @@ namespace ZenveNo.WELBEVIO.UI
 		private System.Windows.Forms.Button buttonAddInstrument;
 		private System.Windows.Forms.Label labelSessionInstrumentName;
 		private System.Windows.Forms.TextBox textBoxInstrumentName;
-		private System.Windows.Forms.Button buttonRemoveImstrument;
+		private System.Windows.Forms.Button buttonRemoveInstrument;
 		private ListBoxEx listBoxSessionInstruments;
 		/// <summary> 
 		/// Required designer variable.
@@ -59,7 +59,7 @@ namespace ZenveNo.WELBEVIO.UI
 			}
 		}
 
-		// custom event - fired when buttonRemoveImstrument is clicked
+		// custom event - fired when buttonRemoveInstrument is clicked
 		DeleteInstrumentDelegate deleteEvent;
 		/// <summary>
 		/// Event occurs when an Examiner is deleted
@@ -218,7 +218,7 @@ namespace ZenveNo.WELBEVIO.UI
       this.tableLayoutPanel2 = new System.Windows.Forms.TableLayoutPanel();
       this.labelSessionInstrumentName = new System.Windows.Forms.Label();
       this.radioButtonUSB = new System.Windows.Forms.RadioButton();
-      this.buttonRemoveImstrument = new System.Windows.Forms.Button();
+      this.buttonRemoveInstrument = new System.Windows.Forms.Button();
       this.buttonAddInstrument = new System.Windows.Forms.Button();
       this.textBoxInstrumentName = new System.Windows.Forms.TextBox();
       this.radioButtonSerial = new System.Windows.Forms.RadioButton();
@@ -248,7 +248,7 @@ namespace ZenveNo.WELBEVIO.UI
       resources.ApplyResources(this.tableLayoutPanel2, "tableLayoutPanel2");
       this.tableLayoutPanel2.Controls.Add(this.labelSessionInstrumentName, 0, 1);
       this.tableLayoutPanel2.Controls.Add(this.radioButtonUSB, 0, 11);
-      this.tableLayoutPanel2.Controls.Add(this.buttonRemoveImstrument, 1, 12);
+      this.tableLayoutPanel2.Controls.Add(this.buttonRemoveInstrument, 1, 12);
       this.tableLayoutPanel2.Controls.Add(this.buttonAddInstrument, 0, 12);
       this.tableLayoutPanel2.Controls.Add(this.textBoxInstrumentName, 0, 2);
       this.tableLayoutPanel2.Controls.Add(this.radioButtonSerial, 0, 8);
@@ -270,10 +270,10 @@ namespace ZenveNo.WELBEVIO.UI
       this.radioButtonUSB.TabStop = true;
       this.radioButtonUSB.UseVisualStyleBackColor = true;
       this.radioButtonUSB.CheckedChanged += new System.EventHandler(this.radioButtonUSB_CheckedChanged);
-      resources.ApplyResources(this.buttonRemoveImstrument, "buttonRemoveImstrument");
-      this.buttonRemoveImstrument.MinimumSize = new System.Drawing.Size(0, 27);
-      this.buttonRemoveImstrument.Name = "buttonRemoveImstrument";
-      this.buttonRemoveImstrument.Click += new System.EventHandler(this.buttonRemoveImstrument_Click);
+      resources.ApplyResources(this.buttonRemoveInstrument, "buttonRemoveInstrument");
+      this.buttonRemoveInstrument.MinimumSize = new System.Drawing.Size(0, 27);
+      this.buttonRemoveInstrument.Name = "buttonRemoveInstrument";
+      this.buttonRemoveInstrument.Click += new System.EventHandler(this.buttonRemoveInstrument_Click);
       resources.ApplyResources(this.buttonAddInstrument, "buttonAddInstrument");
       this.buttonAddInstrument.MinimumSize = new System.Drawing.Size(0, 27);
       this.buttonAddInstrument.Name = "buttonAddInstrument";
@@ -368,7 +368,7 @@ namespace ZenveNo.WELBEVIO.UI
 				createEvent(sender, e);
 		}
 
-		private void buttonRemoveImstrument_Click(object sender, System.EventArgs e)
+		private void buttonRemoveInstrument_Click(object sender, System.EventArgs e)
 		{
 			if(deleteEvent != null)
 				deleteEvent(sender, e);
@@ -385,9 +385,9 @@ namespace ZenveNo.WELBEVIO.UI
 			// SelectedIndex is -1 when nothing is selected, so Remove is usable only while an
 			// entry is selected.
 			if(listBoxSessionInstruments.SelectedIndex != -1)
-				this.buttonRemoveImstrument.Enabled = true;
+				this.buttonRemoveInstrument.Enabled = true;
 			else
-				this.buttonRemoveImstrument.Enabled = false;
+				this.buttonRemoveInstrument.Enabled = false;
 		}
 
 		private void comboBoxHardware_SelectedIndexChanged(object sender, System.EventArgs e)
