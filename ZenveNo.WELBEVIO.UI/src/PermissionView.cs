@@ -10,7 +10,7 @@ namespace ZenveNo.WELBEVIO
     /// </summary>
     public class PermissionView : Form
     {
-        private Label labelSelectPermisssions;
+        private Label labelSelectPermissions;
         /// <summary>
         /// Public so the caller can fill and read the list directly.
         /// </summary>
@@ -42,7 +42,7 @@ namespace ZenveNo.WELBEVIO
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PermissionView));
-            this.labelSelectPermisssions = new System.Windows.Forms.Label();
+            this.labelSelectPermissions = new System.Windows.Forms.Label();
             this.checkedListBoxView = new System.Windows.Forms.CheckedListBox();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.buttonOk = new System.Windows.Forms.Button();
@@ -50,11 +50,11 @@ namespace ZenveNo.WELBEVIO
             this.tableLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
             // 
-            // labelSelectPermisssions
+            // labelSelectPermissions
             // 
-            resources.ApplyResources(this.labelSelectPermisssions, "labelSelectPermisssions");
-            tableLayoutPanel1.SetColumnSpan(labelSelectPermisssions, 2);
-            this.labelSelectPermisssions.Name = "labelSelectPermisssions";
+            resources.ApplyResources(this.labelSelectPermissions, "labelSelectPermissions");
+            tableLayoutPanel1.SetColumnSpan(labelSelectPermissions, 2);
+            this.labelSelectPermissions.Name = "labelSelectPermissions";
             // 
             // checkedListBoxView
             // 
@@ -80,7 +80,7 @@ namespace ZenveNo.WELBEVIO
             // tableLayoutPanel1
             //
             resources.ApplyResources(tableLayoutPanel1, "tableLayoutPanel1");
-            tableLayoutPanel1.Controls.Add(this.labelSelectPermisssions, 0, 0);
+            tableLayoutPanel1.Controls.Add(this.labelSelectPermissions, 0, 0);
             tableLayoutPanel1.Controls.Add(this.buttonCancel, 1, 2);
             tableLayoutPanel1.Controls.Add(this.buttonOk, 0, 2);
             tableLayoutPanel1.Controls.Add(this.checkedListBoxView, 0, 1);
