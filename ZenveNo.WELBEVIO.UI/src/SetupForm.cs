@@ -1347,9 +1347,7 @@ namespace ZenveNo.WELBEVIO
 			try
 			{
                 RegistryKey regKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server\ZALNERO\Setup");
-				string path = Convert.ToString(regKey.GetValue("SQLPath"), CultureInfo.InvariantCulture) + @"\backup\";
-				
-				return path;
+				return Convert.ToString(regKey.GetValue("SQLPath"), CultureInfo.InvariantCulture) + @"\backup\";
 			}
 			catch
 			{

@@ -186,7 +186,7 @@ namespace ZenveNo.WELBEVIO.UI
             get
             {
                 // The stored string enables pooling, unlike the one built by the test button.
-                string dsn = 
+                return
 					this.FormatDsn(this.checkBoxIntegratedSecurity.Checked, 
                                    this.textBoxPassword.Text,
                                    this.textBoxCatalog.Text, 
@@ -194,7 +194,6 @@ namespace ZenveNo.WELBEVIO.UI
                                    this.comboBoxServername.Text,
                                    true,
                                    this.checkBoxUseEncryption.Checked);
-                return dsn;
             }
             set
             {
@@ -400,7 +399,7 @@ namespace ZenveNo.WELBEVIO.UI
 
 			// The invariant culture keeps the booleans as "True" or "False" under any UI culture,
 			// so SqlClient can parse them.
-			string formattedString = 
+			return
 				string.Format("{0}Persist Security Info=True;"
                 + "Password={1};"
                 + "User ID={2};"
@@ -408,7 +407,6 @@ namespace ZenveNo.WELBEVIO.UI
                 + "Data Source={4};"
                 + "Pooling='{5}';"
                 + "Encrypt={6}", integratedSecurity, password, user, db, server, pooling.ToString(System.Globalization.CultureInfo.InvariantCulture), encrypted.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			return formattedString;
 		}
 
         #endregion		

@@ -233,9 +233,7 @@ namespace ZenveNo.Logic
 			ICryptoTransform desencrypt = mobjCryptoService.CreateDecryptor();
 			CryptoStream cs = new CryptoStream(file, desencrypt, CryptoStreamMode.Read);
 
-			StreamReader str = new StreamReader(cs);
-
-			return str;
+			return new StreamReader(cs);
 
 			#endregion
 		}
