@@ -14,7 +14,7 @@ namespace ZenveNo.WELBEVIO.UI
 		private System.Windows.Forms.GroupBox groupBoxInstruments;
 		private ComboBoxEx comboBoxSoftwareModules;
 		private System.Windows.Forms.Label labelModules;
-		private System.Windows.Forms.Label label6;
+		private System.Windows.Forms.Label labelHardware;
 		private System.Windows.Forms.ComboBox comboBoxHardware;
 		private System.Windows.Forms.ComboBox comboBoxBaudRate;
 		private System.Windows.Forms.Label labelBaudRate;
@@ -229,7 +229,7 @@ namespace ZenveNo.WELBEVIO.UI
       this.numericUpDownComPort = new System.Windows.Forms.NumericUpDown();
       this.labelComPort = new System.Windows.Forms.Label();
       this.comboBoxHardware = new System.Windows.Forms.ComboBox();
-      this.label6 = new System.Windows.Forms.Label();
+      this.labelHardware = new System.Windows.Forms.Label();
       this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
       this.listBoxSessionInstruments = new ZenveNo.WELBEVIO.UI.ListBoxEx();
       this.groupBoxInstruments.SuspendLayout();
@@ -259,7 +259,7 @@ namespace ZenveNo.WELBEVIO.UI
       this.tableLayoutPanel2.Controls.Add(this.numericUpDownComPort, 1, 9);
       this.tableLayoutPanel2.Controls.Add(this.labelComPort, 0, 9);
       this.tableLayoutPanel2.Controls.Add(this.comboBoxHardware, 0, 6);
-      this.tableLayoutPanel2.Controls.Add(this.label6, 0, 5);
+      this.tableLayoutPanel2.Controls.Add(this.labelHardware, 0, 5);
       this.tableLayoutPanel2.Name = "tableLayoutPanel2";
       resources.ApplyResources(this.labelSessionInstrumentName, "labelSessionInstrumentName");
       this.tableLayoutPanel2.SetColumnSpan(this.labelSessionInstrumentName, 2);
@@ -332,9 +332,9 @@ namespace ZenveNo.WELBEVIO.UI
                                                           resources.GetString("comboBoxHardware.Items")});
       this.comboBoxHardware.Name = "comboBoxHardware";
       this.comboBoxHardware.SelectedIndexChanged += new System.EventHandler(this.comboBoxHardware_SelectedIndexChanged);
-      resources.ApplyResources(this.label6, "label6");
-      this.tableLayoutPanel2.SetColumnSpan(this.label6, 2);
-      this.label6.Name = "label6";
+      resources.ApplyResources(this.labelHardware, "labelHardware");
+      this.tableLayoutPanel2.SetColumnSpan(this.labelHardware, 2);
+      this.labelHardware.Name = "labelHardware";
       resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
       this.tableLayoutPanel1.Controls.Add(this.labelAvailableInstruments, 0, 0);
       this.tableLayoutPanel1.Controls.Add(this.groupBoxInstruments, 1, 1);

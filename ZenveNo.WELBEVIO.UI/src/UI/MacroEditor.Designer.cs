@@ -23,7 +23,7 @@ namespace ZenveNo.WELBEVIO.UI
             this.richTextBoxMacroText = new System.Windows.Forms.RichTextBox();
             this.textBoxMacroName = new System.Windows.Forms.TextBox();
             this.labelMacroName = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelMacroText = new System.Windows.Forms.Label();
             this.buttonDelete = new System.Windows.Forms.Button();
             this.buttonAdd = new System.Windows.Forms.Button();
             this.buttonNew = new System.Windows.Forms.Button();
@@ -39,7 +39,7 @@ namespace ZenveNo.WELBEVIO.UI
             this.tableLayoutPanel1.Controls.Add(this.richTextBoxMacroText, 1, 3);
             this.tableLayoutPanel1.Controls.Add(this.textBoxMacroName, 1, 1);
             this.tableLayoutPanel1.Controls.Add(this.labelMacroName, 1, 0);
-            this.tableLayoutPanel1.Controls.Add(this.label1, 1, 2);
+            this.tableLayoutPanel1.Controls.Add(this.labelMacroText, 1, 2);
             this.tableLayoutPanel1.Controls.Add(this.buttonDelete, 0, 4);
             this.tableLayoutPanel1.Controls.Add(this.buttonAdd, 2, 4);
             this.tableLayoutPanel1.Controls.Add(this.buttonNew, 1, 4);
@@ -71,11 +71,11 @@ namespace ZenveNo.WELBEVIO.UI
             this.tableLayoutPanel1.SetColumnSpan(this.labelMacroName, 2);
             this.labelMacroName.Name = "labelMacroName";
             // 
-            // label1
+            // labelMacroText
             // 
-            resources.ApplyResources(this.label1, "label1");
-            this.tableLayoutPanel1.SetColumnSpan(this.label1, 2);
-            this.label1.Name = "label1";
+            resources.ApplyResources(this.labelMacroText, "labelMacroText");
+            this.tableLayoutPanel1.SetColumnSpan(this.labelMacroText, 2);
+            this.labelMacroText.Name = "labelMacroText";
             // 
             // buttonDelete
             // 
@@ -127,7 +127,7 @@ namespace ZenveNo.WELBEVIO.UI
         private System.Windows.Forms.RichTextBox richTextBoxMacroText;
         private System.Windows.Forms.TextBox textBoxMacroName;
         private System.Windows.Forms.Label labelMacroName;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelMacroText;
         private System.Windows.Forms.Button buttonAdd;
         private System.Windows.Forms.Button buttonDelete;
         private System.Windows.Forms.GroupBox groupBoxMacros;
