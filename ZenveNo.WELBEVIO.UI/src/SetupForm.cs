@@ -102,7 +102,7 @@ namespace ZenveNo.WELBEVIO
         private TableLayoutPanel tableLayoutPanel2;
         private TableLayoutPanel tableLayoutPanel3;
         private TableLayoutPanel tableLayoutPanel4;
-        private GroupBox groupBox1;
+        private GroupBox groupBoxMainWindow;
         private CheckBox checkBoxMaximizedFromStart;
         private TableLayoutPanel tableLayoutPanel5;
         private TableLayoutPanel tableLayoutPanel6;
@@ -1412,7 +1412,7 @@ namespace ZenveNo.WELBEVIO
 			this.labelRecords = new System.Windows.Forms.Label();
 			this.labelZeroIsAll = new System.Windows.Forms.Label();
 			this.numericUpDownMaxRecords = new System.Windows.Forms.NumericUpDown();
-			this.groupBox1 = new System.Windows.Forms.GroupBox();
+			this.groupBoxMainWindow = new System.Windows.Forms.GroupBox();
 			this.checkBoxMaximizedFromStart = new System.Windows.Forms.CheckBox();
 			this.tabPageImport = new System.Windows.Forms.TabPage();
 			this.groupBoxGdtImport = new System.Windows.Forms.GroupBox();
@@ -1468,7 +1468,7 @@ namespace ZenveNo.WELBEVIO
 			this.groupBoxSearch.SuspendLayout();
 			this.tableLayoutPanel6.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownMaxRecords)).BeginInit();
-			this.groupBox1.SuspendLayout();
+			this.groupBoxMainWindow.SuspendLayout();
 			this.tabPageImport.SuspendLayout();
 			this.groupBoxGdtImport.SuspendLayout();
 			this.tabPagePermission.SuspendLayout();
@@ -1521,7 +1521,7 @@ namespace ZenveNo.WELBEVIO
 			this.tableLayoutPanel4.Controls.Add(this.groupBoxPicture, 0, 2);
 			this.tableLayoutPanel4.Controls.Add(this.groupBoxLogging, 0, 1);
 			this.tableLayoutPanel4.Controls.Add(this.groupBoxSearch, 0, 0);
-			this.tableLayoutPanel4.Controls.Add(this.groupBox1, 0, 3);
+			this.tableLayoutPanel4.Controls.Add(this.groupBoxMainWindow, 0, 3);
 			this.tableLayoutPanel4.Name = "tableLayoutPanel4";
 			// 
 			// groupBoxPicture
@@ -1650,12 +1650,12 @@ namespace ZenveNo.WELBEVIO
 			resources.ApplyResources(this.numericUpDownMaxRecords, "numericUpDownMaxRecords");
 			this.numericUpDownMaxRecords.Name = "numericUpDownMaxRecords";
 			// 
-			// groupBox1
+			// groupBoxMainWindow
 			// 
-			this.groupBox1.Controls.Add(this.checkBoxMaximizedFromStart);
-			resources.ApplyResources(this.groupBox1, "groupBox1");
-			this.groupBox1.Name = "groupBox1";
-			this.groupBox1.TabStop = false;
+			this.groupBoxMainWindow.Controls.Add(this.checkBoxMaximizedFromStart);
+			resources.ApplyResources(this.groupBoxMainWindow, "groupBoxMainWindow");
+			this.groupBoxMainWindow.Name = "groupBoxMainWindow";
+			this.groupBoxMainWindow.TabStop = false;
 			// 
 			// checkBoxMaximizedFromStart
 			// 
@@ -1994,8 +1994,8 @@ namespace ZenveNo.WELBEVIO
 			this.tableLayoutPanel6.ResumeLayout(false);
 			this.tableLayoutPanel6.PerformLayout();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownMaxRecords)).EndInit();
-			this.groupBox1.ResumeLayout(false);
-			this.groupBox1.PerformLayout();
+			this.groupBoxMainWindow.ResumeLayout(false);
+			this.groupBoxMainWindow.PerformLayout();
 			this.tabPageImport.ResumeLayout(false);
 			this.groupBoxGdtImport.ResumeLayout(false);
 			this.tabPagePermission.ResumeLayout(false);

@@ -21,7 +21,7 @@ namespace ZenveNo.WELBEVIO.UI
 		private System.Windows.Forms.MonthCalendar monthCalendarClientSessions;
 		private System.Windows.Forms.MenuItem menuItemAddDailySchedule;
 		private System.Windows.Forms.MenuItem menuItemRemoveDailySchedule;
-		private System.Windows.Forms.GroupBox groupBoxClientStatistics2;
+		private System.Windows.Forms.GroupBox groupBoxClientStatistics;
 		private System.Windows.Forms.Label labelSessions;
 		private System.Windows.Forms.Label labelScheduledAppointment;
 		private System.Windows.Forms.Label labelLastEditedBy;
@@ -58,7 +58,7 @@ namespace ZenveNo.WELBEVIO.UI
 		private void InitializeComponent()
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(InfoControl));
-			this.groupBoxClientStatistics2 = new System.Windows.Forms.GroupBox();
+			this.groupBoxClientStatistics = new System.Windows.Forms.GroupBox();
 			this.tableLayoutPanel2 = new System.Windows.Forms.TableLayoutPanel();
 			this.labelVisits = new System.Windows.Forms.Label();
 			this.labelScheduledAppointmentText = new System.Windows.Forms.Label();
@@ -77,19 +77,19 @@ namespace ZenveNo.WELBEVIO.UI
 			this.menuItemAddDailySchedule = new System.Windows.Forms.MenuItem();
 			this.menuItemRemoveDailySchedule = new System.Windows.Forms.MenuItem();
 			this.splitter1 = new System.Windows.Forms.Splitter();
-			this.groupBoxClientStatistics2.SuspendLayout();
+			this.groupBoxClientStatistics.SuspendLayout();
 			this.tableLayoutPanel2.SuspendLayout();
 			this.groupBoxSchedules.SuspendLayout();
 			this.tableLayoutPanel1.SuspendLayout();
 			this.SuspendLayout();
 			// 
-			// groupBoxClientStatistics2
+			// groupBoxClientStatistics
 			// 
-			this.groupBoxClientStatistics2.Controls.Add(this.tableLayoutPanel2);
-			resources.ApplyResources(this.groupBoxClientStatistics2, "groupBoxClientStatistics2");
-			this.groupBoxClientStatistics2.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.groupBoxClientStatistics2.Name = "groupBoxClientStatistics2";
-			this.groupBoxClientStatistics2.TabStop = false;
+			this.groupBoxClientStatistics.Controls.Add(this.tableLayoutPanel2);
+			resources.ApplyResources(this.groupBoxClientStatistics, "groupBoxClientStatistics");
+			this.groupBoxClientStatistics.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.groupBoxClientStatistics.Name = "groupBoxClientStatistics";
+			this.groupBoxClientStatistics.TabStop = false;
 			// 
 			// tableLayoutPanel2
 			// 
@@ -209,10 +209,10 @@ namespace ZenveNo.WELBEVIO.UI
 			// 
 			this.Controls.Add(this.splitter1);
 			this.Controls.Add(this.groupBoxSchedules);
-			this.Controls.Add(this.groupBoxClientStatistics2);
+			this.Controls.Add(this.groupBoxClientStatistics);
 			this.Name = "InfoControl";
 			resources.ApplyResources(this, "$this");
-			this.groupBoxClientStatistics2.ResumeLayout(false);
+			this.groupBoxClientStatistics.ResumeLayout(false);
 			this.tableLayoutPanel2.ResumeLayout(false);
 			this.groupBoxSchedules.ResumeLayout(false);
 			this.groupBoxSchedules.PerformLayout();
