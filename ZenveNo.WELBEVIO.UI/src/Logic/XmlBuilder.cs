@@ -353,11 +353,11 @@ namespace ZenveNo.WELBEVIO.Logic
 
             // This mirrors the export mapping. An empty value means unknown (null), "M" means
             // male, and any other non-empty text is read as female.
-            string male = root.SelectSingleNode("/clients/client/gender").InnerText;
-            if (String.IsNullOrEmpty(male))
+            string gender = root.SelectSingleNode("/clients/client/gender").InnerText;
+            if (String.IsNullOrEmpty(gender))
                 oClient.Male = null;
             else
-                oClient.Male = (male=="M") ? true : false;
+                oClient.Male = (gender=="M") ? true : false;
 
             oClient.Initials = root.SelectSingleNode("/clients/client/initials").InnerText;
             oClient.Address = root.SelectSingleNode("/clients/client/address").InnerText;
