@@ -150,7 +150,14 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
                 Action delete = () => File.Delete(fileName);
                 // TryRepeat is given 3 attempts with a 200 ms interval.
                 delete.TryRepeat(3, TimeSpan.FromMilliseconds(retryDelayInMilliseconds));
-                SaveSessionToDatabase();
+                // A save the database refuses keeps the backup files; the program runs on.
+                try
+                {
+                    SaveSessionToDatabase();
+                }
+                catch (DatabasePermissionException)
+                {
+                }
                 WriteSessionHistory();
             }
             else

@@ -111,12 +111,19 @@ namespace SELDAVEX.Common.DatabaseInterface.ZenmeTo
         protected virtual void Stop()
         {
             // Runs from the process Exited event. Results are read before CleanUpFiles removes the
-            // .iad files, and the caller is notified last.
+            // .iad files, and the caller is notified last. A save the database refuses keeps the
+            // files, and the caller is notified all the same.
             if (!IsStarted) return;
             IsStarted = false;
 
-            SaveSessionToDatabase();
-            CleanUpFiles();
+            try
+            {
+                SaveSessionToDatabase();
+                CleanUpFiles();
+            }
+            catch (DatabasePermissionException)
+            {
+            }
             Deactivate();
         }
 

@@ -214,6 +214,19 @@ namespace Atlas.Tests.Exchange
         }
 
         [Fact]
+        public void ARunWhoseSaveIsRefusedKeepsItsResultAndStillHandsBackControl()
+        {
+            Patient.SaveDenied = true;
+            var teoae = new TeOaeProcessTemplate(Db, Dir, "EclipseTE", Mod, "editTEOAE.iad");
+            var exited = false;
+            teoae.Exited = () => exited = true;
+            Put("yesaud.iad", "NEW");
+            Exit(teoae);
+            Assert.True(exited);
+            Assert.Equal("NEW", Text("yesaud.iad"));
+        }
+
+        [Fact]
         public void ThumbnailPagesScaleAnImageLargerThanThePageDownToIt()
         {
             var scale = typeof(ImageReader).GetMethod("Scale", BindingFlags.Static | BindingFlags.NonPublic);
